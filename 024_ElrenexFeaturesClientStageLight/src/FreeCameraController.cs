@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Inherits all of its fly and look behaviour from PlayerMovement.
+/// </summary>
+public class FreeCameraController : PlayerMovement
+{
+}
