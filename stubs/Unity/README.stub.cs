@@ -1,0 +1,1 @@
+// Stand-in for the Unity engine (UnityEngine and its modules): see README, "Stand-ins".
