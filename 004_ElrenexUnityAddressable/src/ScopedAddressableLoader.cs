@@ -9,7 +9,7 @@ using UnityEngine.AddressableAssets.ResourceLocators;
 using UnityEngine.ResourceManagement.AsyncOperations;
 using UnityEngine.ResourceManagement.ResourceLocations;
 using Elrenex.Unity.AsyncOperations;
-using Elrenex.Unity.Core.Utils;
+using Elrenex.Shared.Utils;
 
 namespace Elrenex.Unity.Addressable
 {
@@ -237,7 +237,7 @@ namespace Elrenex.Unity.Addressable
                     // handle is kept in loadedCatalogs so ReleaseCatalogHandle can remove its
                     // locator later.
                     var handle = Addressables.LoadContentCatalogAsync(catalogUrl, false);
-                    await handle.Task;
+                    await handle.AsTask(null, CancellationToken.None);
                     // Stored only after the await succeeds. A faulted load is never cached,
                     // although that handle is not released here.
                     loadedCatalogs[catalogUrl] = handle;

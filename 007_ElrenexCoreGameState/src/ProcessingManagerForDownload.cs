@@ -946,6 +946,7 @@ namespace Elrenex.Core.GameState
                     {
                         // A duplicate job keeps zero bytes so that it does not add to the total.
                         job.TotalBytes = job.CountInDownloadTotal ? size : 0;
+                        job.RemainingDownloadBytes = job.TotalBytes;
                     }
                 }
             }

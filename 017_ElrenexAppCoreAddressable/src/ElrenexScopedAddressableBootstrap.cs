@@ -1,6 +1,6 @@
 using System.Reflection;
 using Elrenex.Unity.Addressable;
-using Elrenex.Unity.Core.Utils;
+using Elrenex.Shared.Utils;
 using UnityEngine;
 
 namespace Elrenex._App.Core.Addressable
@@ -14,7 +14,7 @@ namespace Elrenex._App.Core.Addressable
         {
             // Runs before the first scene loads; if a loader singleton already exists, no second
             // one is created.
-            if (SingletonMonoBehaviour<ScopedAddressableLoader>.HasInstance)
+            if (SingletonMonoBehaviour<ScopedAddressableLoader>.IsExistInstance())
             {
                 return;
             }

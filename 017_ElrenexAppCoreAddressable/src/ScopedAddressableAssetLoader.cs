@@ -4,7 +4,7 @@ using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using Elrenex.Unity.Addressable;
-using Elrenex.Unity.Core.Utils;
+using Elrenex.Shared.Utils;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
 using UnityEngine.ResourceManagement.AsyncOperations;
@@ -35,7 +35,7 @@ namespace Elrenex._App.Core.Addressable
             return DownloadsInFlight.GetOrAdd(dedupKey, _ => DownloadInternalAsync(dedupKey, scopedKey, progress, cancellationToken));
         }
 
-        public static async Task<(long totalBytes, long remainingBytes)> GetDownloadSizeAsync(ScopedKey scopedKey, CancellationToken cancellationToken)
+        public static async Task<(long totalBytes, long remainingBytes)> GetDownloadSizeAsync(ScopedKey scopedKey, CancellationToken cancellationToken = default)
         {
             var loader = SingletonMonoBehaviour<ScopedAddressableLoader>.Instance;
             var loaderType = loader.GetType();

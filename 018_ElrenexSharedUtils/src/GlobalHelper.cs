@@ -42,7 +42,7 @@ namespace Elrenex.Shared.Utils
 
         public static async void WriteToDisk(string fileName, byte[] data)
         {
-            var saveLocation = await GetSavePath(fileName);
+            var saveLocation = Path.Combine(await GetSavePath(fileName), Path.GetFileName(fileName));
             var parentDir = Path.GetDirectoryName(saveLocation);
             if (!string.IsNullOrEmpty(parentDir))
             {
@@ -391,7 +391,7 @@ namespace Elrenex.Shared.Utils
             var totalCount = 0;
             var uniqueResources = new HashSet<string>();
 
-            var list = new List<SceneObject>();
+            var list = layoutData.Entities?.Select(entity => entity.ToSceneObject()).ToList();
 
             totalCount += CalculateResourcesCountInList(list, uniqueResources);
 

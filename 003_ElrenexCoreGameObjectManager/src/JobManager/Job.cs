@@ -1,0 +1,45 @@
+using System;
+using System.Threading;
+using Cysharp.Threading.Tasks;
+
+namespace Elrenex.Core.JobManager
+{
+    /// <summary>
+    /// A unit of work run by a JobManager. The work reports progress through the job itself.
+    /// </summary>
+    public class Job : IProgress<float>
+    {
+        internal readonly Func<IProgress<float>, CancellationToken, UniTask<object>> Work;
+
+        internal Job(int id, string name, Func<IProgress<float>, CancellationToken, UniTask<object>> work)
+        {
+            Id = id;
+            Name = name;
+            Work = work;
+        }
+
+        public int Id { get; }
+        public string Name { get; }
+        public object Result { get; private set; }
+
+        public event Action<float> ProgressChanged;
+        public event Action Completed;
+        public event Action<Exception> Error;
+
+        public void Report(float value)
+        {
+            ProgressChanged?.Invoke(value);
+        }
+
+        internal void Complete(object result)
+        {
+            Result = result;
+            Completed?.Invoke();
+        }
+
+        internal void Fail(Exception exception)
+        {
+            Error?.Invoke(exception);
+        }
+    }
+}
