@@ -1,3 +1,4 @@
+using Elrenex.Core.Ioc;
 using VContainer;
 
 namespace Elrenex.Core.VContainer.Demo

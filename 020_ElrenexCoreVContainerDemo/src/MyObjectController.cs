@@ -1,4 +1,5 @@
 using UnityEngine;
+using Elrenex.Core.Ioc;
 using VContainer;
 
 namespace Elrenex.Core.VContainer.Demo

@@ -1,0 +1,18 @@
+using Elrenex.Core.Ioc;
+using VContainer;
+
+namespace Elrenex.Features.Client
+{
+    /// <summary>
+    /// The client scene's root scope: registers what the client's [Inject] fields ask for and injects the
+    /// scene components marked [Injectable(Scope.CLIENT_ROOT)].
+    /// </summary>
+    public class ClientRootLifetimeScope : SingletonNamedLifetimeScope<ClientRootLifetimeScope>
+    {
+        public override string ScopeName => nameof(Scope.CLIENT_ROOT);
+
+        protected override void Configure(IContainerBuilder builder)
+        {
+        }
+    }
+}

@@ -1,0 +1,188 @@
+// Stand-in for Unity's UnityEngine.SceneManagement: scenes registered with UnityHost, loaded on the next frame.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.SceneManagement;
+
+namespace UnityStandIn
+{
+    /// <summary>A loaded (or once loaded) scene and its root objects.</summary>
+    internal sealed class SceneData
+    {
+        private static int s_nextHandle;
+        internal static Dictionary<int, SceneData> ByHandle = new Dictionary<int, SceneData>();
+
+        internal readonly int Handle;
+        internal readonly string Name;
+        internal readonly int BuildIndex;
+        internal bool IsLoaded = true;
+        internal readonly List<GameObject> Roots = new List<GameObject>();
+
+        internal SceneData(string name, int buildIndex)
+        {
+            Handle = ++s_nextHandle;
+            Name = name;
+            BuildIndex = buildIndex;
+            ByHandle[Handle] = this;
+        }
+
+        internal List<Transform> RootTransforms() => Roots.Select(r => r._transform).ToList();
+
+        internal void MoveRoot(GameObject go, int index)
+        {
+            Roots.Remove(go);
+            Roots.Insert(Math.Clamp(index, 0, Roots.Count), go);
+        }
+    }
+}
+
+namespace UnityEngine.SceneManagement
+{
+    public enum LoadSceneMode { Single, Additive }
+    public enum LocalPhysicsMode { None = 0, Physics2D = 1, Physics3D = 2 }
+
+    /// <summary>A handle on a scene; invalid when default.</summary>
+    public struct Scene : IEquatable<Scene>
+    {
+        private readonly int m_Handle;
+        internal Scene(int handle) { m_Handle = handle; }
+
+        private UnityStandIn.SceneData Data => UnityStandIn.SceneData.ByHandle.TryGetValue(m_Handle, out var d) ? d : null;
+        public int handle => m_Handle;
+        public string name => Data?.Name;
+        public string path => Data == null ? null : "Assets/Scenes/" + Data.Name + ".unity";
+        public int buildIndex => Data?.BuildIndex ?? -1;
+        public bool isLoaded => Data?.IsLoaded ?? false;
+        public int rootCount => Data?.Roots.Count ?? 0;
+        public bool IsValid() => Data != null;
+        public GameObject[] GetRootGameObjects() => Data?.Roots.Where(g => !g._destroyed).ToArray() ?? new GameObject[0];
+
+        public static bool operator ==(Scene a, Scene b) => a.m_Handle == b.m_Handle;
+        public static bool operator !=(Scene a, Scene b) => a.m_Handle != b.m_Handle;
+        public bool Equals(Scene other) => m_Handle == other.m_Handle;
+        public override bool Equals(object other) => other is Scene s && Equals(s);
+        public override int GetHashCode() => m_Handle;
+    }
+
+    /// <summary>Loads the scenes registered with UnityHost.RegisterScene; loads happen on the next frame.</summary>
+    public static class SceneManager
+    {
+        public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
+        public static event UnityAction<Scene> sceneUnloaded;
+        public static event UnityAction<Scene, Scene> activeSceneChanged;
+
+        internal static readonly List<(string Name, Action Build)> Registered = new List<(string, Action)>();
+        internal static List<(Action Run, AsyncOperation Op)> Pending = new List<(Action, AsyncOperation)>();
+
+        public static int sceneCount => UnityStandIn.Engine.Scenes.Count;
+        public static int sceneCountInBuildSettings => Registered.Count;
+
+        public static Scene GetActiveScene() => new Scene(UnityStandIn.Engine.ActiveScene?.Handle ?? 0);
+        public static Scene GetSceneAt(int index) => new Scene(UnityStandIn.Engine.Scenes[index].Handle);
+        public static Scene GetSceneByName(string name) =>
+            new Scene(UnityStandIn.Engine.Scenes.FirstOrDefault(s => s.Name == name)?.Handle ?? 0);
+
+        public static bool SetActiveScene(Scene scene)
+        {
+            var data = UnityStandIn.SceneData.ByHandle.TryGetValue(scene.handle, out var d) ? d : null;
+            if (data == null || !data.IsLoaded || !UnityStandIn.Engine.Scenes.Contains(data)) return false;
+            var old = GetActiveScene();
+            UnityStandIn.Engine.ActiveScene = data;
+            if (old != scene) activeSceneChanged?.Invoke(old, scene);
+            return true;
+        }
+
+        public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) => LoadSceneAsync(sceneName, mode);
+        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) => LoadSceneAsync(sceneBuildIndex, mode);
+
+        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single)
+        {
+            if (sceneBuildIndex < 0 || sceneBuildIndex >= Registered.Count)
+            {
+                Debug.LogError($"Scene with build index {sceneBuildIndex} couldn't be loaded because it has not been added to the build settings.");
+                return null;
+            }
+            return LoadSceneAsync(Registered[sceneBuildIndex].Name, mode);
+        }
+
+        /// <summary>Queues the load for the next frame; the operation is done once the scene is loaded.</summary>
+        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
+        {
+            int index = Registered.FindIndex(r => r.Name == sceneName || r.Name.EndsWith("/" + sceneName));
+            if (index < 0)
+            {
+                Debug.LogError($"Scene '{sceneName}' couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded.");
+                return null;
+            }
+            var op = new AsyncOperation();
+            lock (Pending) Pending.Add((() => LoadNow(index, mode), op));
+            return op;
+        }
+
+        public static AsyncOperation UnloadSceneAsync(string sceneName) => UnloadSceneAsync(GetSceneByName(sceneName));
+        public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) =>
+            UnloadSceneAsync(new Scene(UnityStandIn.Engine.Scenes.FirstOrDefault(s => s.BuildIndex == sceneBuildIndex)?.Handle ?? 0));
+
+        public static AsyncOperation UnloadSceneAsync(Scene scene)
+        {
+            if (!scene.isLoaded) return null;
+            var op = new AsyncOperation();
+            lock (Pending) Pending.Add((() => Unload(UnityStandIn.SceneData.ByHandle[scene.handle]), op));
+            return op;
+        }
+
+        /// <summary>Runs the queued loads/unloads (held while an operation's allowSceneActivation is false).</summary>
+        internal static void RunPending()
+        {
+            List<(Action Run, AsyncOperation Op)> ready;
+            lock (Pending)
+            {
+                ready = new List<(Action, AsyncOperation)>();
+                foreach (var p in Pending) { if (!p.Op.allowSceneActivation) { p.Op.progress = 0.9f; break; } ready.Add(p); }
+                Pending.RemoveRange(0, ready.Count);
+            }
+            foreach (var p in ready) { p.Run(); p.Op.Finish(); }
+        }
+
+        /// <summary>Loads a registered scene now: Single unloads the others first.</summary>
+        internal static void LoadNow(int index, LoadSceneMode mode, Action beforeBuild = null)
+        {
+            var old = GetActiveScene();
+            if (mode == LoadSceneMode.Single)
+                foreach (var s in UnityStandIn.Engine.Scenes.ToArray()) Unload(s);
+            var data = new UnityStandIn.SceneData(Registered[index].Name.Split('/').Last(), index);
+            UnityStandIn.Engine.Scenes.Add(data);
+            var outer = UnityStandIn.Engine.LoadingScene;
+            if (mode == LoadSceneMode.Single || UnityStandIn.Engine.ActiveScene == null) UnityStandIn.Engine.ActiveScene = data;
+            else UnityStandIn.Engine.LoadingScene = data;
+            try
+            {
+                beforeBuild?.Invoke();
+                UnityStandIn.Engine.RunAsLoad(Registered[index].Build);
+            }
+            finally { UnityStandIn.Engine.LoadingScene = outer; }
+            var scene = new Scene(data.Handle);
+            if (UnityStandIn.Engine.ActiveScene == data && old != scene) activeSceneChanged?.Invoke(old, scene);
+            sceneLoaded?.Invoke(scene, mode);
+        }
+
+        /// <summary>Destroys a scene's objects (with OnDisable/OnDestroy) and raises sceneUnloaded.</summary>
+        internal static void Unload(UnityStandIn.SceneData data)
+        {
+            foreach (var go in data.Roots.ToArray()) UnityStandIn.Engine.DestroyNow(go);
+            data.IsLoaded = false;
+            UnityStandIn.Engine.Scenes.Remove(data);
+            if (UnityStandIn.Engine.ActiveScene == data) UnityStandIn.Engine.ActiveScene = UnityStandIn.Engine.Scenes.FirstOrDefault();
+            sceneUnloaded?.Invoke(new Scene(data.Handle));
+        }
+
+        internal static void ResetEvents()
+        {
+            sceneLoaded = null; sceneUnloaded = null; activeSceneChanged = null;
+            lock (Pending) Pending.Clear();
+            UnityStandIn.SceneData.ByHandle.Clear();
+        }
+    }
+}
