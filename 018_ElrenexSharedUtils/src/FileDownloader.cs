@@ -18,9 +18,8 @@ namespace Elrenex.Shared.Utils
                 Directory.CreateDirectory(directory);
             }
 
-            using (var request = new UnityWebRequest(url, UnityWebRequest.kHttpVerbGET))
+            using (var request = new UnityWebRequest(url, "GET", new DownloadHandlerFile(filePath) { removeFileOnAbort = true }, null))
             {
-                request.downloadHandler = new DownloadHandlerFile(filePath) { removeFileOnAbort = true };
                 var operation = request.SendWebRequest();
                 while (!operation.isDone)
                 {

@@ -21,8 +21,8 @@ namespace UnityEngine.AddressableAssets
 {
     /// <summary>
     /// Catalog format (JSON): {"bundles": {"name": {"file": "path or URL, relative to the catalog", "hash": "...", "size": bytes}},
-    /// "assets": {"key": {"type": "GameObject|TextAsset|Scene", "path": "internal id", "bundles": ["name", ...]}}}.
-    /// The first bundle of an asset holds it; a bundle file is JSON: {"internal id": {"name": "...", "children": ["..."], "text": "..."}}.
+    /// "assets": {"key": {"type": "GameObject|Scene", "path": "internal id", "bundles": ["name", ...]}}}.
+    /// The first bundle of an asset holds it; a bundle file is JSON: {"internal id": {"name": "...", "children": ["..."]}}.
     /// </summary>
     public static class Addressables
     {
@@ -93,7 +93,7 @@ namespace UnityEngine.AddressableAssets
                     if (asset is TObject) o.Succeed(asset);
                     else o.Fail(new InvalidCastException($"Asset at '{location.InternalId}' is not a {typeof(TObject).Name}"));
                 });
-                op.Destroyed = o => { if (o.Result is Object asset) Object.DestroyImmediate(asset, true); };
+                op.Destroyed = o => { if (o.Result is Object asset) Object.DestroyImmediate(asset); };
                 return op;
             }));
 
@@ -303,7 +303,6 @@ namespace UnityEngine.AddressableAssets
 
         static Object Build(IResourceLocation location, JObject entry)
         {
-            if (location.ResourceType == typeof(TextAsset)) return new TextAsset((string)entry["text"] ?? "");
             return UnityHost.Prefab(() =>
             {
                 var root = new GameObject((string)entry["name"] ?? location.PrimaryKey);
@@ -338,7 +337,7 @@ namespace UnityEngine.AddressableAssets
             var locator = new ResourceLocationMap(catalogPath);
             foreach (var a in (root["assets"] as JObject ?? new JObject()).Properties())
             {
-                var type = (string)a.Value["type"] switch { "TextAsset" => typeof(TextAsset), "Scene" => typeof(SceneInstance), _ => typeof(GameObject) };
+                var type = (string)a.Value["type"] == "Scene" ? typeof(SceneInstance) : typeof(GameObject);
                 var deps = a.Value["bundles"]?.Values<string>().Select(n => bundles[n]).ToList();
                 locator.Add(a.Name, new ResourceLocationBase(a.Name, (string)a.Value["path"] ?? a.Name, type, null, deps));
             }

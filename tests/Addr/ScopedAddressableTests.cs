@@ -90,7 +90,7 @@ namespace Elrenex.Tests.Addr
 
             float last = -1;
             var progress = new Reporter(p => last = p);
-            Await(ScopedAddressableAssetLoader.DownloadAsync(Alias, "Cube", scopedKey, progress, default)));
+            Await(ScopedAddressableAssetLoader.DownloadAsync(Alias, "Cube", scopedKey, progress, default));
 
             Assert.Equal(1f, last);
             Assert.Equal(2, Directory.GetFiles(Addressables.BundleCachePath).Length);
@@ -133,7 +133,7 @@ namespace Elrenex.Tests.Addr
         public void CleanBundleCacheDeletesBundlesOfReleasedCatalogs()
         {
             Register();
-            Await(Loader.DownloadAssetAsync(ScopedKeyParser.ParseScopedKey(Alias + "#Cube"))));
+            Await(Loader.DownloadAssetAsync(ScopedKeyParser.ParseScopedKey(Alias + "#Cube")));
             Assert.NotEmpty(Directory.GetFiles(Addressables.BundleCachePath));
 
             Loader.Cleanup();
@@ -147,7 +147,7 @@ namespace Elrenex.Tests.Addr
         {
             var first = Register();
             var second = Register(package + "b");
-            Await(Loader.DownloadAssetAsync(ScopedKeyParser.ParseScopedKey(Alias + "#Cube"))));
+            Await(Loader.DownloadAssetAsync(ScopedKeyParser.ParseScopedKey(Alias + "#Cube")));
 
             var (total, remaining) = Await(ScopedAddressableAssetLoader.GetDownloadSizeAsync(ScopedKeyParser.ParseScopedKey($"@elrenex/{package}b@1.0#Cube")));
 

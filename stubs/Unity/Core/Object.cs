@@ -51,6 +51,7 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Instantiate((Object)original, parent, worldPositionStays);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Instantiate((Object)original, position, rotation);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Instantiate((Object)original, position, rotation, parent);
+        public static AsyncInstantiateOperation<T> InstantiateAsync<T>(T original) where T : Object => AsyncInstantiateOperation<T>.Start(original);
 
         private static Object Clone(Object original, Transform parent, bool worldSpace, (Vector3 Pos, Quaternion Rot)? pose)
         {
