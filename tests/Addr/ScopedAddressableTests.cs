@@ -85,6 +85,8 @@ namespace Elrenex.Tests.Addr
         public void DownloadReportsProgressAndSizesFollowTheCache()
         {
             var bytes = AddrContent.PackageBytes(Register());
+            using var server = new FileServer(root);
+            ElrenexAddressableRegistryResolver.Instance.Register(Alias, $"{server.Url}{package}/catalog.json");
             var scopedKey = ScopedKeyParser.ParseScopedKey(Alias + "#Cube");
             Assert.Equal((bytes, bytes), Await(ScopedAddressableAssetLoader.GetDownloadSizeAsync(scopedKey)));
 
