@@ -1,5 +1,8 @@
 using System;
 using System.Globalization;
+using Elrenex.Features.Client;
+using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityStandIn;
 
 namespace Elrenex.Examples.ClientHost
@@ -15,8 +18,12 @@ namespace Elrenex.Examples.ClientHost
             double seconds = args.Length > 0 ? double.Parse(args[0], CultureInfo.InvariantCulture) : double.PositiveInfinity;
             ClientScenes.Register();
             UnityHost.Boot(ClientScenes.Boot, typeof(Elrenex.Core.SceneLoader.GameModeSceneLoader).Assembly);
+            SceneManager.sceneLoaded += (scene, mode) => Debug.Log(scene.name == ClientScenes.Client
+                ? $"[ClientHost] Scene \"{scene.name}\" loaded; root scope built: {ClientRootLifetimeScope.Instance?.Container != null}"
+                : $"[ClientHost] Scene \"{scene.name}\" loaded");
             UnityHost.RunFor(seconds);
             UnityHost.Quit();
+            Debug.Log("[ClientHost] Quit");
             return 0;
         }
     }

@@ -130,6 +130,7 @@ namespace UnityStandIn
         {
             foreach (var (type, m) in methods.Where(e => which(e.Type)))
             {
+                Debug.Log($"[UnityHost] RuntimeInitializeOnLoadMethod ({type}): {m.DeclaringType.FullName}.{m.Name}");
                 try { m.Invoke(null, null); }
                 catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
             }
