@@ -211,6 +211,8 @@ namespace Elrenex.Unity.Addressable
         {
             try
             {
+                // Yields first, so GetOrAdd has stored this task before the finally below removes it.
+                await Task.Yield();
                 // Check if catalog is already loaded
                 if (loadedCatalogs.TryGetValue(catalogUrl, out var existingHandle) && existingHandle.IsValid())
                 {

@@ -142,6 +142,8 @@ namespace Elrenex._App.Core.Addressable
         {
             try
             {
+                // Yields first, so GetOrAdd has stored this task before the finally below removes it.
+                await Task.Yield();
                 await SingletonMonoBehaviour<ScopedAddressableLoader>.Instance.DownloadAssetAsync(scopedKey, progress, cancellationToken);
             }
             finally
@@ -173,6 +175,7 @@ namespace Elrenex._App.Core.Addressable
         {
             try
             {
+                await Task.Yield();
                 // The load runs without progress reporting or cancellation, since the task may be
                 // shared among several callers.
                 var result = await SingletonMonoBehaviour<ScopedAddressableLoader>.Instance.LoadAssetAsync<T>(scopedKey, null, default(CancellationToken));

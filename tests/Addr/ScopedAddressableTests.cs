@@ -175,6 +175,17 @@ namespace Elrenex.Tests.Addr
             Assert.Equal("Cube", Await(Loader.LoadAssetAsync<GameObject>(Alias + "#Cube")).asset.name);
         }
 
+        [Fact]
+        public void ALoadOfAnUnknownPackageIsTriedAgainOnceItIsRegistered()
+        {
+            var scopedKey = ScopedKeyParser.ParseScopedKey(Alias + "#Cube");
+            Assert.Null(Await(ScopedAddressableAssetLoader.LoadAsync<GameObject>(Alias, "Cube", scopedKey)));
+
+            Register();
+
+            Assert.Equal("Cube", Await(ScopedAddressableAssetLoader.LoadAsync<GameObject>(Alias, "Cube", scopedKey)).name);
+        }
+
         private sealed class Reporter : IProgress<float>
         {
             private readonly Action<float> report;
