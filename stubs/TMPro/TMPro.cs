@@ -40,6 +40,12 @@ namespace TMPro
         public float fontSize { get; set; } = 36f;
         public TextAlignmentOptions alignment { get; set; } = TextAlignmentOptions.TopLeft;
 
+        internal static void Reset()
+        {
+            lock (s_changed) s_changed.Clear();
+            TMPro_EventManager.TEXT_CHANGED_EVENT.Clear();
+        }
+
         private static void Rebuild()
         {
             UnityHost.EngineUpdate -= Rebuild;
@@ -62,6 +68,7 @@ namespace TMPro
         public void Add(Action<A> rhs) { if (!_delegates.Contains(rhs)) _delegates.Add(rhs); }
         public void Remove(Action<A> rhs) => _delegates.Remove(rhs);
         public void Call(A a) { foreach (var d in _delegates.ToArray()) d(a); }
+        internal void Clear() => _delegates.Clear();
     }
 
     public static class TMPro_EventManager
@@ -78,15 +85,15 @@ namespace TMPro
         [SerializeField] private string m_Text = "";
         private OnChangeEvent _onValueChanged;
         private SubmitEvent _onEndEdit;
-        private TMP_InputField _owner;
+        private int _owner;
 
         /// <summary>Runtime listeners belong to this instance: a clone made by Instantiate starts with none.</summary>
         private void Own()
         {
-            if (ReferenceEquals(_owner, this)) return;
+            if (_owner == GetInstanceID()) return;
             _onValueChanged = new OnChangeEvent();
             _onEndEdit = new SubmitEvent();
-            _owner = this;
+            _owner = GetInstanceID();
         }
 
         public OnChangeEvent onValueChanged { get { Own(); return _onValueChanged; } set { Own(); _onValueChanged = value; } }
@@ -122,13 +129,13 @@ namespace TMPro
         [SerializeField] private List<OptionData> m_Options = new List<OptionData>();
         [SerializeField] private int m_Value;
         private DropdownEvent _onValueChanged;
-        private TMP_Dropdown _owner;
+        private int _owner;
 
         /// <summary>Runtime listeners belong to this instance: a clone made by Instantiate starts with none.</summary>
         public DropdownEvent onValueChanged
         {
-            get { if (!ReferenceEquals(_owner, this)) { _onValueChanged = new DropdownEvent(); _owner = this; } return _onValueChanged; }
-            set { _onValueChanged = value; _owner = this; }
+            get { if (_owner != GetInstanceID()) { _onValueChanged = new DropdownEvent(); _owner = GetInstanceID(); } return _onValueChanged; }
+            set { _onValueChanged = value; _owner = GetInstanceID(); }
         }
 
         public List<OptionData> options { get => m_Options; set { m_Options = value; RefreshShownValue(); } }

@@ -12,9 +12,13 @@ namespace UnityEngine
     public class Object
     {
         private static int s_nextId;
-        internal int _id;
-        internal bool _destroyed;
-        internal string _name = "";
+        // private, as Unity's own state: reflection over a derived type must not see (and copy) it
+        private int m_id;
+        private bool m_destroyed;
+        private string m_name = "";
+        internal int _id { get => m_id; set => m_id = value; }
+        internal bool _destroyed { get => m_destroyed; set => m_destroyed = value; }
+        internal string _name { get => m_name; set => m_name = value; }
 
         public Object()
         {

@@ -37,9 +37,9 @@ namespace UnityEngine
     {
         private Dictionary<int, object> _props = new Dictionary<int, object>();
         private HashSet<string> _keywords = new HashSet<string>();
-        private Material _owner;
+        private int _owner;
 
-        public Material(Shader shader) { this.shader = shader; _owner = this; }
+        public Material(Shader shader) { this.shader = shader; _owner = GetInstanceID(); }
 
         public Material(Material source)
         {
@@ -48,7 +48,7 @@ namespace UnityEngine
             renderQueue = source.renderQueue;
             _props = new Dictionary<int, object>(source._props);
             _keywords = new HashSet<string>(source._keywords);
-            _owner = this;
+            _owner = GetInstanceID();
         }
 
         public Shader shader { get; set; }
@@ -56,7 +56,7 @@ namespace UnityEngine
 
         private Dictionary<int, object> Store()
         {
-            if (!ReferenceEquals(_owner, this)) { _props = new Dictionary<int, object>(_props); _keywords = new HashSet<string>(_keywords); _owner = this; }
+            if (_owner != GetInstanceID()) { _props = new Dictionary<int, object>(_props); _keywords = new HashSet<string>(_keywords); _owner = GetInstanceID(); }
             return _props;
         }
 

@@ -87,6 +87,12 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>GPU buffer; the code only names it in a `using static`, so it has no members here.</summary>
+    public sealed class GraphicsBuffer
+    {
+        private GraphicsBuffer() { }
+    }
+
     public struct CombineInstance
     {
         public Mesh mesh;
@@ -98,6 +104,7 @@ namespace UnityEngine
     {
         private Mesh _sharedMesh;
         private Mesh _instance;
+        private int _instanceOwner;
 
         public Mesh sharedMesh { get => _sharedMesh; set { _sharedMesh = value; _instance = null; } }
 
@@ -106,21 +113,22 @@ namespace UnityEngine
         {
             get
             {
-                if (_instance != null && ReferenceEquals(_instance, _sharedMesh)) return _instance;
+                if (_instance != null && ReferenceEquals(_instance, _sharedMesh) && _instanceOwner == GetInstanceID()) return _instance;
                 _sharedMesh = _instance = _sharedMesh == null ? new Mesh() : _sharedMesh.Copy(_sharedMesh.name + " Instance");
+                _instanceOwner = GetInstanceID();
                 return _instance;
             }
-            set => sharedMesh = _instance = value;
+            set { sharedMesh = _instance = value; _instanceOwner = GetInstanceID(); }
         }
     }
 
     public class Renderer : Component
     {
         private Material[] _sharedMaterials = new Material[0];
-        private bool _instanced;
+        private int _instancedBy;
 
         public bool enabled { get; set; } = true;
-        public Material[] sharedMaterials { get => (Material[])_sharedMaterials.Clone(); set { _sharedMaterials = (Material[])(value ?? new Material[0]).Clone(); _instanced = false; } }
+        public Material[] sharedMaterials { get => (Material[])_sharedMaterials.Clone(); set { _sharedMaterials = (Material[])(value ?? new Material[0]).Clone(); _instancedBy = 0; } }
         public Material sharedMaterial { get => _sharedMaterials.Length > 0 ? _sharedMaterials[0] : null; set => sharedMaterials = new[] { value }; }
 
         /// <summary>The first read gives the renderer its own copies of its materials (as Unity does).</summary>
@@ -128,17 +136,17 @@ namespace UnityEngine
         {
             get
             {
-                if (!_instanced)
+                if (_instancedBy != GetInstanceID())
                 {
                     var copies = new Material[_sharedMaterials.Length];
                     for (int i = 0; i < copies.Length; i++)
                         if (_sharedMaterials[i] != null) copies[i] = new Material(_sharedMaterials[i]) { name = _sharedMaterials[i].name + " (Instance)" };
                     _sharedMaterials = copies;
-                    _instanced = true;
+                    _instancedBy = GetInstanceID();
                 }
                 return (Material[])_sharedMaterials.Clone();
             }
-            set { sharedMaterials = value; _instanced = true; }
+            set { sharedMaterials = value; _instancedBy = GetInstanceID(); }
         }
 
         public Material material

@@ -25,6 +25,8 @@ namespace UnityEngine
             fullScreenMode = fullscreenMode;
         }
 
+        internal static void Reset() { width = 1920; height = 1080; fullScreenMode = FullScreenMode.FullScreenWindow; }
+
         public static void SetResolution(int width, int height, bool fullscreen) =>
             SetResolution(width, height, fullscreen ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed);
     }
@@ -43,10 +45,30 @@ namespace UnityEngine
             if (index >= 0 && index < names.Length) s_level = index;
         }
 
+        internal static void Reset()
+        {
+            s_level = 2; antiAliasing = 0; shadowResolution = ShadowResolution.Medium; shadows = ShadowQuality.All; lodBias = 1f; vSyncCount = 1;
+        }
+
         public static int antiAliasing { get; set; }
         public static ShadowResolution shadowResolution { get; set; } = ShadowResolution.Medium;
         public static ShadowQuality shadows { get; set; } = ShadowQuality.All;
         public static float lodBias { get; set; } = 1f;
         public static int vSyncCount { get; set; } = 1;
+    }
+}
+
+namespace UnityStandIn
+{
+    /// <summary>The engine state of these modules (MODULES-A), back to its start; for UnityHost.Boot to call.</summary>
+    internal static class ModulesAState
+    {
+        internal static void Reset()
+        {
+            UnityEngine.Screen.Reset();
+            UnityEngine.QualitySettings.Reset();
+            UnityEngine.EventSystems.EventSystem.current = null;
+            TMPro.TMP_Text.Reset();
+        }
     }
 }

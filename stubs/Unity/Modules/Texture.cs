@@ -18,7 +18,7 @@ namespace UnityEngine
     public class Texture2D : Texture
     {
         private Color[] _pixels;
-        private Texture2D _owner;
+        private int _owner;
         private int _width, _height;
 
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
@@ -33,12 +33,12 @@ namespace UnityEngine
         public override int width { get => _width; set => throw new NotSupportedException("Texture2D.width cannot be set."); }
         public override int height { get => _height; set => throw new NotSupportedException("Texture2D.height cannot be set."); }
 
-        internal void Reset(int w, int h, Color[] pixels) { _width = w; _height = h; _pixels = pixels; _owner = this; }
+        internal void Reset(int w, int h, Color[] pixels) { _width = w; _height = h; _pixels = pixels; _owner = GetInstanceID(); }
         internal void SetFormat(TextureFormat f) => format = f;
 
         private Color[] Writable()
         {
-            if (!ReferenceEquals(_owner, this)) { _pixels = (Color[])_pixels.Clone(); _owner = this; }
+            if (_owner != GetInstanceID()) { _pixels = (Color[])_pixels.Clone(); _owner = GetInstanceID(); }
             return _pixels;
         }
 

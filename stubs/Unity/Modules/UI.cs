@@ -92,13 +92,13 @@ namespace UnityEngine.UI
         public class ButtonClickedEvent : UnityEvent { }
 
         private ButtonClickedEvent _onClick;
-        private Button _owner;
+        private int _owner;
 
         /// <summary>Runtime listeners belong to this instance: a clone made by Instantiate starts with none, as in Unity.</summary>
         public ButtonClickedEvent onClick
         {
-            get { if (!ReferenceEquals(_owner, this)) { _onClick = new ButtonClickedEvent(); _owner = this; } return _onClick; }
-            set { _onClick = value; _owner = this; }
+            get { if (_owner != GetInstanceID()) { _onClick = new ButtonClickedEvent(); _owner = GetInstanceID(); } return _onClick; }
+            set { _onClick = value; _owner = GetInstanceID(); }
         }
 
         public virtual void OnPointerClick(PointerEventData eventData)
@@ -117,12 +117,12 @@ namespace UnityEngine.UI
         [SerializeField] private bool m_IsOn;
         [SerializeField] private ToggleGroup m_Group;
         private ToggleEvent _onValueChanged;
-        private Toggle _owner;
+        private int _owner;
 
         public ToggleEvent onValueChanged
         {
-            get { if (!ReferenceEquals(_owner, this)) { _onValueChanged = new ToggleEvent(); _owner = this; } return _onValueChanged; }
-            set { _onValueChanged = value; _owner = this; }
+            get { if (_owner != GetInstanceID()) { _onValueChanged = new ToggleEvent(); _owner = GetInstanceID(); } return _onValueChanged; }
+            set { _onValueChanged = value; _owner = GetInstanceID(); }
         }
 
         public bool isOn { get => m_IsOn; set => Set(value, true); }
