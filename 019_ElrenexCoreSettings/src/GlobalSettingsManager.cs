@@ -196,13 +196,14 @@ namespace Elrenex.Core.Settings
 
 
         /// <summary>
-        /// Expects _trackingIKSettings, _accessibilitySettings and _localizationManager to be
-        /// assigned in the Inspector.
+        /// Expects _trackingIKSettings, _accessibilitySettings, _notificationSettings and
+        /// _localizationManager to be assigned in the Inspector.
         /// </summary>
         private void Awake()
         {
             SetupTrackingIKSettings();
             SetupAccessibilitySettings();
+            SetupNotificationSettings();
 
             // Keeps the location language in step with each culture the localization manager
             // loads.
@@ -465,12 +466,12 @@ namespace Elrenex.Core.Settings
         #endregion
 
         /// <summary>
-        /// Detaches the localization handler from LocalizationManager.Instance when this manager is
-        /// destroyed.
+        /// Detaches the localization handler from the serialized _localizationManager when this
+        /// manager is destroyed.
         /// </summary>
         private void OnDestroy()
         {
-            LocalizationManager.Instance.OnLocalizationLoaded -= OnListenerLocalizationLoaded;
+            _localizationManager.OnLocalizationLoaded -= OnListenerLocalizationLoaded;
         }
 
         /// <summary>

@@ -214,6 +214,11 @@ namespace Elrenex.Core.Settings
 
         #region Private Methods
 
+        protected override void OnSettingsChangedHandler()
+        {
+            ApplyToUnityEngine();
+        }
+
         /// <summary>
         /// Pushes the stored values into QualitySettings, Screen and Application.
         /// </summary>
@@ -250,10 +255,10 @@ namespace Elrenex.Core.Settings
             // Medium and High both allow soft shadows; only the resolution separates them.
             QualitySettings.shadows = _shadowQuality switch
             {
-                ShadowQualityLevel.Low => ShadowQuality.HardOnly,
-                ShadowQualityLevel.Medium => ShadowQuality.All,
-                ShadowQualityLevel.High => ShadowQuality.All,
-                _ => ShadowQuality.HardOnly
+                ShadowQualityLevel.Low => UnityEngine.ShadowQuality.HardOnly,
+                ShadowQualityLevel.Medium => UnityEngine.ShadowQuality.All,
+                ShadowQualityLevel.High => UnityEngine.ShadowQuality.All,
+                _ => UnityEngine.ShadowQuality.HardOnly
             };
             
             // LOD System
