@@ -1,5 +1,12 @@
+using System;
+using System.IO;
+using System.Reflection;
+using Elrenex.Core.Localization.Runtime;
 using Elrenex.Core.SceneLoader;
+using Elrenex.Core.Settings;
+using Elrenex.Core.UI.Theme.Runtime.Data;
 using Elrenex.Features.Client;
+using Newtonsoft.Json;
 using UnityEngine;
 using UnityStandIn;
 
@@ -28,7 +35,43 @@ namespace Elrenex.Examples.ClientHost
 
         static void BuildClient()
         {
-            new GameObject("ClientRootLifetimeScope").AddComponent<ClientRootLifetimeScope>();
+            ShippedFiles();
+            var localization = new GameObject("LocalizationManager").AddComponent<LocalizationManager>();
+            var settings = new GameObject("GlobalSettingsManager").AddComponent<GlobalSettingsManager>();
+            // the settings assets live in Resources, where UserSettingsIO finds them
+            foreach (var field in typeof(GlobalSettingsManager).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+            {
+                if (!typeof(ScriptableObject).IsAssignableFrom(field.FieldType)) continue;
+                var asset = ScriptableObject.CreateInstance(field.FieldType);
+                asset.name = field.FieldType.Name;
+                UnityHost.AddResource("Settings/" + asset.name, asset);
+                field.SetValue(settings, asset);
+            }
+            UnityHost.SetField(settings, "_localizationManager", localization);
+            var scope = new GameObject("ClientRootLifetimeScope").AddComponent<ClientRootLifetimeScope>();
+            UnityHost.SetField(scope, "_globalSettingsManager", settings);
+        }
+
+        /// <summary>
+        /// What the player build carries: StreamingAssets (the language packs) and the Themes in Resources
+        /// (each a JSON file of ThemeData's fields).
+        /// </summary>
+        static void ShippedFiles()
+        {
+            string shipped = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
+            foreach (var file in Directory.GetFiles(shipped, "*", SearchOption.AllDirectories))
+            {
+                string target = Path.Combine(Application.streamingAssetsPath, Path.GetRelativePath(shipped, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target, true);
+            }
+            foreach (var file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Resources", "Themes"), "*.json"))
+            {
+                var theme = ScriptableObject.CreateInstance<ThemeData>();
+                JsonConvert.PopulateObject(File.ReadAllText(file), theme);
+                theme.name = Path.GetFileNameWithoutExtension(file);
+                UnityHost.AddResource("Themes/" + theme.name, theme);
+            }
         }
     }
 }

@@ -1,4 +1,6 @@
 using Elrenex.Core.Ioc;
+using Elrenex.Core.Settings;
+using UnityEngine;
 using VContainer;
 
 namespace Elrenex.Features.Client
@@ -9,10 +11,13 @@ namespace Elrenex.Features.Client
     /// </summary>
     public class ClientRootLifetimeScope : SingletonNamedLifetimeScope<ClientRootLifetimeScope>
     {
+        [SerializeField] private GlobalSettingsManager _globalSettingsManager;
+
         public override string ScopeName => nameof(Scope.CLIENT_ROOT);
 
         protected override void Configure(IContainerBuilder builder)
         {
+            builder.RegisterInstance(_globalSettingsManager);
         }
     }
 }
