@@ -6,7 +6,7 @@ namespace Elrenex.Shared.Utils
     /// <summary>
     /// App-wide paths, limits and the saved login flags.
     /// </summary>
-    public static class Constant
+    public static partial class Constant
     {
         /// <summary>Downloads folder size at which the whole download cache is purged (4 GB).</summary>
         public const long DownloadsCacheCleanupThresholdBytes = 4096L * 1024L * 1024L;
@@ -15,6 +15,16 @@ namespace Elrenex.Shared.Utils
 
         /// <summary>Folder of the current world's unzipped layout files.</summary>
         public static string ASSET_PATH_SERVER { get; set; }
+
+        /// <summary>
+        /// Language packs shipped with the program: &lt;dir&gt;/&lt;two-letter language&gt;/Text|Images|Audios.
+        /// </summary>
+        public static string LocalizationDirectory => Path.Combine(Application.streamingAssetsPath, "Localization");
+
+        /// <summary>
+        /// Where LocalizationManager keeps its per-language binary caches.
+        /// </summary>
+        public static string LocalizationCacheDirectory => Path.Combine(Application.persistentDataPath, "LocalizationCache");
 
         public static void SetIsAutoLogin(bool value)
         {
