@@ -1,4 +1,4 @@
-// Stand-in for TextMesh Pro (TMPro): text components, font asset, input field, dropdown and the text-changed event.
+// Stand-in for Unity's TextMesh Pro (TMPro): text components, font asset, input field, dropdown and the text-changed event.
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -48,6 +48,7 @@ namespace UnityStandIn
             lock (PlayerPrefs.s_values) PlayerPrefs.s_values.Clear();
             lock (s_logLock) Logs.Clear();
             UnityEngine.Input.Reset();
+            ModulesAState.Reset();
             Cursor.lockState = CursorLockMode.None;
             Cursor.visible = true;
             QuitRequested = false;
