@@ -23,7 +23,7 @@ namespace Elrenex.Core.GameState
     using UnityEngine.ResourceManagement.ResourceProviders;
     using UnityEngine.SceneManagement;
     using Unity.Addressable;
-    using VContainer;
+    using global::VContainer;
 
     public class ProcessingManagerForDownload : ProcessingManager
     {

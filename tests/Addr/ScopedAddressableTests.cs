@@ -17,7 +17,8 @@ namespace Elrenex.Tests.Addr
         private readonly string root = AddrContent.NewFolder();
         private readonly string package = "pkg" + Guid.NewGuid().ToString("N").Substring(0, 8);
 
-        public ScopedAddressableTests()
+        // Booted inside each test, so the engine's context (not xunit's) owns the async void work.
+        private void Start()
         {
             UnityHost.Boot();
             Assert.True(UnityHost.RunUntil(() => HasLog("Resolver registered: ElrenexAddressableRegistryResolver")));
@@ -59,6 +60,7 @@ namespace Elrenex.Tests.Addr
         [Fact]
         public void BootCreatesTheLoaderWithItsConfig()
         {
+            Start();
             var loaderObject = GameObject.Find("[Singleton] ScopedAddressableLoader");
             Assert.NotNull(loaderObject.GetComponent<ElrenexScopedAddressableLoaderConfig>());
             Assert.Same(Loader, loaderObject.GetComponent<ScopedAddressableLoader>());
@@ -69,6 +71,7 @@ namespace Elrenex.Tests.Addr
         [Fact]
         public void ResolversRegisterOnceAndCleanupDropsThem()
         {
+            Start();
             Register();
             Assert.True(ElrenexAddressableRegistryResolver.Instance.TryResolve(ScopedKeyParser.ParseScopedKey(Alias + "#Cube"), out var url));
             Assert.EndsWith("catalog.json", url);
@@ -84,6 +87,7 @@ namespace Elrenex.Tests.Addr
         [Fact]
         public void DownloadReportsProgressAndSizesFollowTheCache()
         {
+            Start();
             var bytes = AddrContent.PackageBytes(Register());
             using var server = new FileServer(root);
             ElrenexAddressableRegistryResolver.Instance.Register(Alias, $"{server.Url}{package}/catalog.json");
@@ -102,6 +106,7 @@ namespace Elrenex.Tests.Addr
         [Fact]
         public void LoadedAssetStaysUntilItsHandlesAreReleased()
         {
+            Start();
             Register();
             var scopedKey = ScopedKeyParser.ParseScopedKey(Alias + "#Cube");
             var cube = Await(ScopedAddressableAssetLoader.LoadAsync<GameObject>(Alias, "Cube", scopedKey));
@@ -123,6 +128,7 @@ namespace Elrenex.Tests.Addr
         [Fact]
         public void InstantiateGivesALiveCopy()
         {
+            Start();
             Register();
             var parent = new GameObject("Parent").transform;
             var cube = Await(Loader.InstantiateAsync(Alias + "#Cube", parent));
@@ -134,6 +140,7 @@ namespace Elrenex.Tests.Addr
         [Fact]
         public void CleanBundleCacheDeletesBundlesOfReleasedCatalogs()
         {
+            Start();
             Register();
             Await(Loader.DownloadAssetAsync(ScopedKeyParser.ParseScopedKey(Alias + "#Cube")));
             Assert.NotEmpty(Directory.GetFiles(Addressables.BundleCachePath));
@@ -147,6 +154,7 @@ namespace Elrenex.Tests.Addr
         [Fact]
         public void SharedBundlesDownloadOnceAndNameClashesAreReported()
         {
+            Start();
             var first = Register();
             var second = Register(package + "b");
             Await(Loader.DownloadAssetAsync(ScopedKeyParser.ParseScopedKey(Alias + "#Cube")));
@@ -164,6 +172,7 @@ namespace Elrenex.Tests.Addr
         [Fact]
         public void AFailedCatalogIsLoadedAgainOnTheNextCall()
         {
+            Start();
             var catalog = Path.Combine(root, package, "catalog.json");
             ElrenexAddressableRegistryResolver.Instance.Register(Alias, catalog);
             var failed = Loader.LoadAssetAsync<GameObject>(Alias + "#Cube");
@@ -178,6 +187,7 @@ namespace Elrenex.Tests.Addr
         [Fact]
         public void ALoadOfAnUnknownPackageIsTriedAgainOnceItIsRegistered()
         {
+            Start();
             var scopedKey = ScopedKeyParser.ParseScopedKey(Alias + "#Cube");
             Assert.Null(Await(ScopedAddressableAssetLoader.LoadAsync<GameObject>(Alias, "Cube", scopedKey)));
 
