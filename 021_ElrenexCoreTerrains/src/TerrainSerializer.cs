@@ -25,12 +25,11 @@ namespace Elrenex.Core.Terrains
             foreach (var fi in di.GetFiles()) fi.Delete();
             foreach (var sub in di.GetDirectories()) {
                 DeleteFolder(sub.FullName);
-                sub.Delete();
             }
             Directory.Delete(folderName);
         }
         
-        public static async Task SerializeAsync(Terrain terrain, string folderPath)
+        public static async System.Threading.Tasks.Task SerializeAsync(Terrain terrain, string folderPath)
         {
             if (!Directory.Exists(folderPath)) {
                 Directory.CreateDirectory(folderPath);
@@ -79,11 +78,15 @@ namespace Elrenex.Core.Terrains
             //========================ファイルの読み込み========================
             await UniTask.SwitchToThreadPool();
 
+            // SerializeAsync leaves only the archive, so its files are extracted into the folder
+            // first; this replaces any files extracted earlier.
+            foreach (var archiveFilePath in Directory.GetFiles(folderPath, "*.zip")) ZipFile.ExtractToDirectory(archiveFilePath, folderPath, true);
             var meta = TerrainMeta.LoadFromFolder(folderPath);
             var pathResolver = FilePathResolver.From(meta);
 
             // Unity terrain, GameObject and Resources calls must run on the main thread, so
-            // everything from here on stays there; only the meta file is read on the thread pool.
+            // everything from here on stays there; only the archive and the meta file are read on the
+            // thread pool.
             await UniTask.SwitchToMainThread();
             var go = await TerrainUtils.CreateTerrainGameObjectAsync(pathResolver.TerrainDataSettings);
             go.transform.position = position;

@@ -26,7 +26,7 @@ namespace Elrenex.Core.Component
         /// <summary>
         /// Id is serialized both by Unity, through the backing field, and by DataContract.
         /// </summary>
-        [field: SerializeField, DataMember] 
+        [field: SerializeField] [DataMember] 
         public virtual string Id { set;get; }
 
          

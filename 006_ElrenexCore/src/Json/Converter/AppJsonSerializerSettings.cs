@@ -49,10 +49,10 @@ namespace Elrenex.Core.Json.Converter
                 {
                     // New Unity Type Converters
                     new Vector2JsonConverter(),
-                    new Vector3JsonConverter(),
+                    new Elrenex.Features.Client.StageLight.Vector3Converter(),
                     new Vector4JsonConverter(),
                     new QuaternionJsonConverter(),
-                    new ColorJsonConverter(),
+                    new Elrenex.Features.Client.StageLight.ColorConverter(),
 
                     new InboundMessageHandlerJsonConverter(),
                     new OutboundMessageHandlerJsonConverter(),

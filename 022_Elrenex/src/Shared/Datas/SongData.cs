@@ -11,7 +11,7 @@ namespace Elrenex.Shared.Datas
     /// through System.Text.Json, not Newtonsoft.
     /// </summary>
     [Serializable]
-    [JsonConverter(typeof(Vector3JsonConverter))]
+    [JsonConverter(typeof(Elrenex.Features.Client.StageLight.Vector3Converter))]
     public class MusicLayoutData
     {
         public PanelTransformData panelTransform;

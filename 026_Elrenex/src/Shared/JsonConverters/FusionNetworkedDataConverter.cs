@@ -3,7 +3,6 @@ using System.Reflection;
 using Fusion;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Elrenex.Core.Component;
 using Elrenex.Features.Server.Sync.Comp;
 using Elrenex.Features.Server.Sync.Data;
 using UnityEngine;
@@ -97,6 +96,18 @@ namespace Elrenex.Shared.JsonConverters
                     }
                     target = (T)boxed5;
                     break; 
+
+                case var _ when type == typeof(SkyboxSyncData):
+                    object boxed11 = target;
+                    var getData11 = (NetworkArray<SkyboxSyncData>)property.GetValue(boxed11);
+                    for (int i = 0; i < jArray.Count; i++)
+                    {
+                        var getComp = JsonConvert.DeserializeObject<SkyboxSyncData>(jArray[i].ToString(),NetworkJsonSerializerSettings.Default);
+                        getData11.Set(i, getComp);
+
+                    }
+                    target = (T)boxed11;
+                    break;
                     
                     // Each string is cast straight to the fixed-size NetworkString, with no
                     // converter involved.

@@ -19,6 +19,6 @@ namespace Elrenex.Features.Server.Sync.Data
 
         public int volume;
         public NetworkBool isPlayOnStart;
-        public NetworkBool isPubic;
+        public NetworkBool isPublic;
     }
 }
