@@ -224,6 +224,7 @@ namespace Elrenex.Features.Client.StageLight
             if (!isPlayingNow)
             {
                 Intensity = 0f;
+                IntensityLightBeam = 0f;
                 // The stop event fires once per stop and only after audio has played at least
                 // once.
                 if (_hasEverPlayed && !_hasInvokedFinished)
@@ -269,6 +270,7 @@ namespace Elrenex.Features.Client.StageLight
                 // against stale data.
                 CopyCurrentToPrevious();
                 Intensity = 0f;
+                IntensityLightBeam = 0f;
                 return;
             }
 
@@ -368,7 +370,7 @@ namespace Elrenex.Features.Client.StageLight
             for (int f = 1; f < frameCount; f++)
             {
                 // Adding historySize before modulo keeps indices non-negative in C#.
-                int offset = (latestOffset - f + historySize) % historySize;
+                int offset = (latestOffset - f + 1 + historySize) % historySize;
                 int prevOffset = (offset - 1 + historySize) % historySize;
                 int baseA = offset * windowSize;
                 int baseB = prevOffset * windowSize;

@@ -135,7 +135,7 @@ namespace Elrenex.Features.Client.StageLight
                 .Find(c => c.environmentId == EnvironmentId);
 
             // With no light-beam config for EnvironmentId, the light groups are not set up here,
-            // but the beat detector audio is still wired below.
+            // and with no beat controller the detector audio below is left unwired.
             if (lightBeamConfig != null)
             {
                 await LightGroupFactory.Instance.SetupLightGroups(

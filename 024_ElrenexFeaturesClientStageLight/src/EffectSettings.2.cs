@@ -45,14 +45,8 @@ namespace Elrenex.Features.Client.StageLight
     /// Base for all effect assets. Subclasses report their category in EffectType and override only
     /// the matching subtype, while the other subtypes stay None.
     /// </summary>
-    public abstract class EffectSettings : ScriptableObject
+    public abstract partial class EffectSettings : ScriptableObject
     {
-        public abstract EffectType EffectType { get; }
-        public virtual MotionEffectType MotionEffectType => MotionEffectType.None;
-        public virtual ColorEffectType ColorEffectType => ColorEffectType.None;
-        public virtual IntensityEffectType IntensityEffectType => IntensityEffectType.None;
-        public virtual VfxEffectType VfxEffectType => VfxEffectType.None;
-
         /// <summary>
         /// Creates a deep copy of this settings asset.
         /// </summary>
@@ -74,11 +68,7 @@ namespace Elrenex.Features.Client.StageLight
         {
             // Copy any base properties that all settings share
             target.name = this.name;
+            target.transitionTime = transitionTime;
         }
-
-        /// <summary>
-        /// Override this method to copy specific properties for each settings type
-        /// </summary>
-        protected abstract void CopySpecificProperties(EffectSettings target);
     }
 }

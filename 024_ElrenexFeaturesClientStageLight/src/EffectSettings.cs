@@ -13,7 +13,7 @@ namespace Elrenex.Features.Client.StageLight
     /// Uses dictionary-based dispatchers to create default settings by type.
     /// </summary>
     [Serializable]
-    public abstract class EffectSettings : ScriptableObject
+    public abstract partial class EffectSettings : ScriptableObject
     {
         /// <summary>
         /// Shared by every effect type; Clone always carries it over.
@@ -117,31 +117,6 @@ namespace Elrenex.Features.Client.StageLight
                 settings.name = $"{effectEnum} Settings";
             }
             return settings;
-        }
-
-        /// <summary>
-        /// Clone method to copy settings properties.
-        /// Uses dictionary-based default creation and virtual copy method.
-        /// </summary>
-        public EffectSettings Clone()
-        {
-            // Picks the enum matching EffectType, so a subclass must override the matching
-            // property; an unmapped value logs and yields null.
-            var cloned = EffectType switch
-            {
-                EffectType.MotionEffectType => CreateDefault(MotionEffectType),
-                EffectType.ColorEffectType => CreateDefault(ColorEffectType),
-                EffectType.IntensityEffectType => CreateDefault(IntensityEffectType),
-                EffectType.VfxEffectType => CreateDefault(VfxEffectType),
-                _ => null
-            };
-
-            if (cloned == null) return null;
-
-            cloned.transitionTime = transitionTime;
-            // Subclasses copy their own fields after the base field is set.
-            CopySpecificProperties(cloned);
-            return cloned;
         }
 
         /// <summary>

@@ -106,7 +106,7 @@ namespace Elrenex.Features.Client.StageLight
         {
             if (audioSource != null)
             {
-                AdvancedBeatController.BeatDetector.Setup(audioSource);
+                AdvancedBeatController?.BeatDetector.Setup(audioSource);
                 cb = (genre) => { AdvancedBeatController.BeatDetector.OnGenreChanged(genre); };
             }
             else

@@ -175,7 +175,7 @@ namespace Elrenex.Features.Client.StageLight
             {
                 // A beam at the centre normalizes a zero vector; such a beam is given the identity
                 // rotation.
-                float3 ray = math.normalize(currentPositions[index] - center);
+                float3 ray = math.normalizesafe(currentPositions[index] - center);
 
                 if (math.all(math.abs(ray) < 1e-06f))
                 {

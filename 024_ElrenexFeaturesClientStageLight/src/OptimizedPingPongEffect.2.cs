@@ -3,42 +3,8 @@ using UnityEngine;
 
 namespace Elrenex.Features.Client.StageLight
 {
-    public class OptimizedPingPongEffect : AbstractLightEffect
+    public partial class OptimizedPingPongEffect : AbstractLightEffect
     {
-        /// <summary>
-        /// Null unless the stored settings are PingPongEffectSettings; SetParameters dereferences
-        /// it unguarded.
-        /// </summary>
-        private PingPongEffectSettings _settings => _effectSettings as PingPongEffectSettings;
-        
-        private Vector3 _currentAngles; // Góc hiện tại của sóng
-        private Vector3 _startAngles; // Góc bắt đầu của transition
-        private Vector3 _targetAngles; // Góc đích của transition
-        private float _transitionTime; // Thời gian transition (0-1)
-        private float _pingPongTime; // Thời gian sóng liên tục
-        private bool _isTransitioning;
-        private bool _isActive;
-
-        public override void ApplyEffect(ILightGroup lightGroup)
-        {
-            _lightGroup = lightGroup;
-            SetStrategy(new OptimizedPingPongStrategy(this));
-        }
-
-        public override void SetParameters(object parameters)
-        {
-            base.SetParameters(parameters);
-            _currentAngles = _settings.angleMin;
-            _startAngles = _settings.angleMin;
-            _targetAngles = _settings.angleMax;
-            _transitionTime = 0f;
-            _pingPongTime = 0f;
-            _isTransitioning = false;
-            _isActive = true;
-            // Shows the phase-0 pose at once, which is the midpoint between min and max.
-            ApplyEffectToLights(0f);
-        }
-
         public override void TriggerTransition(
             float duration = 0f,
             ShapeBeamType shapeBeamType = ShapeBeamType.None,
@@ -89,9 +55,10 @@ namespace Elrenex.Features.Client.StageLight
         }
 
         /// <summary>
-        /// The t argument is ignored; the pose comes only from _pingPongTime.
+        /// The t argument is ignored; the pose comes only from _pingPongTime. Main-thread twin of
+        /// ApplyEffectToLightsWithJob.
         /// </summary>
-        public override void ApplyEffectToLights(float t = 0)
+        public void ApplyEffectToLightsMainThread(float t = 0)
         {
             // Skip nếu intensity = 0
             if (_lightGroup.Intensity == 0f) return;
@@ -133,59 +100,6 @@ namespace Elrenex.Features.Client.StageLight
                 if (beam == null) continue;
 
                 beam.transform.localRotation = Quaternion.Euler(beamRotation);
-            }
-        }
-
-        private class OptimizedPingPongStrategy : IEffectStrategy
-        {
-            private readonly OptimizedPingPongEffect _effect;
-            
-            public OptimizedPingPongStrategy(OptimizedPingPongEffect effect)
-            {
-                _effect = effect;
-            }
-
-            /// <summary>
-            /// Advances the sweep clock, keeps the _currentAngles bookkeeping, and redraws all
-            /// beams each frame.
-            /// </summary>
-            public void Execute(float deltaTime)
-            {
-                // Skip update khi intensity = 0 để tối ưu performance
-                if (_effect._lightGroup.Intensity == 0f) return;
-                
-                if (_effect._settings == null || !_effect._isActive)
-                    return;
-
-                var settings = _effect._settings;
-
-                // Cập nhật thời gian sóng liên tục
-                _effect._pingPongTime += deltaTime;
-
-                // Xử lý transition
-                if (_effect._isTransitioning)
-                {
-                    _effect._transitionTime += deltaTime;
-                    // No floor on transitionTime here, unlike in ApplyEffectToLights.
-                    float t = Mathf.Clamp01(_effect._transitionTime / settings.transitionTime);
-
-                    // Cập nhật góc hiện tại dựa trên transition
-                    _effect._currentAngles = Vector3.Lerp(_effect._startAngles, _effect._targetAngles, t);
-
-                    // Kiểm tra transition hoàn thành
-                    if (t >= 1f)
-                    {
-                        // Immediately set back to true, so the transition direction flips and
-                        // keeps running.
-                        _effect._isTransitioning = false;
-                        (_effect._startAngles, _effect._targetAngles) = (_effect._targetAngles, _effect._startAngles);
-                        _effect._transitionTime = 0f;
-                        _effect._isTransitioning = true;
-                    }
-                }
-
-                // Áp dụng effect với sóng liên tục
-                _effect.ApplyEffectToLights(1f);
             }
         }
     }

@@ -11,7 +11,7 @@ namespace Elrenex.Features.Client.StageLight
     /// Sweeps every beam's rotation together between angleMin and angleMax with a sine wave whose
     /// period is the transition time, optionally mirrored on one axis.
     /// </summary>
-    public class OptimizedPingPongEffect : AbstractLightEffect
+    public partial class OptimizedPingPongEffect : AbstractLightEffect
     {
         private Vector3 _currentAngles;
         private Vector3 _startAngles; 
@@ -44,33 +44,6 @@ namespace Elrenex.Features.Client.StageLight
             _isActive = true;
             
             ApplyEffectToLights(0f);
-        }
-        
-        public override void TriggerTransition(float duration = 0.0f, ShapeBeamType shapeBeamType = ShapeBeamType.None, bool startSimulation = false)
-        {
-            if (_settings == null) return;
-            
-            if (duration > 0) _settings.transitionTime = duration;
-
-            _startAngles = _currentAngles;
-            // The 0.001 tolerance treats nearly matching angles as being at that end.
-            bool isAtStart = Vector3.Distance(_currentAngles, _settings.angleMin) < 0.001f;
-            bool isAtEnd   = Vector3.Distance(_currentAngles, _settings.angleMax) < 0.001f;
-
-            // Being at both ends means min and max are the same, so there is nothing to move
-            // between.
-            if (isAtStart && isAtEnd)
-            {
-                _isTransitioning = false;
-            }
-            else
-            {
-                // Heads to the far end from the start, and otherwise back toward angleMin.
-                _targetAngles = isAtStart ? _settings.angleMax : _settings.angleMin;
-                _isTransitioning = true;
-            }
-
-            _transitionTime = 0f;
         }
         
         private class OptimizedPingPongStrategy : IEffectStrategy

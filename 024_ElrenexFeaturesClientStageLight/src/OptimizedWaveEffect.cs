@@ -50,7 +50,7 @@ namespace Elrenex.Features.Client.StageLight
             _curentModeWave = _settings.propagationMode;
             
             // Random.value lies in [0, 1], so each direction is chosen about half the time.
-            _centerDir = Random.value > 0.5f ? 1 : -1;
+            _centerDir = UnityEngine.Random.value > 0.5f ? 1 : -1;
         }
         
         public override void ApplyEffectToLights(float t = 0)
@@ -71,7 +71,7 @@ namespace Elrenex.Features.Client.StageLight
                 // shared settings asset, so other readers of it see it.
                 var values = System.Enum.GetValues(typeof(WaveEffectSettings.WavePropagationMode));
                 _curentModeWave = (WaveEffectSettings.WavePropagationMode)values.GetValue(
-                    Random.Range(0, values.Length));
+                    UnityEngine.Random.Range(0, values.Length));
                 _settings.propagationMode = _curentModeWave;
             }
             else

@@ -53,7 +53,7 @@ namespace Elrenex.Features.Client.StageLight
                 return;
             }
 
-            if (_lightGroup == null || _settings == null)
+            if (_lightGroup == null) return;
             {
                 if (duration > 0f)
                     _settings.transitionTime = duration;

@@ -14,7 +14,7 @@ namespace Elrenex.Features.Client.StageLight
         fileName = "PingPongColorEffectSettings",
         menuName = "StageLight/Effect Settings/Color/PingPong Color",
         order = 12)]
-    public class PingPongColorEffectSettings : EffectSettings
+    public partial class PingPongColorEffectSettings : EffectSettings
     {
         public override EffectType EffectType => EffectType.ColorEffectType;
         public override ColorEffectType ColorEffectType => ColorEffectType.PingPongColor;
@@ -34,6 +34,7 @@ namespace Elrenex.Features.Client.StageLight
                 pingPongTarget.startColor = startColor;
                 pingPongTarget.endColor = endColor;
                 pingPongTarget.randomColorMode = randomColorMode;
+                pingPongTarget.colors = colors;
             }
         }
     }

@@ -23,12 +23,21 @@ namespace Elrenex.Features.Client.StageLight
         public override void SetParameters(object parameters)
         {
             // Any other parameter type is ignored and the previous values stay.
-            if (parameters is ScannerPulseParameters pulseParams)
+            if (parameters is ScannerPulseEffectSettings pulseParams)
             {
-                _pulseSpeed = pulseParams.PulseSpeed;
-                _minIntensity = pulseParams.MinIntensity;
-                _maxIntensity = pulseParams.MaxIntensity;
+                _pulseSpeed = pulseParams.pulseSpeed;
+                _minIntensity = pulseParams.minIntensity;
+                _maxIntensity = pulseParams.maxIntensity;
             }
+        }
+
+        public override void ApplyEffectToLights(float rotationTime = 0)
+        {
+        }
+
+        public override void TriggerTransition(float duration = 0, ShapeBeamType shapeBeamType = ShapeBeamType.None,
+            bool startSimulation = false)
+        {
         }
 
         private class ScannerPulseStrategy : IEffectStrategy

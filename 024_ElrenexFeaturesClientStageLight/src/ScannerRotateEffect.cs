@@ -20,11 +20,20 @@ namespace Elrenex.Features.Client.StageLight
         public override void SetParameters(object parameters)
         {
             // Other parameter types leave the current speed and axis unchanged.
-            if (parameters is ScannerRotateParameters rotateParams)
+            if (parameters is ScannerRotateEffectSettings rotateParams)
             {
-                _rotationSpeed = rotateParams.RotationSpeed;
-                _rotationAxis = rotateParams.RotationAxis;
+                _rotationSpeed = rotateParams.rotationSpeed;
+                _rotationAxis = rotateParams.rotationAxis;
             }
+        }
+
+        public override void ApplyEffectToLights(float rotationTime = 0)
+        {
+        }
+
+        public override void TriggerTransition(float duration = 0, ShapeBeamType shapeBeamType = ShapeBeamType.None,
+            bool startSimulation = false)
+        {
         }
 
         private class ScannerRotateStrategy : IEffectStrategy

@@ -34,14 +34,23 @@ namespace Elrenex.Features.Client.StageLight
 
         public override void SetParameters(object parameters)
         {
-            if (parameters is ScannerSweepParameters sweepParams)
+            if (parameters is ScannerSweepEffectSettings sweepParams)
             {
-                _sweepSpeedOrigin = sweepParams.SweepSpeedOrigin;
-                _sweepSpeedTarget = sweepParams.SweepSpeedTarget;
-                _sweepRangeOrigin = sweepParams.SweepRangeOrigin;
-                _sweepRangeTarget = sweepParams.SweepRangeTarget;
-                _transitionTime = sweepParams.TransitionTime;
+                _sweepSpeedOrigin = sweepParams.sweepSpeedOrigin;
+                _sweepSpeedTarget = sweepParams.sweepSpeedTarget;
+                _sweepRangeOrigin = sweepParams.sweepRangeOrigin;
+                _sweepRangeTarget = sweepParams.sweepRangeTarget;
+                _transitionTime = sweepParams.transitionTime;
             }
+        }
+
+        public override void ApplyEffectToLights(float rotationTime = 0)
+        {
+        }
+
+        public override void TriggerTransition(float duration = 0, ShapeBeamType shapeBeamType = ShapeBeamType.None,
+            bool startSimulation = false)
+        {
         }
 
         /// <summary>

@@ -14,7 +14,7 @@ namespace Elrenex.Features.Client.StageLight
         fileName = "StaticColorEffectSettings",
         menuName = "StageLight/Effect Settings/Color/Static Color",
         order = 10)]
-    public class StaticColorEffectSettings : EffectSettings
+    public partial class StaticColorEffectSettings : EffectSettings
     {
         public override EffectType EffectType => EffectType.ColorEffectType;
         public override ColorEffectType ColorEffectType => ColorEffectType.StaticColor;
@@ -31,6 +31,7 @@ namespace Elrenex.Features.Client.StageLight
             {
                 colorTarget.staticColor = staticColor;
                 colorTarget.randomColor = randomColor;
+                colorTarget.perBeamColor = perBeamColor;
             }
         }
     }
