@@ -22,6 +22,7 @@ namespace UnityEngine
     }
 
     [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
+    [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
 
     /// <summary>Lower order runs first in Awake/OnEnable of a load and in the update passes.</summary>
     [AttributeUsage(AttributeTargets.Class)]

@@ -211,4 +211,7 @@ namespace UnityEngine
             foreach (var o in others) if (!o._destroyed) yield return o;
         }
     }
+
+    /// <summary>Unity's error for using an object after it was destroyed.</summary>
+    public class MissingReferenceException : Exception { }
 }
