@@ -59,6 +59,15 @@ namespace Elrenex.Tests.Core
         }
 
         [Fact]
+        public void A_type_name_outside_the_layout_types_is_refused()
+        {
+            var json = Layout.Replace("Elrenex.Core.Component.Sound, Elrenex.Core", "System.IO.FileInfo, System.Private.CoreLib");
+
+            var error = Assert.Throws<JsonSerializationException>(() => VrSceneLayoutModel.FromJson(json));
+            Assert.Contains("not allowed in layout data", error.InnerException?.Message);
+        }
+
+        [Fact]
         public void GetVrSceneLayoutModel_puts_every_entity_once_at_the_top()
         {
             var project = ProjectModel.FromJson(Layout);
