@@ -74,6 +74,23 @@ namespace Elrenex.Tests.Addr
             Assert.Equal(Color.white, GlobalHelper.ConvertStringToColor("2,0,0,1"));
             Assert.Equal(1.24f, TaskUtil.Round(1.2351f, 2));
             Assert.Equal(3f, SvTimelineUtil.Pos2Sec(SvTimelineUtil.Sec2Pos(3f)));
+            var root = new GameObject("Root");
+            var triangle = new Mesh { vertices = new[] { Vector3.zero, Vector3.right, Vector3.up }, triangles = new[] { 0, 1, 2 } };
+            var material = new Material(Shader.Find("Standard"));
+            MeshFilter Part(float x)
+            {
+                var part = new GameObject("Part");
+                part.transform.SetParent(root.transform);
+                part.transform.localPosition = new Vector3(x, 0, 0);
+                part.AddComponent<MeshRenderer>().sharedMaterials = new[] { material };
+                var filter = part.AddComponent<MeshFilter>();
+                filter.sharedMesh = triangle;
+                return filter;
+            }
+            var (mesh, materials) = GlobalHelper.MeshCombiner(new[] { Part(0), Part(5) });
+            Assert.Equal(6, mesh.vertexCount);
+            Assert.Same(material, Assert.Single(materials));
+            Assert.Equal(new Vector3(6, 0, 0), mesh.vertices[4]);
             Assert.True(new RoomObjectChecker().HasComponent(new List<SceneObject> { new SceneObject { components = new[] { new JObject { ["$type"] = "Light" } } } }, "Light"));
         }
     }
