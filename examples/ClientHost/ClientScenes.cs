@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using Elrenex.Core.GameState;
 using Elrenex.Core.Localization.Runtime;
 using Elrenex.Core.SceneLoader;
 using Elrenex.Core.Settings;
@@ -50,6 +51,8 @@ namespace Elrenex.Examples.ClientHost
             UnityHost.SetField(settings, "_localizationManager", localization);
             var scope = new GameObject("ClientRootLifetimeScope").AddComponent<ClientRootLifetimeScope>();
             UnityHost.SetField(scope, "_globalSettingsManager", settings);
+            var processing = new GameObject("ProcessingManager");
+            UnityHost.SetField(scope, "_processingManagerForComponent", processing.AddComponent<ProcessingManagerForComponent>());
         }
 
         /// <summary>

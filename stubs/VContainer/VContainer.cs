@@ -39,6 +39,13 @@ namespace VContainer
 
         public static void RegisterInstance<T>(this IContainerBuilder builder, T instance)
             => builder.Register(typeof(T), r => instance, Lifetime.Singleton);
+
+        /// <summary>A scene component: registered as itself and injected when the container is built.</summary>
+        public static void RegisterComponent<T>(this IContainerBuilder builder, T component)
+        {
+            builder.RegisterInstance(component);
+            ((ContainerBuilder)builder).injectOnBuild.Add(component);
+        }
     }
 
     public static class ObjectResolverExtensions
@@ -52,7 +59,14 @@ namespace VContainer
 
         public void Register(Type type, Func<IObjectResolver, object> factory, Lifetime lifetime) => registrations[type] = (factory, lifetime);
 
-        public IObjectResolver Build(IObjectResolver parent = null) => new Container(registrations, parent as Container);
+        internal readonly List<object> injectOnBuild = new();
+
+        public IObjectResolver Build(IObjectResolver parent = null)
+        {
+            var container = new Container(registrations, parent as Container);
+            foreach (var component in injectOnBuild) container.Inject(component);
+            return container;
+        }
     }
 
     /// <summary>One singleton per container; what a container lacks it asks its parent for.</summary>

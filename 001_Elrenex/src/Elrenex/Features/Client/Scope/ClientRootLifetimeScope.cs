@@ -1,3 +1,7 @@
+using System.Collections.Generic;
+using Elrenex.Core.Addressable;
+using Elrenex.Core.Download;
+using Elrenex.Core.GameState;
 using Elrenex.Core.Ioc;
 using Elrenex.Core.Settings;
 using UnityEngine;
@@ -12,12 +16,17 @@ namespace Elrenex.Features.Client
     public class ClientRootLifetimeScope : SingletonNamedLifetimeScope<ClientRootLifetimeScope>
     {
         [SerializeField] private GlobalSettingsManager _globalSettingsManager;
+        [SerializeField] private ProcessingManagerForComponent _processingManagerForComponent;
 
         public override string ScopeName => nameof(Scope.CLIENT_ROOT);
 
         protected override void Configure(IContainerBuilder builder)
         {
             builder.RegisterInstance(_globalSettingsManager);
+            // Scoped aliases (@org/package@version) find their catalogs through the scoped registry.
+            builder.RegisterInstance(new MultiProjectAddressableLoader(new Dictionary<string, string>()));
+            builder.Register<IDownloadManager>(r => new DownloadManager(r.Resolve<MultiProjectAddressableLoader>()), Lifetime.Singleton);
+            builder.RegisterInstance(_processingManagerForComponent);
         }
     }
 }
