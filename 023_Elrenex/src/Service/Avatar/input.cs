@@ -47,8 +47,8 @@ namespace Elrenex.Service.Avatar
             // The persistent layer is namespaced "avatar" under the Unity data path, so its files
             // stay apart from other clients' caches.
             _l2Cache = new PersistentL2Cache(
-                namespaceTag: "avatar",
-                persistentDataPath: Application.persistentDataPath);
+                domainName: "avatar",
+                baseDirectoryPath: Application.persistentDataPath);
 
             // Holds up to 200 items, 30 s by default. Methods that pass customTtl override this.
             // Stale values are served while a refresh runs, and refreshes stop when the session
@@ -227,9 +227,9 @@ namespace Elrenex.Service.Avatar
                 cacheKey,
                 async ct =>
                 {
-                    var request = GetMyAvatarsGQL.Request(new { userid = userID, pagination = pager });
+                    var request = GetAvatarsByOwnerGQL.Request(new { userId = userID, pagination = pager });
                     var result  = await SendQueryAsync<Types.Query>(request, ct);
-                    return result.Data.getMyAvatars;
+                    return result.Data.getAvatarsByOwner;
                 },
                 forceRefresh,
                 cancellationToken,
@@ -388,7 +388,7 @@ namespace Elrenex.Service.Avatar
 
             try
             {
-                var request = SelectAvatarGQL.Request(new { id = avatarVersions.id });
+                var request = SelectAvatarGQL.Request(new { selectAvatarId = avatarVersions.id });
                 var response = await SendQueryAsync<Types.Mutation>(request, cancellationToken);
 
                 // A false result from the server is treated like an exception: same rollback, same
@@ -450,7 +450,7 @@ namespace Elrenex.Service.Avatar
 
                 try
                 {
-                    var request = SelectAvatarGQL.Request(new { id = avatarID });
+                    var request = SelectAvatarGQL.Request(new { selectAvatarId = avatarID });
                     var response = await SendQueryAsync<Types.Mutation>(request, cancellationToken);
 
                     if (response.Data.selectAvatar)
@@ -591,7 +591,7 @@ namespace Elrenex.Service.Avatar
                 cacheKey,
                 async ct =>
                 {
-                    var request = GetAvatarDetailGQL.Request(new { id = avatarId });
+                    var request = GetAvatarDetailGQL.Request(new { getAvatarDetailId = avatarId });
                     var result  = await SendQueryAsync<Types.Query>(request, ct);
                     return result.Data.getAvatarDetail;
                 },
@@ -611,7 +611,7 @@ namespace Elrenex.Service.Avatar
                 cacheKey,
                 async ct =>
                 {
-                    var request = SearchAvatarGQL.Request(new { nickname = nickName, pagination = pager });
+                    var request = SearchAvatarGQL.Request(new { keyword = nickName, pagination = pager });
                     var result  = await SendQueryAsync<Types.Query>(request, ct);
                     // A null search result becomes an empty page, so callers never receive null.
                     return result.Data.searchAvatar ?? new Types.SearchPagination();
@@ -626,7 +626,7 @@ namespace Elrenex.Service.Avatar
             CancellationToken cancellationToken = default)
         {
             // Not cached and no local state changes; the server's flag is returned as is.
-            var request  = ShareAvatarGQL.Request(new { avatarId, userId });
+            var request  = ShareAvatarGQL.Request(new { shareAvatarId = avatarId, toUserId = userId });
             var response = await SendQueryAsync<Types.Mutation>(request, cancellationToken);
             return response.Data.shareAvatar;
         }
@@ -645,7 +645,7 @@ namespace Elrenex.Service.Avatar
                     cacheKey,
                     async ct =>
                     {
-                        var request = GetCurrentAvatarByUserGQL.Request(new { id = userId });
+                        var request = GetCurrentAvatarByUserGQL.Request(new { userId = userId });
                         var result  = await SendQueryAsync<Types.Query>(request, ct);
                         return result.Data.getCurrentAvatarByUser;
                     },
@@ -669,7 +669,7 @@ namespace Elrenex.Service.Avatar
                 cacheKey,
                 async ct =>
                 {
-                    var request = GetAvatarsByOwnerGQL.Request(new { userid = userId, pagination = pager });
+                    var request = GetAvatarsByOwnerGQL.Request(new { userId = userId, pagination = pager });
                     var result  = await SendQueryAsync<Types.Query>(request, ct);
                     return result.Data.getAvatarsByOwner;
                 },
@@ -690,7 +690,7 @@ namespace Elrenex.Service.Avatar
                 cacheKey,
                 async ct =>
                 {
-                    var request = GetRecentAvatarsByUserGQL.Request(new { userid = userId, pagination = pager });
+                    var request = GetRecentAvatarsByUserGQL.Request(new { userId = userId, pagination = pager });
                     var result  = await SendQueryAsync<Types.Query>(request, ct);
                     return result.Data.getRecentAvatarsByUser;
                 },

@@ -1,6 +1,6 @@
 using GraphQL;
 using Elrenex.Api.User;
-using Elrenex.Api.User.Types;
+using static Elrenex.Api.User.Types;
 using Elrenex.Core.Networking.GraphQL;
 using System;
 using System.Collections.Generic;
@@ -53,7 +53,7 @@ namespace Elrenex._App.Core.ElrenexApiSdk.UserApiSdk
         {
             var request = FriendProfileGQL.Request(new { id = userId });
             var response = await SendQueryAsync<Types.Query>(request);
-            return response.Data.profile;
+            return response.Data.friendProfile;
         }
 
         #endregion
@@ -157,7 +157,7 @@ namespace Elrenex._App.Core.ElrenexApiSdk.UserApiSdk
                     pagination = new
                     {
                         limit = pageOptionsDto.limit,
-                        sort = pageOptionsDto.order,
+                        order = pageOptionsDto.order,
                         page = pageOptionsDto.page,
                     }
                 });
@@ -174,7 +174,7 @@ namespace Elrenex._App.Core.ElrenexApiSdk.UserApiSdk
                   pagination = new
                   {
                       limit = pageOptionsDto.limit,
-                      sort = pageOptionsDto.order,
+                      order = pageOptionsDto.order,
                       page = pageOptionsDto.page,
                   }
               });
@@ -191,7 +191,7 @@ namespace Elrenex._App.Core.ElrenexApiSdk.UserApiSdk
                     pagination = new
                     {
                         limit = pageOptionsDto.limit,
-                        sort = pageOptionsDto.order,
+                        order = pageOptionsDto.order,
                         page = pageOptionsDto.page,
                     }
                 });
@@ -202,8 +202,8 @@ namespace Elrenex._App.Core.ElrenexApiSdk.UserApiSdk
 
 
         /// <summary>
-        /// The request is built from the favourite-avatars query, but the result is read from the
-        /// "getAvatars" field of the response data.
+        /// The request is built from the favourite-avatars query, and the result is read from its
+        /// "GetFavoriteAvatars" field of the response data.
         /// </summary>
         public async Task<ApiAvatarsResponse> GetFavoriteAvatars(PageOptionsDto pageOptionsDto)
         {
@@ -213,12 +213,12 @@ namespace Elrenex._App.Core.ElrenexApiSdk.UserApiSdk
                     pagination = new
                     {
                         limit = pageOptionsDto.limit,
-                        sort = pageOptionsDto.order,
+                        order = pageOptionsDto.order,
                         page = pageOptionsDto.page,
                     }
                 });
             var response = await SendQueryAsync<Types.Query>(request);
-            return response.Data.getAvatars;
+            return response.Data.getFavoriteAvatars;
         }
 
         public async Task<ApiWorldActiveOpeningResponse> GetRecent(PageOptionsDto pageOptionsDto)
@@ -229,7 +229,7 @@ namespace Elrenex._App.Core.ElrenexApiSdk.UserApiSdk
                   pagination = new
                   {
                       limit = pageOptionsDto.limit,
-                      sort = pageOptionsDto.order,
+                      order = pageOptionsDto.order,
                       page = pageOptionsDto.page,
                   }
               });
@@ -247,7 +247,7 @@ namespace Elrenex._App.Core.ElrenexApiSdk.UserApiSdk
                   pagination = new
                   {
                       limit = pageOptionsDto.limit,
-                      sort = pageOptionsDto.order,
+                      order = pageOptionsDto.order,
                       page = pageOptionsDto.page,
                   }
               });
@@ -257,15 +257,14 @@ namespace Elrenex._App.Core.ElrenexApiSdk.UserApiSdk
         }
 
         /// <summary>
-        /// The lookup is sent as "keyword", not "id", so the detail query is keyed by whatever the
-        /// backend matches that keyword against.
+        /// The lookup text is sent as the query's "id" variable.
         /// </summary>
         public async Task<WorldActiveOpeningDto> GetWorldDetail(string keyWord)
         {
             var request = GetWorldDetailGQL.Request(
                 new
                 {
-                    keyword = keyWord
+                    id = keyWord
                 });
             var response = await SendQueryAsync<Types.Query>(request);
             return response.Data.getWorldDetail;
@@ -290,7 +289,7 @@ namespace Elrenex._App.Core.ElrenexApiSdk.UserApiSdk
                   pagination = new
                   {
                       limit = pageOptionsDto.limit,
-                      sort = pageOptionsDto.order,
+                      order = pageOptionsDto.order,
                       page = pageOptionsDto.page,
                   }
               });
@@ -315,7 +314,7 @@ namespace Elrenex._App.Core.ElrenexApiSdk.UserApiSdk
                     pagination = new
                     {
                         limit = pageOptionsDto.limit,
-                        sort = pageOptionsDto.order,
+                        order = pageOptionsDto.order,
                         page = pageOptionsDto.page,
                     }
                 });
@@ -329,7 +328,7 @@ namespace Elrenex._App.Core.ElrenexApiSdk.UserApiSdk
 
         /// <summary>
         /// Takes no id, so the profile returned is the one for the caller's own request context;
-        /// GetFriendProfile reads the same "profile" field for another user's id.
+        /// GetFriendProfile reads the "FriendProfile" field for another user's id.
         /// </summary>
         public async Task<UserProfile> GetProfile()
         {
@@ -374,8 +373,8 @@ namespace Elrenex._App.Core.ElrenexApiSdk.UserApiSdk
         }
 
         /// <summary>
-        /// The request is built with the block mutation, but the result is read from the "unFriend"
-        /// field of the response data.
+        /// The request is built with the block mutation, and the result is read from its
+        /// "BlockFriend" field of the response data.
         /// </summary>
         public async Task<FriendEndtity> BlockFriend(int friend_id)
         {
@@ -386,7 +385,7 @@ namespace Elrenex._App.Core.ElrenexApiSdk.UserApiSdk
             });
 
             var response = await SendQueryAsync<Types.Mutation>(request);
-            return response.Data.unFriend;
+            return response.Data.blockFriend;
         }
 
         public async Task<FriendEndtity> UnBlockFriend(int friend_id)
@@ -398,14 +397,14 @@ namespace Elrenex._App.Core.ElrenexApiSdk.UserApiSdk
                 });
 
             var response = await SendQueryAsync<Types.Mutation>(request);
-            return response.Data.unFriend;
+            return response.Data.unBlockFriend;
         }
 
         /// <summary>
         /// Blocking a user sends the same "friend_id" variable as the friend calls, even for a user
         /// who is not a friend.
         /// </summary>
-        public async Task<FriendEndtity> BlockUser(int friend_id)
+        public async Task<UserProfile> BlockUser(int friend_id)
         {
             var request = BlockUserGQL.Request(
                new
@@ -414,10 +413,10 @@ namespace Elrenex._App.Core.ElrenexApiSdk.UserApiSdk
                });
 
             var response = await SendQueryAsync<Types.Mutation>(request);
-            return response.Data.unFriend;
+            return response.Data.blockUser;
         }
 
-        public async Task<FriendEndtity> UnBlockUser(int friend_id)
+        public async Task<UserProfile> UnBlockUser(int friend_id)
         {
             var request = UnBlockUserGQL.Request(
                new
@@ -426,7 +425,7 @@ namespace Elrenex._App.Core.ElrenexApiSdk.UserApiSdk
                });
 
             var response = await SendQueryAsync<Types.Mutation>(request);
-            return response.Data.unFriend;
+            return response.Data.unBlockUser;
         }
         #endregion
 
@@ -434,15 +433,15 @@ namespace Elrenex._App.Core.ElrenexApiSdk.UserApiSdk
 
 
         /// <summary>
-        /// The two ids are nested inside a single "inviteJoinWorldArgs" object rather than sent as
-        /// top-level variables, so the mutation has to declare one input argument with that name.
+        /// The two ids are nested inside a single "input" object rather than sent as top-level
+        /// variables, matching the mutation's one input argument of that name.
         /// </summary>
         public async Task<AccountMessage> InviteJoinWorld(InviteJoinWorldDto inviteJoinWorldDto)
         {
             var request = InviteJoinWorldGQL.Request(
                 new
                 {
-                    inviteJoinWorldArgs = new
+                    input = new
                     {
                         userId = inviteJoinWorldDto.userId,
                         worldId = inviteJoinWorldDto.worldId

@@ -5,7 +5,7 @@ using GraphQL;
 
 namespace Elrenex._App.Core.ElrenexApiSdk.AudioApiSDK {
   using Api.Audio;
-  using Api.Audio.Types;
+  using static Api.Audio.Types;
   using Elrenex.Core.Networking.GraphQL;
 
   public class AudioApiClient : CommonGraphQLApiClient {

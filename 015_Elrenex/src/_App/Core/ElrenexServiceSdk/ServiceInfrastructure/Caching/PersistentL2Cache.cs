@@ -76,9 +76,9 @@ namespace Elrenex._App.Core.ElrenexServiceSdk.ServiceInfrastructure.Caching
                 if (File.Exists(_staticFilePath))
                 {
                     var json = File.ReadAllText(_staticFilePath);
-                    // Values come back as JTokens or primitives, not the caller's types; TryGet
-                    // converts them lazily.
-                    var dict = JsonConvert.DeserializeObject<Dictionary<string, object>>(json);
+                    // Values come back as JTokens, not the caller's types; TryGet converts them
+                    // lazily.
+                    var dict = JsonConvert.DeserializeObject<Dictionary<string, JToken>>(json, new JsonSerializerSettings { DateParseHandling = DateParseHandling.None });
                     if (dict != null)
                     {
                         foreach (var kvp in dict)
@@ -92,7 +92,7 @@ namespace Elrenex._App.Core.ElrenexServiceSdk.ServiceInfrastructure.Caching
                 if (File.Exists(_dynamicFilePath))
                 {
                     var json = File.ReadAllText(_dynamicFilePath);
-                    var dict = JsonConvert.DeserializeObject<Dictionary<string, object>>(json);
+                    var dict = JsonConvert.DeserializeObject<Dictionary<string, JToken>>(json, new JsonSerializerSettings { DateParseHandling = DateParseHandling.None });
                     if (dict != null)
                     {
                         foreach (var kvp in dict)

@@ -1,0 +1,318 @@
+using GraphQL;
+
+namespace Elrenex.Api.User
+{
+    /// <summary>
+    /// Takes the world's String id and returns the world as the backend reports it after the change.
+    /// </summary>
+    public class UserJoinWorldGQL
+    {
+        public static string UserJoinWorldDocument = @"
+        mutation UserJoinWorld($id: String!) {
+          UserJoinWorld(id: $id) {
+            actived
+            created_at
+            description
+            favorite_users
+            file_url
+            id
+            like_users
+            limit_user
+            name
+            owner_id
+            project_id
+            status
+            tags
+            thumbnail_url
+            updated_at
+            users_online
+            world_template_id
+            world_type
+          }
+        }
+        ";
+
+        public static GraphQLRequest Request(object variables = null)
+        {
+            return new GraphQLRequest
+            {
+                Query = UserJoinWorldDocument,
+                OperationName = "UserJoinWorld",
+                Variables = variables,
+            };
+        }
+
+        public static GraphQLRequest getUserJoinWorldGQL()
+        {
+            return Request(null);
+        }
+    }
+    /// <summary>
+    /// Takes the world's String id and returns the world as the backend reports it after the change.
+    /// </summary>
+    public class StartUserHomeGQL
+    {
+        public static string StartUserHomeDocument = @"
+        mutation StartUserHome($id: String!) {
+          StartUserHome(id: $id) {
+            actived
+            created_at
+            description
+            favorite_users
+            file_url
+            id
+            like_users
+            limit_user
+            name
+            owner_id
+            project_id
+            status
+            tags
+            thumbnail_url
+            updated_at
+            users_online
+            world_template_id
+            world_type
+          }
+        }
+        ";
+
+        public static GraphQLRequest Request(object variables = null)
+        {
+            return new GraphQLRequest
+            {
+                Query = StartUserHomeDocument,
+                OperationName = "StartUserHome",
+                Variables = variables,
+            };
+        }
+
+        public static GraphQLRequest getStartUserHomeGQL()
+        {
+            return Request(null);
+        }
+    }
+    /// <summary>
+    /// Takes the world's String id and returns the world as the backend reports it after the change.
+    /// </summary>
+    public class UserLikeWorldGQL
+    {
+        public static string UserLikeWorldDocument = @"
+        mutation UserLikeWorld($id: String!) {
+          UserLikeWorld(id: $id) {
+            actived
+            created_at
+            description
+            favorite_users
+            file_url
+            id
+            like_users
+            limit_user
+            name
+            owner_id
+            project_id
+            status
+            tags
+            thumbnail_url
+            updated_at
+            users_online
+            world_template_id
+            world_type
+          }
+        }
+        ";
+
+        public static GraphQLRequest Request(object variables = null)
+        {
+            return new GraphQLRequest
+            {
+                Query = UserLikeWorldDocument,
+                OperationName = "UserLikeWorld",
+                Variables = variables,
+            };
+        }
+
+        public static GraphQLRequest getUserLikeWorldGQL()
+        {
+            return Request(null);
+        }
+    }
+    /// <summary>
+    /// Takes the world's String id and returns the world as the backend reports it after the change.
+    /// </summary>
+    public class UserUnLikeWorldGQL
+    {
+        public static string UserUnLikeWorldDocument = @"
+        mutation UserUnLikeWorld($id: String!) {
+          UserUnLikeWorld(id: $id) {
+            actived
+            created_at
+            description
+            favorite_users
+            file_url
+            id
+            like_users
+            limit_user
+            name
+            owner_id
+            project_id
+            status
+            tags
+            thumbnail_url
+            updated_at
+            users_online
+            world_template_id
+            world_type
+          }
+        }
+        ";
+
+        public static GraphQLRequest Request(object variables = null)
+        {
+            return new GraphQLRequest
+            {
+                Query = UserUnLikeWorldDocument,
+                OperationName = "UserUnLikeWorld",
+                Variables = variables,
+            };
+        }
+
+        public static GraphQLRequest getUserUnLikeWorldGQL()
+        {
+            return Request(null);
+        }
+    }
+    /// <summary>
+    /// Takes the world's String id and returns the world as the backend reports it after the change.
+    /// </summary>
+    public class UserFavoriteWorldGQL
+    {
+        public static string UserFavoriteWorldDocument = @"
+        mutation UserFavoriteWorld($id: String!) {
+          UserFavoriteWorld(id: $id) {
+            actived
+            created_at
+            description
+            favorite_users
+            file_url
+            id
+            like_users
+            limit_user
+            name
+            owner_id
+            project_id
+            status
+            tags
+            thumbnail_url
+            updated_at
+            users_online
+            world_template_id
+            world_type
+          }
+        }
+        ";
+
+        public static GraphQLRequest Request(object variables = null)
+        {
+            return new GraphQLRequest
+            {
+                Query = UserFavoriteWorldDocument,
+                OperationName = "UserFavoriteWorld",
+                Variables = variables,
+            };
+        }
+
+        public static GraphQLRequest getUserFavoriteWorldGQL()
+        {
+            return Request(null);
+        }
+    }
+    /// <summary>
+    /// Takes the world's String id and returns the world as the backend reports it after the change.
+    /// </summary>
+    public class UserUnFavoriteWorldGQL
+    {
+        public static string UserUnFavoriteWorldDocument = @"
+        mutation UserUnFavoriteWorld($id: String!) {
+          UserUnFavoriteWorld(id: $id) {
+            actived
+            created_at
+            description
+            favorite_users
+            file_url
+            id
+            like_users
+            limit_user
+            name
+            owner_id
+            project_id
+            status
+            tags
+            thumbnail_url
+            updated_at
+            users_online
+            world_template_id
+            world_type
+          }
+        }
+        ";
+
+        public static GraphQLRequest Request(object variables = null)
+        {
+            return new GraphQLRequest
+            {
+                Query = UserUnFavoriteWorldDocument,
+                OperationName = "UserUnFavoriteWorld",
+                Variables = variables,
+            };
+        }
+
+        public static GraphQLRequest getUserUnFavoriteWorldGQL()
+        {
+            return Request(null);
+        }
+    }
+    /// <summary>
+    /// Takes the new status text and returns the caller's profile after the change.
+    /// </summary>
+    public class ChangeStatusGQL
+    {
+        public static string ChangeStatusDocument = @"
+        mutation ChangeStatus($status: String!) {
+          ChangeStatus(status: $status) {
+            account_id
+            avatar_id
+            avatar_model
+            avatar_thumbnail
+            bio
+            block_users
+            favorite_avatar
+            favorite_world
+            friends
+            name
+            nick_name
+            online
+            recent_world_id
+            status
+            world_name
+            world_thumbnail
+          }
+        }
+        ";
+
+        public static GraphQLRequest Request(object variables = null)
+        {
+            return new GraphQLRequest
+            {
+                Query = ChangeStatusDocument,
+                OperationName = "ChangeStatus",
+                Variables = variables,
+            };
+        }
+
+        public static GraphQLRequest getChangeStatusGQL()
+        {
+            return Request(null);
+        }
+    }
+}
