@@ -3,13 +3,11 @@ using GraphQL;
 namespace Elrenex.Api.User
 {
     /// <summary>
-    /// Takes the world's String id and returns the world as the backend reports it after the change.
+    /// The fields the world and profile mutations below select, as GetWorldDetail and Profile do.
     /// </summary>
-    public class UserJoinWorldGQL
+    internal static class MutationSelections
     {
-        public static string UserJoinWorldDocument = @"
-        mutation UserJoinWorld($id: String!) {
-          UserJoinWorld(id: $id) {
+        internal const string World = @"
             actived
             created_at
             description
@@ -27,7 +25,35 @@ namespace Elrenex.Api.User
             updated_at
             users_online
             world_template_id
-            world_type
+            world_type";
+
+        internal const string Profile = @"
+            account_id
+            avatar_id
+            avatar_model
+            avatar_thumbnail
+            bio
+            block_users
+            favorite_avatar
+            favorite_world
+            friends
+            name
+            nick_name
+            online
+            recent_world_id
+            status
+            world_name
+            world_thumbnail";
+    }
+
+    /// <summary>
+    /// Takes the world's String id and returns the world as the backend reports it after the change.
+    /// </summary>
+    public class UserJoinWorldGQL
+    {
+        public static string UserJoinWorldDocument = @"
+        mutation UserJoinWorld($id: String!) {
+          UserJoinWorld(id: $id) {" + MutationSelections.World + @"
           }
         }
         ";
@@ -54,25 +80,7 @@ namespace Elrenex.Api.User
     {
         public static string StartUserHomeDocument = @"
         mutation StartUserHome($id: String!) {
-          StartUserHome(id: $id) {
-            actived
-            created_at
-            description
-            favorite_users
-            file_url
-            id
-            like_users
-            limit_user
-            name
-            owner_id
-            project_id
-            status
-            tags
-            thumbnail_url
-            updated_at
-            users_online
-            world_template_id
-            world_type
+          StartUserHome(id: $id) {" + MutationSelections.World + @"
           }
         }
         ";
@@ -99,25 +107,7 @@ namespace Elrenex.Api.User
     {
         public static string UserLikeWorldDocument = @"
         mutation UserLikeWorld($id: String!) {
-          UserLikeWorld(id: $id) {
-            actived
-            created_at
-            description
-            favorite_users
-            file_url
-            id
-            like_users
-            limit_user
-            name
-            owner_id
-            project_id
-            status
-            tags
-            thumbnail_url
-            updated_at
-            users_online
-            world_template_id
-            world_type
+          UserLikeWorld(id: $id) {" + MutationSelections.World + @"
           }
         }
         ";
@@ -144,25 +134,7 @@ namespace Elrenex.Api.User
     {
         public static string UserUnLikeWorldDocument = @"
         mutation UserUnLikeWorld($id: String!) {
-          UserUnLikeWorld(id: $id) {
-            actived
-            created_at
-            description
-            favorite_users
-            file_url
-            id
-            like_users
-            limit_user
-            name
-            owner_id
-            project_id
-            status
-            tags
-            thumbnail_url
-            updated_at
-            users_online
-            world_template_id
-            world_type
+          UserUnLikeWorld(id: $id) {" + MutationSelections.World + @"
           }
         }
         ";
@@ -189,25 +161,7 @@ namespace Elrenex.Api.User
     {
         public static string UserFavoriteWorldDocument = @"
         mutation UserFavoriteWorld($id: String!) {
-          UserFavoriteWorld(id: $id) {
-            actived
-            created_at
-            description
-            favorite_users
-            file_url
-            id
-            like_users
-            limit_user
-            name
-            owner_id
-            project_id
-            status
-            tags
-            thumbnail_url
-            updated_at
-            users_online
-            world_template_id
-            world_type
+          UserFavoriteWorld(id: $id) {" + MutationSelections.World + @"
           }
         }
         ";
@@ -234,25 +188,7 @@ namespace Elrenex.Api.User
     {
         public static string UserUnFavoriteWorldDocument = @"
         mutation UserUnFavoriteWorld($id: String!) {
-          UserUnFavoriteWorld(id: $id) {
-            actived
-            created_at
-            description
-            favorite_users
-            file_url
-            id
-            like_users
-            limit_user
-            name
-            owner_id
-            project_id
-            status
-            tags
-            thumbnail_url
-            updated_at
-            users_online
-            world_template_id
-            world_type
+          UserUnFavoriteWorld(id: $id) {" + MutationSelections.World + @"
           }
         }
         ";
@@ -279,23 +215,7 @@ namespace Elrenex.Api.User
     {
         public static string ChangeStatusDocument = @"
         mutation ChangeStatus($status: String!) {
-          ChangeStatus(status: $status) {
-            account_id
-            avatar_id
-            avatar_model
-            avatar_thumbnail
-            bio
-            block_users
-            favorite_avatar
-            favorite_world
-            friends
-            name
-            nick_name
-            online
-            recent_world_id
-            status
-            world_name
-            world_thumbnail
+          ChangeStatus(status: $status) {" + MutationSelections.Profile + @"
           }
         }
         ";
