@@ -204,7 +204,8 @@ namespace Elrenex._App.Core.ElrenexServiceSdk.ServiceInfrastructure.Caching
                 return;
             var context = SynchronizationContext.Current;
             var session = _sessionToken?.Invoke() ?? CancellationToken.None;
-            var token = CancellationTokenSource.CreateLinkedTokenSource(session, _disposed.Token).Token;
+            var linked = CancellationTokenSource.CreateLinkedTokenSource(session, _disposed.Token);
+            var token = linked.Token;
             long startedAt = Interlocked.Read(ref _mutationCounter);
             Task.Run(async () =>
             {
@@ -230,6 +231,7 @@ namespace Elrenex._App.Core.ElrenexServiceSdk.ServiceInfrastructure.Caching
                 }
                 finally
                 {
+                    linked.Dispose();
                     _revalidating.TryRemove(scoped, out _);
                 }
             });
