@@ -33,6 +33,8 @@ namespace UnityStandIn
         /// <summary>Set by Application.Quit; RunFor/RunUntil stop early.</summary>
         public static bool QuitRequested { get; internal set; }
         public static bool IsMainThread => Thread.CurrentThread == s_mainThread;
+        /// <summary>The main thread's context (set by Boot), for stand-ins that resume work there.</summary>
+        internal static SynchronizationContext MainThreadSynchronizationContext => s_context;
 
         // ---- boot ----
 
@@ -48,6 +50,7 @@ namespace UnityStandIn
             lock (PlayerPrefs.s_values) PlayerPrefs.s_values.Clear();
             lock (s_logLock) Logs.Clear();
             UnityEngine.Input.Reset();
+            ModulesAState.Reset();
             Cursor.lockState = CursorLockMode.None;
             Cursor.visible = true;
             QuitRequested = false;
