@@ -1,0 +1,26 @@
+using UnityEngine;
+
+namespace _App.Features.CLIENT.SETUP_CLIENT.Scripts
+{
+    /// <summary>
+    /// How the player points: with the free mouse cursor (menus) or a reticle at the screen centre
+    /// (the cursor locked and hidden).
+    /// </summary>
+    public class ReticleManager : MonoBehaviour
+    {
+        public enum ControlMode
+        {
+            MouseCursor,
+            Reticle
+        }
+
+        public ControlMode CurrentMode { get; private set; }
+
+        public void SetControlMode(ControlMode mode)
+        {
+            CurrentMode = mode;
+            Cursor.visible = mode == ControlMode.MouseCursor;
+            Cursor.lockState = mode == ControlMode.MouseCursor ? CursorLockMode.None : CursorLockMode.Locked;
+        }
+    }
+}

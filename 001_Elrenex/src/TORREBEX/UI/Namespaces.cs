@@ -1,0 +1,4 @@
+// Namespaces the client's UI files import but nothing in them uses yet.
+namespace TORREBEX.UI
+{
+}
