@@ -4,7 +4,7 @@ using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using Elrenex.Unity.Addressable;
-using Elrenex.Unity.Core.Utils;
+using Elrenex.Shared.Utils;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
 using UnityEngine.ResourceManagement.AsyncOperations;
@@ -35,7 +35,7 @@ namespace Elrenex._App.Core.Addressable
             return DownloadsInFlight.GetOrAdd(dedupKey, _ => DownloadInternalAsync(dedupKey, scopedKey, progress, cancellationToken));
         }
 
-        public static async Task<(long totalBytes, long remainingBytes)> GetDownloadSizeAsync(ScopedKey scopedKey, CancellationToken cancellationToken)
+        public static async Task<(long totalBytes, long remainingBytes)> GetDownloadSizeAsync(ScopedKey scopedKey, CancellationToken cancellationToken = default)
         {
             var loader = SingletonMonoBehaviour<ScopedAddressableLoader>.Instance;
             var loaderType = loader.GetType();
@@ -142,6 +142,8 @@ namespace Elrenex._App.Core.Addressable
         {
             try
             {
+                // Yields first, so GetOrAdd has stored this task before the finally below removes it.
+                await Task.Yield();
                 await SingletonMonoBehaviour<ScopedAddressableLoader>.Instance.DownloadAssetAsync(scopedKey, progress, cancellationToken);
             }
             finally
@@ -173,6 +175,7 @@ namespace Elrenex._App.Core.Addressable
         {
             try
             {
+                await Task.Yield();
                 // The load runs without progress reporting or cancellation, since the task may be
                 // shared among several callers.
                 var result = await SingletonMonoBehaviour<ScopedAddressableLoader>.Instance.LoadAssetAsync<T>(scopedKey, null, default(CancellationToken));
