@@ -138,6 +138,8 @@ namespace Fusion
                 return result;
             IsRunning = true;
             IsConnectedToServer = true;
+            // callbacks on the runner's own object (e.g. NetworkEvents) join by themselves
+            AddCallbacks(GetComponents<INetworkRunnerCallbacks>());
             SessionInfo = new SessionInfo { Name = args.SessionName, Region = args.CustomPhotonAppSettings?.FixedRegion };
             Invoke(c => c.OnConnectedToServer(this));
             foreach (var obj in FindObjectsOfType<NetworkObject>())

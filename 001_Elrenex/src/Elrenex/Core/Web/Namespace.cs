@@ -1,0 +1,4 @@
+// Named by the XR viewers' usings; nothing of it is in the first commit.
+namespace Elrenex.Core.Web
+{
+}
