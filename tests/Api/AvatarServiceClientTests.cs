@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Threading.Tasks;
 using BackendStandIn;
 using Elrenex._App.Core.ElrenexServiceSdk.ServiceInfrastructure.Caching;
 using Elrenex.Service.Avatar;
@@ -38,7 +37,7 @@ namespace Elrenex.Tests.Api
             _backend.AnswerData(operation, new Dictionary<string, object> { [field] = value });
 
         [Fact]
-        public async Task AvatarListsAreFetchedOnceThenServedFromTheCache()
+        public void AvatarListsAreFetchedOnceThenServedFromTheCache()
         {
             Answer("GetMyAvatars", "getMyAvatars", Page("mine"));
             Answer("GetPopulars", "getPopulars", Page("popular"));
@@ -50,24 +49,24 @@ namespace Elrenex.Tests.Api
             Answer("GetFeatureAvatars", "getFeatureAvatars", Page("featured"));
             Answer("SearchAvatar", "searchAvatar", new { data = new[] { new { id = "found", name = "Fox" } } });
 
-            async Task<string[]> FetchAll() => new[]
+            string[] FetchAll() => new[]
             {
-                (await _client.GetMyAvatarsAsync(_pager)).data[0].id,
-                (await _client.GetPopularAvatarsAsync(_pager)).data[0].id,
-                (await _client.GetNewestAvatarsAsync(_pager)).data[0].id,
-                (await _client.GetGetTrendingsAsync(_pager)).data[0].id,
-                (await _client.GetRecentSelectedAvatarsAsync(_pager)).data[0].id,
-                (await _client.GetAvatarsByOwnerAsync("u2", _pager)).data[0].id,
-                (await _client.GetListAvatarsOfOtherUserByID("u3", _pager)).data[0].id,
-                (await _client.GetRecentAvatarsByUserAsync("u2", _pager)).data[0].id,
-                (await _client.GetFeatureAvatars(1, 10))[0].id,
-                (await _client.SearchAvatarAsync("fox", _pager)).data[0].id,
+                Frames.Await(_client.GetMyAvatarsAsync(_pager)).data[0].id,
+                Frames.Await(_client.GetPopularAvatarsAsync(_pager)).data[0].id,
+                Frames.Await(_client.GetNewestAvatarsAsync(_pager)).data[0].id,
+                Frames.Await(_client.GetGetTrendingsAsync(_pager)).data[0].id,
+                Frames.Await(_client.GetRecentSelectedAvatarsAsync(_pager)).data[0].id,
+                Frames.Await(_client.GetAvatarsByOwnerAsync("u2", _pager)).data[0].id,
+                Frames.Await(_client.GetListAvatarsOfOtherUserByID("u3", _pager)).data[0].id,
+                Frames.Await(_client.GetRecentAvatarsByUserAsync("u2", _pager)).data[0].id,
+                Frames.Await(_client.GetFeatureAvatars(1, 10))[0].id,
+                Frames.Await(_client.SearchAvatarAsync("fox", _pager)).data[0].id,
             };
             var expected = new[] { "mine", "popular", "newest", "trending", "recent", "owned", "owned", "used", "featured", "found" };
 
-            Assert.Equal(expected, await FetchAll());
+            Assert.Equal(expected, FetchAll());
             Assert.Equal(10, _backend.Requests.Count);
-            Assert.Equal(expected, await FetchAll());
+            Assert.Equal(expected, FetchAll());
             Assert.Equal(10, _backend.Requests.Count);
             Assert.True(_client.TryGetCachedAvatarList("GetPopularAvatarsAsync", _pager, out var popular));
             Assert.Equal("popular", popular.data[0].id);
@@ -76,32 +75,32 @@ namespace Elrenex.Tests.Api
         }
 
         [Fact]
-        public async Task DetailAndCurrentAvatar()
+        public void DetailAndCurrentAvatar()
         {
             Answer("GetAvatarDetail", "getAvatarDetail", Avatar("5"));
             Answer("GetCurrentAvatar", "getCurrentAvatar", Avatar("1"));
             Answer("GetCurrentAvatarByUser", "getCurrentAvatarByUser", Avatar("7"));
 
-            Assert.Null(await _client.GetAvatarDetailAsync(""));
+            Assert.Null(Frames.Await(_client.GetAvatarDetailAsync("")));
             Assert.Empty(_backend.Requests);
-            Assert.Equal(3, (await _client.GetAvatarDetailAsync("5")).likedCount);
+            Assert.Equal(3, Frames.Await(_client.GetAvatarDetailAsync("5")).likedCount);
             Assert.Equal("5", (string)_backend.Requests.Last().Variables["getAvatarDetailId"]);
             Assert.True(_client.TryGetCachedAvatarDetail("5", out var cached));
             Assert.Equal("Avatar 5", cached.name);
 
-            Assert.Equal("1", (await _client.GetCurrentAvatarAsync()).id);
+            Assert.Equal("1", Frames.Await(_client.GetCurrentAvatarAsync()).id);
             Assert.Equal("1", _client.GetCurrentAvatar().id);
-            Assert.Equal("7", (await _client.GetCurrentAvatarByUserAsync("u7")).id);
+            Assert.Equal("7", Frames.Await(_client.GetCurrentAvatarByUserAsync("u7")).id);
             Assert.Equal("u7", (string)_backend.Requests.Last().Variables["userId"]);
             _client.SetCurrentAvatar(cached);
             Assert.Equal("5", _client.GetCurrentAvatar().id);
         }
 
         [Fact]
-        public async Task SelectingIsOptimisticAndRolledBackWhenTheServerRefuses()
+        public void SelectingIsOptimisticAndRolledBackWhenTheServerRefuses()
         {
             Answer("GetAvatarDetail", "getAvatarDetail", Avatar("5"));
-            var previous = await _client.GetAvatarDetailAsync("5");
+            var previous = Frames.Await(_client.GetAvatarDetailAsync("5"));
             _client.SetCurrentAvatar(new Types.AvatarVersionsResponse { id = "1" });
             var selected = new List<bool>();
             var used = new List<string>();
@@ -109,43 +108,43 @@ namespace Elrenex.Tests.Api
             _client.OnActionUsedAvatar += a => used.Add(a?.id);
 
             Answer("SelectAvatar", "selectAvatar", false);
-            Assert.False(await _client.SelectAvatarByIDAsync("5"));
+            Assert.False(Frames.Await(_client.SelectAvatarByIDAsync("5")));
             Assert.Equal(new[] { true, false }, selected);
             Assert.Equal(new[] { "5", "1" }, used);
             Assert.Equal("1", _client.GetCurrentAvatar().id);
             Assert.Equal("5", (string)_backend.Requests.Last().Variables["selectAvatarId"]);
 
             _backend.Answer("SelectAvatar", "{\"errors\":[{\"message\":\"avatar locked\"}],\"data\":null}");
-            Assert.False(await _client.SelectAvatarAsync(previous));
+            Assert.False(Frames.Await(_client.SelectAvatarAsync(previous)));
             Assert.Equal("1", _client.GetCurrentAvatar().id);
             Assert.Contains(UnityHost.Logs, l => l.Type == LogType.Error && l.Message.Contains("SelectAvatarGQL failed") && l.Message.Contains("avatar locked"));
 
             selected.Clear();
             Answer("SelectAvatar", "selectAvatar", true);
             Answer("GetAvatarDetail", "getAvatarDetail", Avatar("9"));
-            Assert.True(await _client.SelectAvatarByIDAsync("9"));
+            Assert.True(Frames.Await(_client.SelectAvatarByIDAsync("9")));
             Assert.Equal("GetAvatarDetail", _backend.Requests.Last().OperationName);
             Assert.Equal("9", _client.GetCurrentAvatar().id);
             Assert.Equal(new[] { true }, selected);
         }
 
         [Fact]
-        public async Task ShareSendsTheDeclaredVariables()
+        public void ShareSendsTheDeclaredVariables()
         {
             Answer("ShareAvatar", "shareAvatar", true);
-            Assert.True(await _client.ShareAvatarAsync("5", "u2"));
+            Assert.True(Frames.Await(_client.ShareAvatarAsync("5", "u2")));
             var sent = _backend.Requests.Single();
             Assert.Equal(("5", "u2"), ((string)sent.Variables["shareAvatarId"], (string)sent.Variables["toUserId"]));
         }
 
         [Fact]
-        public async Task SessionChangesScopeTheCacheAndQuitFlushesItToDisk()
+        public void SessionChangesScopeTheCacheAndQuitFlushesItToDisk()
         {
             Answer("GetMyAvatars", "getMyAvatars", Page("mine"));
             Answer("GetAvatarDetail", "getAvatarDetail", Avatar("5"));
             CacheSessionBroadcaster.Broadcast("u1");
-            await _client.GetMyAvatarsAsync(_pager);
-            await _client.GetAvatarDetailAsync("5");
+            Frames.Await(_client.GetMyAvatarsAsync(_pager));
+            Frames.Await(_client.GetAvatarDetailAsync("5"));
             CacheSessionBroadcaster.Broadcast("u2");
             Assert.False(_client.TryGetCachedAvatarList("GetMyAvatarsAsync", _pager, out _));
             CacheSessionBroadcaster.Broadcast("u1");
@@ -155,7 +154,7 @@ namespace Elrenex.Tests.Api
             Assert.False(_client.TryGetCachedAvatarDetail("5", out _));
             Assert.False(_client.TryGetCachedAvatarList("GetMyAvatarsAsync", _pager, out _));
 
-            await _client.GetMyAvatarsAsync(_pager);
+            Frames.Await(_client.GetMyAvatarsAsync(_pager));
             UnityHost.Quit();
             var file = Path.Combine(Application.persistentDataPath, "L2Cache", "avatar_dynamic.json");
             Assert.Contains("\"mine\"", File.ReadAllText(file));

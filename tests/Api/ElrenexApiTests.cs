@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Threading.Tasks;
 using BackendStandIn;
 using Elrenex.Core.ElrenexApiSdk;
 using Elrenex.Core.Networking.GraphQL;
@@ -30,7 +29,7 @@ namespace Elrenex.Tests.Api
         }
 
         [Fact]
-        public async Task FacadeCallsCarryTheTokenAndLogoutDropsIt()
+        public void FacadeCallsCarryTheTokenAndLogoutDropsIt()
         {
             var root = _backend.BaseUrl;
             var api = new ElrenexApi(new ElrenexApiSettings
@@ -45,15 +44,15 @@ namespace Elrenex.Tests.Api
             _backend.Rest("GET", "/api/vr/public/world/home-1/playlists", "{\"status\":\"success\",\"statusCode\":200,\"data\":[]}");
             _backend.Rest("GET", "/api/resources/song/versions/2/url", "{\"url\":\"http://127.0.0.1/files/song.mp3\",\"metadata\":{\"fileName\":\"song.mp3\"}}");
 
-            Assert.Equal("home-1", (await api.User.GetUserHomeWorld()).id);
-            Assert.Equal("asia", (await api.MasterServerRegion.GetCountryAsync()).region);
-            Assert.Equal("", (await api.MasterServerJoinWorld.JoinWorldAsync("asia", "home-1")).vrWorldSession);
-            await Assert.ThrowsAsync<GraphQLException>(() => api.MasterServerJoinWorld.JoinWorldAsync(null, "home-1"));
+            Assert.Equal("home-1", Frames.Await(api.User.GetUserHomeWorld()).id);
+            Assert.Equal("asia", Frames.Await(api.MasterServerRegion.GetCountryAsync()).region);
+            Assert.Equal("", Frames.Await(api.MasterServerJoinWorld.JoinWorldAsync("asia", "home-1")).vrWorldSession);
+            Assert.Throws<GraphQLException>(() => Frames.Await(api.MasterServerJoinWorld.JoinWorldAsync(null, "home-1")));
             api.WorldPlayListRequest.SetXUnityToken("unity-1");
-            Assert.Contains("success", await api.WorldPlayListRequest.GetAsync("/vr/public/world/home-1/playlists"));
+            Assert.Contains("success", Frames.Await(api.WorldPlayListRequest.GetAsync("/vr/public/world/home-1/playlists")));
             Assert.Equal("unity-1", _backend.Requests.Last().Headers["X-Unity-Token"]);
-            Assert.Equal("song.mp3", (await api.ApiResourcesService.GetResourceUrl("song", "2")).Metadata.FileName);
-            await api.LogoutFromCurrentSession();
+            Assert.Equal("song.mp3", Frames.Await(api.ApiResourcesService.GetResourceUrl("song", "2")).Metadata.FileName);
+            Frames.Await(api.LogoutFromCurrentSession());
 
             Assert.Null(api.AccessToken);
             Assert.Equal("Logout", _backend.Requests.Last().OperationName);
