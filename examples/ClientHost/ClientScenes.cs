@@ -53,6 +53,7 @@ namespace Elrenex.Examples.ClientHost
             UnityHost.SetField(scope, "_globalSettingsManager", settings);
             var processing = new GameObject("ProcessingManager");
             UnityHost.SetField(scope, "_processingManagerForComponent", processing.AddComponent<ProcessingManagerForComponent>());
+            UnityHost.SetField(scope, "_processingManagerForDownload", processing.AddComponent<ProcessingManagerForDownload>());
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Elrenex.Core.Addressable;
 using Elrenex.Core.Download;
+using Elrenex.Core.ElrenexApiSdk;
 using Elrenex.Core.GameState;
 using Elrenex.Core.Ioc;
 using Elrenex.Core.Settings;
@@ -17,6 +18,7 @@ namespace Elrenex.Features.Client
     {
         [SerializeField] private GlobalSettingsManager _globalSettingsManager;
         [SerializeField] private ProcessingManagerForComponent _processingManagerForComponent;
+        [SerializeField] private ProcessingManagerForDownload _processingManagerForDownload;
 
         public override string ScopeName => nameof(Scope.CLIENT_ROOT);
 
@@ -27,6 +29,8 @@ namespace Elrenex.Features.Client
             builder.RegisterInstance(new MultiProjectAddressableLoader(new Dictionary<string, string>()));
             builder.Register<IDownloadManager>(r => new DownloadManager(r.Resolve<MultiProjectAddressableLoader>()), Lifetime.Singleton);
             builder.RegisterInstance(_processingManagerForComponent);
+            builder.Register(r => new ElrenexApi(ElrenexApiSettings.Load()), Lifetime.Singleton);
+            builder.RegisterComponent(_processingManagerForDownload);
         }
     }
 }
