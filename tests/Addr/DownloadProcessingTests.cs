@@ -105,13 +105,14 @@ namespace Elrenex.Tests.Addr
             Start();
             SceneInstance opened = default;
             var failed = false;
-            ScopedAddressableTests.Await(manager.DownloadSceneAddressable("world", "World", LoadSceneMode.Single, (scene, jobId) => opened = scene));
-            ScopedAddressableTests.Await(manager.DownloadSceneAddressable("nowhere", "World", LoadSceneMode.Single, null, () => failed = true));
+            ScopedAddressableTests.Await(manager.DownloadSceneAddressable("world", "World", LoadSceneMode.Additive, (scene, jobId) => opened = scene));
+            ScopedAddressableTests.Await(manager.DownloadSceneAddressable("nowhere", "World", LoadSceneMode.Additive, null, () => failed = true));
 
             Assert.Equal("World_world" + tag, opened.Scene.name);
-            Assert.Equal(opened.Scene.name, SceneManager.GetActiveScene().name);
+            Assert.True(opened.Scene.isLoaded);
             Assert.NotNull(GameObject.Find("Floor"));
             Assert.True(failed);
+            Assert.Equal(WorldObjectStatus.DOWNLOAD_FAILED, Jobs.Values.Single(j => j.CatalogAlias == "nowhere").Status);
             Assert.Contains(UnityHost.Logs, l => l.Message.Contains("Download/SceneAddressableLoadSceneDone"));
         }
 

@@ -33,6 +33,9 @@ namespace Elrenex.Core.Download
         {
             var job = jobManager.CreateJob(async (progress, cancellationToken) =>
             {
+                // The work starts after Enqueue has returned, so callers can register the job id
+                // before its first event.
+                await Task.Yield();
                 await RunAsync(request, progress, cancellationToken);
                 return null;
             }, request.Name);
