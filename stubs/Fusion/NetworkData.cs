@@ -120,9 +120,15 @@ namespace Fusion
 
     /// <summary>A player's slot in a session, one 4-byte word.</summary>
     [StructLayout(LayoutKind.Sequential)]
-    public struct PlayerRef : INetworkStruct
+    public struct PlayerRef : INetworkStruct, IEquatable<PlayerRef>
     {
         private int _index;
+
+        public bool Equals(PlayerRef other) => _index == other._index;
+        public override bool Equals(object obj) => obj is PlayerRef other && Equals(other);
+        public override int GetHashCode() => _index;
+        public static bool operator ==(PlayerRef a, PlayerRef b) => a.Equals(b);
+        public static bool operator !=(PlayerRef a, PlayerRef b) => !a.Equals(b);
     }
 
     /// <summary>Marks a property whose storage Fusion's weaver puts in the networked state.</summary>

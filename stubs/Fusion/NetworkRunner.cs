@@ -114,6 +114,19 @@ namespace Fusion
         /// <summary>The input the last poll produced (what would be sent to the server).</summary>
         public object LastInput { get; private set; }
 
+        private double _startTime;
+
+        /// <summary>Seconds per simulation tick.</summary>
+        public float DeltaTime => Time.fixedDeltaTime;
+
+        /// <summary>The simulation tick: 1 when the session starts, then following the engine clock.</summary>
+        public int Tick => IsRunning ? 1 + (int)((Time.unscaledTimeAsDouble - _startTime) / DeltaTime) : 0;
+
+        public float SimulationTime => Tick * DeltaTime;
+
+        /// <summary>This peer's player (stand-in: a run may set it).</summary>
+        public PlayerRef LocalPlayer { get; set; }
+
         public void AddCallbacks(params INetworkRunnerCallbacks[] callbacks)
         {
             foreach (var callback in callbacks)
@@ -137,6 +150,7 @@ namespace Fusion
             if (!result.Ok)
                 return result;
             IsRunning = true;
+            _startTime = Time.unscaledTimeAsDouble;
             IsConnectedToServer = true;
             SessionInfo = new SessionInfo { Name = args.SessionName, Region = args.CustomPhotonAppSettings?.FixedRegion };
             Invoke(c => c.OnConnectedToServer(this));
@@ -187,6 +201,14 @@ namespace Fusion
                 obj.FixedUpdateNetwork();
         }
 
+        /// <summary>The render pass: runs the [OnChangedRender] callbacks of changed networked properties.</summary>
+        private void Update()
+        {
+            if (!IsRunning) return;
+            foreach (var obj in _objects.ToList())
+                obj.Render();
+        }
+
         private void OnDestroy()
         {
             if (IsRunning) Shutdown(false);
@@ -205,7 +227,16 @@ namespace Fusion
             Runner = runner;
             HasStateAuthority = stateAuthority;
             foreach (var behaviour in GetComponentsInChildren<NetworkBehaviour>(true))
+            {
+                ChangedRender.Snapshot(behaviour);
                 behaviour.Spawned();
+            }
+        }
+
+        internal void Render()
+        {
+            foreach (var behaviour in GetComponentsInChildren<NetworkBehaviour>())
+                ChangedRender.Render(behaviour);
         }
 
         internal void FixedUpdateNetwork()

@@ -63,7 +63,8 @@ namespace Elrenex._App.Core._Shared.WORLD_PLAYLIST.Scripts
         public PlaybackSettingData PlaybackSetting => _playbackSetting;
 
         /// <summary>
-        /// Both flags are reset by ClearOldData, so autoplay can fire again once per joined world.
+        /// The trigger flag is reset by ClearOldData and the setup flag when a world join starts (or
+        /// on returning home), so autoplay can fire again once per joined world.
         /// </summary>
         private bool _isAutoplayTriggered;
         private bool _isWorldSetupDone;
@@ -137,7 +138,7 @@ namespace Elrenex._App.Core._Shared.WORLD_PLAYLIST.Scripts
             ApiResponse<List<WorldPlayListData>> releaseResponse = JsonConvert.DeserializeObject<ApiResponse<List<WorldPlayListData>>>(response);
             // Replaces the list object, so callers holding the earlier list keep the old, cleared
             // instance.
-            _worldPlayList = releaseResponse.Data;
+            _worldPlayList = releaseResponse?.Data ?? new List<WorldPlayListData>();
             OnPlayListLoaded?.Invoke(_worldPlayList);
             return _worldPlayList;
         }
@@ -145,6 +146,7 @@ namespace Elrenex._App.Core._Shared.WORLD_PLAYLIST.Scripts
 
         private async void LoadDataPlayListByWorld(string worldId)
         {
+            _isWorldSetupDone = false;
             await GetPublicPlayListDataByWorld(worldId);
             // Must follow the fetch: the new player is given _worldPlayList, which the fetch
             // replaces.
@@ -174,9 +176,9 @@ namespace Elrenex._App.Core._Shared.WORLD_PLAYLIST.Scripts
         public void ClearOldData(bool isClearList = true)
         {
             _isAutoplayTriggered = false;
-            _isWorldSetupDone = false;
             if (isClearList)
             {
+                _isWorldSetupDone = false;
                 _worldPlayList.Clear();
                 _playbackSetting = null;
             }

@@ -17,27 +17,27 @@ namespace Elrenex._App.Core.UI.RENLELOR.NetworkMusicPlayer.PlayMusicTimeSync
     [Injectable(Scope.ROOT)]
     public class NetworkAudioManager : NetworkBehaviour
     {
-        [Networked] 
-        private NetworkString<_32> CurrentSongId { get; set; }
-        [Networked] 
-        private NetworkBool IsPlaying { get; set; }
+        [Networked, OnChangedRender(nameof(SyncPlaybackToNetworkState))] 
+        public NetworkString<_32> CurrentSongId { get; private set; }
+        [Networked, OnChangedRender(nameof(SyncPlaybackToNetworkState))] 
+        public NetworkBool IsPlaying { get; private set; }
         [Networked] 
         private TickTimer PlaybackTimer { get; set; }
-        [Networked] 
+        [Networked, OnChangedRender(nameof(OnLoopChanged))] 
         private NetworkBool LoopPlaylist { get; set; }
         [Networked] 
         private float RemainingTimeOnPause { get; set; }
-        [Networked] 
+        [Networked, OnChangedRender(nameof(OnRepeatModeValChanged))] 
         private int RepeatModeVal { get; set; }
-        [Networked] 
+        [Networked, OnChangedRender(nameof(OnIsShuffleChanged))] 
         private NetworkBool IsShuffle { get; set; }
         [Networked] 
         private NetworkBool IsPlaybackSettingsInitialized { get; set; }
 
-        [Networked]
+        [Networked, OnChangedRender(nameof(OnNetSeekChanged))]
         private float NetSeekPercent { get; set; }
 
-        [Networked]
+        [Networked, OnChangedRender(nameof(SyncPlaybackToNetworkState))]
         private int PlaybackVersion { get; set; }
         
 
@@ -464,7 +464,7 @@ namespace Elrenex._App.Core.UI.RENLELOR.NetworkMusicPlayer.PlayMusicTimeSync
                 return null;
             }
 
-            bool resultEquals = _tracksIdPlaying.Equals(songIdPlaying); 
+            bool resultEquals = string.Equals(_tracksIdPlaying, songIdPlaying); 
             if (resultEquals)
             {
                 return tracksData.genreName;
@@ -1410,7 +1410,7 @@ namespace Elrenex._App.Core.UI.RENLELOR.NetworkMusicPlayer.PlayMusicTimeSync
         [ContextMenu("ReplayAtCurrentIndex")]
         public void ReplayAtCurrentIndex()
         {
-            RPC_PlayCurrentSong(_currentSongId);
+            RPC_PlayCurrentSong(CurrentSongId);
         }
         [ContextMenu("Pause")]
         public void Pause()
