@@ -172,7 +172,7 @@ namespace Elrenex.Features.Client.StageLight
 
             public void Execute(int index)
             {
-                var rand = new Unity.Mathematics.Random(seed + (uint)index);
+                var rand = new global::Unity.Mathematics.Random(seed + (uint)index);
                 colors[index] = new Color(rand.NextFloat(), rand.NextFloat(), rand.NextFloat());
             }
         }
