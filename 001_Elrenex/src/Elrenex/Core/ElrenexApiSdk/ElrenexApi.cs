@@ -46,7 +46,7 @@ namespace Elrenex.Core.ElrenexApiSdk
         /// <summary>
         /// Ends the session on the server; the token is dropped even when that call fails.
         /// </summary>
-        public async Task LogoutFromCurrentSession()
+        public async System.Threading.Tasks.Task LogoutFromCurrentSession()
         {
             try
             {
@@ -71,12 +71,12 @@ namespace Elrenex.Core.ElrenexApiSdk
             _token = token;
         }
 
-        public Task InterceptAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+        public System.Threading.Tasks.Task InterceptAsync(HttpRequestMessage request, CancellationToken cancellationToken)
         {
             var token = _token();
             if (!string.IsNullOrEmpty(token))
                 request.Headers.TryAddWithoutValidation("Authorization", "Bearer " + token);
-            return Task.CompletedTask;
+            return System.Threading.Tasks.Task.CompletedTask;
         }
     }
 

@@ -40,7 +40,7 @@ namespace Elrenex.Core.Networking.GraphQL
     /// </summary>
     public interface IRequestInterceptor
     {
-        Task InterceptAsync(HttpRequestMessage request, CancellationToken cancellationToken);
+        System.Threading.Tasks.Task InterceptAsync(HttpRequestMessage request, CancellationToken cancellationToken);
     }
 
     /// <summary>
