@@ -152,6 +152,8 @@ namespace Fusion
             IsRunning = true;
             _startTime = Time.unscaledTimeAsDouble;
             IsConnectedToServer = true;
+            // callbacks on the runner's own object (e.g. NetworkEvents) join by themselves
+            AddCallbacks(GetComponents<INetworkRunnerCallbacks>());
             SessionInfo = new SessionInfo { Name = args.SessionName, Region = args.CustomPhotonAppSettings?.FixedRegion };
             Invoke(c => c.OnConnectedToServer(this));
             foreach (var obj in FindObjectsOfType<NetworkObject>())
