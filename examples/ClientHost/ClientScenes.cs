@@ -2,11 +2,13 @@ using System;
 using System.IO;
 using System.Reflection;
 using Elrenex.Core.GameState;
+using Elrenex._App.Core._Shared.WORLD_PLAYLIST.Scripts;
 using Elrenex.Core.Localization.Runtime;
 using Elrenex.Core.SceneLoader;
 using Elrenex.Core.Settings;
 using Elrenex.Core.UI.Theme.Runtime.Data;
 using Elrenex.Features.Client;
+using Elrenex.Shared.Config.Network;
 using Newtonsoft.Json;
 using UnityEngine;
 using UnityStandIn;
@@ -53,6 +55,14 @@ namespace Elrenex.Examples.ClientHost
             UnityHost.SetField(scope, "_globalSettingsManager", settings);
             var processing = new GameObject("ProcessingManager");
             UnityHost.SetField(scope, "_processingManagerForComponent", processing.AddComponent<ProcessingManagerForComponent>());
+            UnityHost.SetField(scope, "_processingManagerForDownload", processing.AddComponent<ProcessingManagerForDownload>());
+            // the world's music: its playlist storage with the timeline downloads beside it
+            var music = new GameObject("PlaylistDataStorage");
+            music.AddComponent<PlaylistTimelineStorage>();
+            UnityHost.SetField(scope, "_playlistDataStorage", music.AddComponent<PlaylistDataStorage>());
+            var network = ScriptableObject.CreateInstance<ElrenexNetworkConfig>();
+            network.ApiHelperConfig.Default_X_unity_token = "client-default-token";
+            UnityHost.SetField(scope, "_elrenexNetworkConfig", network);
         }
 
         /// <summary>

@@ -1,9 +1,12 @@
 using System.Collections.Generic;
+using Elrenex._App.Core._Shared.WORLD_PLAYLIST.Scripts;
 using Elrenex.Core.Addressable;
 using Elrenex.Core.Download;
+using Elrenex.Core.ElrenexApiSdk;
 using Elrenex.Core.GameState;
 using Elrenex.Core.Ioc;
 using Elrenex.Core.Settings;
+using Elrenex.Shared.Config.Network;
 using UnityEngine;
 using VContainer;
 
@@ -17,6 +20,9 @@ namespace Elrenex.Features.Client
     {
         [SerializeField] private GlobalSettingsManager _globalSettingsManager;
         [SerializeField] private ProcessingManagerForComponent _processingManagerForComponent;
+        [SerializeField] private ProcessingManagerForDownload _processingManagerForDownload;
+        [SerializeField] private PlaylistDataStorage _playlistDataStorage;
+        [SerializeField] private ElrenexNetworkConfig _elrenexNetworkConfig;
 
         public override string ScopeName => nameof(Scope.CLIENT_ROOT);
 
@@ -27,6 +33,11 @@ namespace Elrenex.Features.Client
             builder.RegisterInstance(new MultiProjectAddressableLoader(new Dictionary<string, string>()));
             builder.Register<IDownloadManager>(r => new DownloadManager(r.Resolve<MultiProjectAddressableLoader>()), Lifetime.Singleton);
             builder.RegisterInstance(_processingManagerForComponent);
+            // The backend clients, at the endpoints of the settings shipped beside the program.
+            builder.Register(r => new ElrenexApi(ElrenexApiSettings.Load()), Lifetime.Singleton);
+            builder.RegisterInstance(_elrenexNetworkConfig);
+            builder.RegisterComponent(_processingManagerForDownload);
+            builder.RegisterComponent(_playlistDataStorage);
         }
     }
 }
