@@ -8,6 +8,7 @@ using Newtonsoft.Json;
 
 namespace Elrenex.Core.Networking.GraphQL
 {
+    using Task = System.Threading.Tasks.Task; // 012's Elrenex.Core.Task namespace would take the name
     /// <summary>
     /// One GraphQL reply: the typed data and the errors that came with it.
     /// </summary>
@@ -40,7 +41,7 @@ namespace Elrenex.Core.Networking.GraphQL
     /// </summary>
     public interface IRequestInterceptor
     {
-        System.Threading.Tasks.Task InterceptAsync(HttpRequestMessage request, CancellationToken cancellationToken);
+        Task InterceptAsync(HttpRequestMessage request, CancellationToken cancellationToken);
     }
 
     /// <summary>
