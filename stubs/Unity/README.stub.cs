@@ -1,1 +1,0 @@
-// Stand-in for the Unity engine (UnityEngine and its modules): see README, "Stand-ins".
