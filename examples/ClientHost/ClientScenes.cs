@@ -1,14 +1,28 @@
 using System;
 using System.IO;
 using System.Reflection;
+using _App.Features.CLIENT.SETUP_CLIENT.Scripts;
+using Elrenex._App.Core.Shared.USER_HOME.Scripts;
+using Elrenex._App.Shared.IN_GAME_DATA.Scripts.Environments;
 using Elrenex.Core.GameState;
 using Elrenex._App.Core._Shared.WORLD_PLAYLIST.Scripts;
+using Elrenex.Core.ElrenexApiSdk;
 using Elrenex.Core.Localization.Runtime;
+using Elrenex.Core.Networking.Checker;
 using Elrenex.Core.SceneLoader;
 using Elrenex.Core.Settings;
 using Elrenex.Core.UI.Theme.Runtime.Data;
 using Elrenex.Features.Client;
+using Elrenex.Features.Client.Runner;
+using Elrenex.Features.Client.SceneTransition;
 using Elrenex.Shared.Config.Network;
+using Elrenex.Shared.VContainer;
+using Fusion;
+using Photon.Voice.Unity;
+using Photon.Voice.Unity.UtilityScripts;
+using RENLELOR.Features.Login;
+using TORREBEX.UI.Management;
+using UnityEngine.InputSystem;
 using Newtonsoft.Json;
 using UnityEngine;
 using UnityStandIn;
@@ -17,17 +31,27 @@ namespace Elrenex.Examples.ClientHost
 {
     /// <summary>
     /// What the client's scenes hold (scenes are not written, so this builds their objects):
-    /// the boot scene's GameModeSceneLoader set to CLIENT, and the "1_CLIENT" scene's root scope and components.
+    /// the boot scene's GameModeSceneLoader set to CLIENT, the "1_CLIENT" scene's root scope and components
+    /// (kept across scene loads until logout), the loading scene, and the game scene "6_IN_GAME" that a
+    /// session runs: the user's home with its trending-world portals.
     /// </summary>
     public static class ClientScenes
     {
         public const string Boot = "0_BOOT";
         public const string Client = "1_CLIENT";
+        public const string Loading = ClientSceneLoader.LoadingScene;
+        public const string InGame = "6_IN_GAME";
+
+        /// <summary>Where the client's backend answers; null reads the settings shipped beside the program.</summary>
+        public static ElrenexApiSettings ApiSettings;
 
         public static void Register()
         {
             UnityHost.RegisterScene(Boot, BuildBoot);
             UnityHost.RegisterScene(Client, BuildClient);
+            UnityHost.RegisterScene(Loading, () => { });
+            UnityHost.RegisterScene(InGame, BuildUserHome);
+            LayerNames.Names[8] ??= "Player";
         }
 
         static void BuildBoot()
@@ -62,7 +86,67 @@ namespace Elrenex.Examples.ClientHost
             UnityHost.SetField(scope, "_playlistDataStorage", music.AddComponent<PlaylistDataStorage>());
             var network = ScriptableObject.CreateInstance<ElrenexNetworkConfig>();
             network.ApiHelperConfig.Default_X_unity_token = "client-default-token";
+            network.FusionConfigInfo.LobbyName = "ElrenexLobby";
             UnityHost.SetField(scope, "_elrenexNetworkConfig", network);
+            UnityHost.SetField(scope, "_apiSettings", ApiSettings);
+            // the session: ClientRunner starts runners from a prefab carrying the input relay and the voice parts
+            var runnerPrefab = UnityHost.Prefab(() =>
+            {
+                var go = new GameObject("NetworkRunner");
+                go.AddComponent<NetworkEvents>();
+                go.AddComponent<MicAmplifier>();
+                go.AddComponent<Recorder>();
+                go.AddComponent<NetworkRunner>();
+                return go;
+            });
+            var client = new GameObject("ClientRunner");
+            var clientRunner = client.AddComponent<ClientRunner>();
+            UnityHost.SetField(clientRunner, "_runnerPrefab", runnerPrefab.GetComponent<NetworkRunner>());
+            UnityHost.SetField(clientRunner, "_playerVRInputAction", ScriptableObject.CreateInstance<InputActionAsset>());
+            client.AddComponent<NetworkConnectivityChecker>();
+            UnityHost.SetField(scope, "_clientRunner", clientRunner);
+            // the UI: screens, popups and windows, the login screen up first
+            var ui = new GameObject("UI");
+            UnityHost.SetField(scope, "_screenManager", ui.AddComponent<ScreenManager>());
+            UnityHost.SetField(scope, "_popupManager", ui.AddComponent<PopupManager>());
+            UnityHost.SetField(scope, "_windowManager", ui.AddComponent<WindowManager>());
+            new GameObject(nameof(LoginScreen)).AddComponent<LoginScreen>().transform.SetParent(ui.transform, false);
+            var reticle = new GameObject("ReticleManager").AddComponent<ReticleManager>();
+            UnityHost.SetField(scope, "_reticleManager", reticle);
+            var inGame = new GameObject("InGameLifeTimeScope").AddComponent<InGameLifeTimeScope>();
+            inGame.parent = scope;
+            // the player's rig: the main camera (with its fader) and the loading camera
+            var rig = new GameObject("HardwareRig");
+            var hardware = rig.AddComponent<HardwareComponentReferences>();
+            hardware.MainCameraTransform = Child(rig, "MainCamera").AddComponent<Camera>();
+            hardware.MainCameraTransform.tag = "MainCamera";
+            hardware.MainCameraTransform.gameObject.AddComponent<AdvancedCameraFader>();
+            hardware.LoadingCamera = Child(rig, "LoadingCamera").AddComponent<Camera>();
+            hardware.LoadingCamera.enabled = false;
+            foreach (var root in new Component[] { localization, settings, scope, processing.transform, music.transform, client.transform, ui.transform, inGame, rig.transform, reticle })
+                root.gameObject.AddComponent<DontDestroyKeeper>();
+        }
+
+        static GameObject Child(GameObject parent, string name)
+        {
+            var child = new GameObject(name);
+            child.transform.SetParent(parent.transform, false);
+            return child;
+        }
+
+        /// <summary>
+        /// The user's home as the game scene holds it: its loader with the portal fetcher, its environment,
+        /// three trending-world portals in a row and the player standing back from them.
+        /// </summary>
+        static void BuildUserHome()
+        {
+            var home = new GameObject("UserHome").AddComponent<UserHomeLoader>();
+            new GameObject("PortalFetcher").AddComponent<UserHomeWorldPortalFetcher>().transform.SetParent(home.transform, false);
+            UnityHost.SetField(new GameObject("Environment").AddComponent<EnvironmentManager>(), "_isUserHome", true);
+            for (int i = 0; i < 3; i++)
+                new GameObject($"Elrenex_BFX_Portal_{i + 1}").transform.position = new Vector3(4f * i, 0f, 10f);
+            var player = new GameObject("Player") { layer = LayerMask.NameToLayer("Player") };
+            player.AddComponent<SphereCollider>().radius = 0.4f;
         }
 
         /// <summary>

@@ -96,8 +96,9 @@ namespace Fusion
     /// <summary>
     /// One game session. StartGame asks FusionHost.StartGameAnswer; on Ok the runner is connected,
     /// raises OnConnectedToServer, and spawns the NetworkObjects of the loaded scenes (state authority
-    /// unless it joined as a client). While running it polls input each frame when ProvideInput is set
-    /// and runs FixedUpdateNetwork once a frame.
+    /// unless it joined as a client). On its first tick it loads the scene the session runs
+    /// (FusionHost.SessionScene), between OnSceneLoadStart and OnSceneLoadDone. While running it polls
+    /// input each frame when ProvideInput is set and runs FixedUpdateNetwork once a frame.
     /// </summary>
     public class NetworkRunner : MonoBehaviour
     {
@@ -115,6 +116,7 @@ namespace Fusion
         public object LastInput { get; private set; }
 
         private double _startTime;
+        private string _sessionScene;
 
         /// <summary>Seconds per simulation tick.</summary>
         public float DeltaTime => Time.fixedDeltaTime;
@@ -155,6 +157,7 @@ namespace Fusion
             // callbacks on the runner's own object (e.g. NetworkEvents) join by themselves
             AddCallbacks(GetComponents<INetworkRunnerCallbacks>());
             SessionInfo = new SessionInfo { Name = args.SessionName, Region = args.CustomPhotonAppSettings?.FixedRegion };
+            _sessionScene = FusionStandIn.FusionHost.SessionScene?.Invoke(args);
             Invoke(c => c.OnConnectedToServer(this));
             foreach (var obj in FindObjectsOfType<NetworkObject>())
                 Attach(obj);
@@ -193,6 +196,8 @@ namespace Fusion
         private void FixedUpdate()
         {
             if (!IsRunning) return;
+            if (_sessionScene != null)
+                LoadSessionScene();
             if (ProvideInput)
             {
                 var input = new NetworkInput();
@@ -201,6 +206,20 @@ namespace Fusion
             }
             foreach (var obj in _objects.ToList())
                 obj.FixedUpdateNetwork();
+        }
+
+        private void LoadSessionScene()
+        {
+            var sceneName = _sessionScene;
+            _sessionScene = null;
+            Invoke(c => c.OnSceneLoadStart(this));
+            SceneManager.LoadSceneAsync(sceneName, LoadSceneMode.Single).completed += _ =>
+            {
+                if (!IsRunning) return;
+                foreach (var obj in FindObjectsOfType<NetworkObject>())
+                    Attach(obj);
+                Invoke(c => c.OnSceneLoadDone(this));
+            };
         }
 
         /// <summary>The render pass: runs the [OnChangedRender] callbacks of changed networked properties.</summary>
@@ -369,10 +388,13 @@ namespace FusionStandIn
 {
     using Fusion;
 
-    /// <summary>The Photon cloud's part: how StartGame answers (default: Ok). A run sets it to make a start fail.</summary>
+    /// <summary>The Photon cloud's part: how StartGame answers (default: Ok; a run sets it to make a start fail) and which scene a session runs.</summary>
     public static class FusionHost
     {
         public static Func<NetworkRunner, StartGameArgs, Task<StartGameResult>> StartGameAnswer;
+
+        /// <summary>The scene a started session runs (the server's choice), or null for none.</summary>
+        public static Func<StartGameArgs, string> SessionScene;
 
         /// <summary>Answers every StartGame with the reason given (Ok for a good session).</summary>
         public static void AnswerWith(ShutdownReason reason, string message = null) =>

@@ -239,6 +239,7 @@ namespace UnityStandIn
             SceneManager.RunPending();
             StartPass();
             Pass("FixedUpdate");
+            UnityEngine.Physics.TriggerPass();
             try { EngineUpdate?.Invoke(); } catch (Exception e) { Debug.LogException(e); }
             Pass("Update");
             CoroutinePass(false);

@@ -69,6 +69,7 @@ namespace UnityStandIn
             UnityEngine.QualitySettings.Reset();
             UnityEngine.EventSystems.EventSystem.current = null;
             TMPro.TMP_Text.Reset();
+            UnityEngine.Physics.Reset();
         }
     }
 }

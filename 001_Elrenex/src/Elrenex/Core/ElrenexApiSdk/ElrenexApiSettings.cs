@@ -16,6 +16,18 @@ namespace Elrenex.Core.ElrenexApiSdk
         [JsonProperty("avatarGraphQL")] public string AvatarGraphQL { get; set; }
         [JsonProperty("authGraphQL")] public string AuthGraphQL { get; set; }
         [JsonProperty("masterServerGraphQL")] public string MasterServerGraphQL { get; set; }
+        [JsonProperty("worldGraphQL")] public string WorldGraphQL { get; set; }
+        [JsonProperty("interactionGraphQL")] public string InteractionGraphQL { get; set; }
+
+        /// <summary>
+        /// The profile service: world invitations and friend requests.
+        /// </summary>
+        [JsonProperty("profileGraphQL")] public string ProfileGraphQL { get; set; }
+
+        /// <summary>
+        /// The notification websocket.
+        /// </summary>
+        [JsonProperty("webSocket")] public string WebSocket { get; set; }
 
         /// <summary>
         /// Base of the REST paths (world playlists, resource links).

@@ -6,17 +6,16 @@ using System.Threading;
 using System.Threading.Tasks;
 using Elrenex.Core.ElrenexApiSdk;
 using Elrenex.Core.Log;
-using Elrenex.Shared.Config.Network;
 
 namespace Elrenex.Shared.WebSocket
 {
     /// <summary>
-    /// The client's notification socket: connects to the configured URL with the user's token and
+    /// The client's notification socket: connects to its URL with the user's token and
     /// hands each text message to OnMessageReceived on the thread that connected (the main thread).
     /// </summary>
     public class WebSocketManager
     {
-        private readonly ElrenexNetworkConfig _config;
+        private readonly string _url;
         private readonly ElrenexApi _elrenexApi;
         private ClientWebSocket _socket;
         private CancellationTokenSource _cancellation;
@@ -25,9 +24,9 @@ namespace Elrenex.Shared.WebSocket
 
         public bool IsConnected => _socket != null && _socket.State == WebSocketState.Open;
 
-        public WebSocketManager(ElrenexNetworkConfig config, ElrenexApi elrenexApi)
+        public WebSocketManager(string url, ElrenexApi elrenexApi)
         {
-            _config = config;
+            _url = url;
             _elrenexApi = elrenexApi;
         }
 
@@ -40,7 +39,7 @@ namespace Elrenex.Shared.WebSocket
             var cancellation = new CancellationTokenSource();
             _socket = socket;
             _cancellation = cancellation;
-            await socket.ConnectAsync(new Uri(_config.ApiHelperConfig.WebSocketUrl), cancellation.Token);
+            await socket.ConnectAsync(new Uri(_url), cancellation.Token);
             var context = SynchronizationContext.Current;
             _ = ReceiveLoop(socket, context, cancellation.Token);
         }

@@ -113,7 +113,7 @@ namespace Elrenex.Features.Client.Runner
 
             if (data.success)
             {
-                OnJoinVrWorldSuccess(data.session);
+                OnJoinVrWorldSuccess(data.session, data.worldId);
             }
             else
             {

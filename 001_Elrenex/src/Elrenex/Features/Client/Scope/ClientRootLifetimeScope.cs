@@ -1,12 +1,23 @@
+using System;
 using System.Collections.Generic;
+using _App.Features.CLIENT.SETUP_CLIENT.Scripts;
 using Elrenex._App.Core._Shared.WORLD_PLAYLIST.Scripts;
 using Elrenex.Core.Addressable;
 using Elrenex.Core.Download;
 using Elrenex.Core.ElrenexApiSdk;
 using Elrenex.Core.GameState;
 using Elrenex.Core.Ioc;
+using Elrenex.Core.Networking.GraphQL;
 using Elrenex.Core.Settings;
+using Elrenex.Features.Client.Runner;
+using Elrenex.Service.Interaction;
+using Elrenex.Service.Profile;
+using Elrenex.Service.Worlds;
 using Elrenex.Shared.Config.Network;
+using Elrenex.Shared.DataStorage;
+using Elrenex.Shared.WebSocket;
+using Elrenex.Shared.WebSocket.Notifications;
+using TORREBEX.UI.Management;
 using UnityEngine;
 using VContainer;
 
@@ -23,6 +34,14 @@ namespace Elrenex.Features.Client
         [SerializeField] private ProcessingManagerForDownload _processingManagerForDownload;
         [SerializeField] private PlaylistDataStorage _playlistDataStorage;
         [SerializeField] private ElrenexNetworkConfig _elrenexNetworkConfig;
+        [SerializeField] private ClientRunner _clientRunner;
+        [SerializeField] private ScreenManager _screenManager;
+        [SerializeField] private PopupManager _popupManager;
+        [SerializeField] private WindowManager _windowManager;
+        [SerializeField] private ReticleManager _reticleManager;
+
+        /// <summary>Where the backend answers; null reads the settings shipped beside the program.</summary>
+        [SerializeField] private ElrenexApiSettings _apiSettings;
 
         public override string ScopeName => nameof(Scope.CLIENT_ROOT);
 
@@ -34,10 +53,44 @@ namespace Elrenex.Features.Client
             builder.Register<IDownloadManager>(r => new DownloadManager(r.Resolve<MultiProjectAddressableLoader>()), Lifetime.Singleton);
             builder.RegisterInstance(_processingManagerForComponent);
             // The backend clients, at the endpoints of the settings shipped beside the program.
-            builder.Register(r => new ElrenexApi(ElrenexApiSettings.Load()), Lifetime.Singleton);
+            var settings = _apiSettings ?? ElrenexApiSettings.Load();
+            builder.Register(r => new ElrenexApi(settings), Lifetime.Singleton);
+            List<IRequestInterceptor> Token(IObjectResolver r)
+            {
+                var api = r.Resolve<ElrenexApi>();
+                return new List<IRequestInterceptor> { new TokenHeaderInterceptor(() => api.AccessToken) };
+            }
+            builder.Register(r => new WorldServiceClient(new Uri(settings.WorldGraphQL), Token(r)), Lifetime.Singleton);
+            builder.Register(r => new InteractionServiceClient(new Uri(settings.InteractionGraphQL), Token(r)), Lifetime.Singleton);
+            builder.Register(r => new ProfileServiceClient(new Uri(settings.ProfileGraphQL), Token(r)), Lifetime.Singleton);
+            builder.Register(r => new FriendServiceClient(new Uri(settings.ProfileGraphQL), Token(r)), Lifetime.Singleton);
+            builder.Register(r => new WebSocketManager(settings.WebSocket, r.Resolve<ElrenexApi>()), Lifetime.Singleton);
+            builder.Register<NotificationScheduler>(Lifetime.Singleton);
+            builder.Register<ClientDataStorage>(Lifetime.Singleton);
+            builder.Register<JoinWorldRequester>(Lifetime.Singleton);
+            builder.RegisterInstance(_screenManager);
+            builder.RegisterInstance(_popupManager);
+            builder.RegisterInstance(_windowManager);
+            builder.RegisterInstance(_reticleManager);
             builder.RegisterInstance(_elrenexNetworkConfig);
             builder.RegisterComponent(_processingManagerForDownload);
             builder.RegisterComponent(_playlistDataStorage);
+            builder.RegisterComponent(_clientRunner);
+        }
+
+        /// <summary>
+        /// The client listens to its notifications (match found, invitations) from the start.
+        /// </summary>
+        private async void Start()
+        {
+            try
+            {
+                await Container.Resolve<WebSocketManager>().ConnectAsync();
+            }
+            catch (Exception e)
+            {
+                Debug.LogWarning("[ClientRootLifetimeScope] The notification socket did not connect: " + e.Message);
+            }
         }
     }
 }

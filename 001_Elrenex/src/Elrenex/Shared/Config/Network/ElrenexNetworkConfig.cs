@@ -29,8 +29,6 @@ namespace Elrenex.Shared.Config.Network
         public class ApiConfig
         {
             public string Default_X_unity_token;
-            /// <summary>Where the notification websocket connects.</summary>
-            public string WebSocketUrl;
         }
     }
 }

@@ -4,6 +4,7 @@ using Elrenex._App.Shared.IN_GAME_DATA.Scripts.Environments;
 using Elrenex.Features.Client.Runner;
 using Elrenex.Service.Interaction;
 using Elrenex.Shared.Datas;
+using Elrenex._App.Shared.Datas.ProfileAPI;
 
 using TMPro;
 using UnityEngine;
@@ -59,7 +60,7 @@ namespace Elrenex._App.Core.Shared.USER_HOME.Scripts
         }
 
         [ContextMenu("GetTrendingPortals")]
-        public async Task<List<WorldSocial>> GetTrendingWorldData()
+        public async Task<List<WorldPresence>> GetTrendingWorldData()
         {
             try
             {
@@ -77,7 +78,7 @@ namespace Elrenex._App.Core.Shared.USER_HOME.Scripts
 
             // Any failure or a null response yields an empty list, which leaves every portal
             // inactive instead of throwing.
-            return new List<WorldSocial>();
+            return new List<WorldPresence>();
         }
 
         private void FetchAndSetupPortals()
@@ -131,7 +132,7 @@ namespace Elrenex._App.Core.Shared.USER_HOME.Scripts
             }
         }
 
-        private async void OnPortalEnter(WorldSocial worldSocialData)
+        private async void OnPortalEnter(WorldPresence worldSocialData)
         {
             var isInMR = HardwareComponentReferences.Instance != null;
             WorldData worldData;
