@@ -150,7 +150,11 @@ namespace Fusion
             var answer = FusionStandIn.FusionHost.StartGameAnswer;
             var result = answer != null ? await answer(this, args) : new StartGameResult();
             if (!result.Ok)
+            {
+                // a start that fails shuts the runner down with the failure's reason
+                Invoke(c => c.OnShutdown(this, result.ShutdownReason));
                 return result;
+            }
             IsRunning = true;
             _startTime = Time.unscaledTimeAsDouble;
             IsConnectedToServer = true;
@@ -172,7 +176,7 @@ namespace Fusion
             foreach (var obj in _objects.ToList())
                 obj.Detach();
             _objects.Clear();
-            if (wasRunning || forceShutdownProcedure)
+            if (wasRunning)
                 Invoke(c => c.OnShutdown(this, shutdownReason));
             if (destroyGameObject && this != null)
                 Destroy(gameObject);

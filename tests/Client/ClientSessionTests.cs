@@ -1,0 +1,133 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using Elrenex.Core.ElrenexApiSdk;
+using Elrenex.Examples.ClientHost;
+using Elrenex.Features.Client;
+using Elrenex.Shared.DataStorage;
+using Elrenex.Shared.Utils;
+using Elrenex.Shared.WebSocket;
+using Fusion;
+using Fusion.Sockets;
+using FusionStandIn;
+using Photon.Voice.Unity;
+using RENLELOR.Features.Loading;
+using RENLELOR.Features.Login;
+using TORREBEX.UI.Management;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityStandIn;
+using Xunit;
+
+namespace Elrenex.Tests.Client
+{
+    public class ClientSessionTests
+    {
+        private static T Run<T>(Task<T> task)
+        {
+            ClientWorld.Wait(() => task.IsCompleted);
+            return task.GetAwaiter().GetResult();
+        }
+
+        [Fact]
+        public void Starts_the_session_in_its_region_shows_loading_and_keeps_a_connected_one()
+        {
+            using var world = new ClientWorld();
+            var client = world.Runner;
+
+            Assert.True(Run(client.StartClientAsync("home-1_EU_7", false)));
+            var runner = client._runner;
+            Assert.True(runner.IsConnectedToServer);
+            Assert.Equal("eu", runner.SessionInfo.Region);
+            Assert.Equal("home-1_EU_7", world.Resolve<ElrenexApi>().User.CurrentWorldID);
+            Assert.False(world.Resolve<ClientDataStorage>().IsInUserHome);
+            Assert.True(world.ServerChanged);
+            ClientWorld.Wait(() => SceneManager.GetActiveScene().name == ClientScenes.Loading
+                                   && world.Resolve<ScreenManager>().GetScreen<LoadingWorldProgressScreen>()?.gameObject.activeSelf == true);
+
+            Assert.True(Run(client.StartClientAsync("home-1_EU_7", true)));
+            Assert.Same(runner, client._runner);
+        }
+
+        [Fact]
+        public void A_refused_start_reports_the_failure_and_drops_the_runner()
+        {
+            using var world = new ClientWorld();
+            FusionHost.AnswerWith(ShutdownReason.GameNotFound, "no such game");
+
+            Assert.False(Run(world.Runner.StartClientAsync("w-9", false)));
+            Assert.Equal(1, world.Failed);
+            Assert.Null(world.Runner._runner);
+            Assert.Null(world.ServerChanged);
+        }
+
+        [Fact]
+        public void Login_joins_the_home_through_the_master_server_and_the_match_found_message_starts_it()
+        {
+            using var world = new ClientWorld();
+            world.Runner.JoinUserHomeAfterLogin();
+            ClientWorld.Wait(() => world.Requested("JoinWorld"));
+            var join = world.Backend.Requests.Single(r => r.OperationName == "JoinWorld").Variables;
+            Assert.Equal("asia", (string)join["region"]);
+            Assert.Equal("home-1", (string)join["worldId"]);
+
+            world.PushMatchFound(true, "home-1_asia_1");
+
+            ClientWorld.Wait(() => world.Runner._runner != null && world.Runner._runner.IsConnectedToServer);
+            Assert.Equal("home-1_asia_1", world.Runner.GetCurrentSessionName());
+            Assert.Equal("home-1", world.Resolve<ClientDataStorage>().CurrentWorldId);
+        }
+
+        [Fact]
+        public void A_failed_match_reports_the_failure()
+        {
+            using var world = new ClientWorld();
+            world.PushMatchFound(false, "");
+
+            ClientWorld.Wait(() => world.Failed == 1);
+            Assert.Null(world.Runner._runner);
+        }
+
+        [Fact]
+        public void Logout_ends_the_server_session_closes_the_socket_and_reloads_the_client()
+        {
+            using var world = new ClientWorld();
+            var client = world.Runner;
+            Assert.True(Run(client.StartClientAsync("home-1", false)));
+            var runner = client._runner;
+            var socket = world.Resolve<WebSocketManager>();
+            Constant.SetIsAutoLogin(true);
+
+            client.Logout();
+
+            ClientWorld.Wait(() => world.Runner != null && world.Runner != client && SceneManager.GetActiveScene().name == ClientScenes.Client);
+            Assert.True(world.Requested("Logout"));
+            Assert.False(socket.IsConnected);
+            Assert.False(runner != null && runner.IsConnectedToServer);
+            Assert.Equal(0, PlayerPrefs.GetInt("IsAutoLogin"));
+            Assert.Null(world.Resolve<ElrenexApi>().AccessToken);
+        }
+
+        [Fact]
+        public void Runner_callbacks_raise_the_client_events_and_controls_reach_the_runner()
+        {
+            using var world = new ClientWorld(sessionScene: ClientScenes.InGame);
+            var client = world.Runner;
+            client.StartCustomSeason("WorldA", "https://world-test.example/world_tao.zip");
+            ClientWorld.Wait(() => SceneManager.GetActiveScene().name == ClientScenes.InGame);
+            ClientWorld.Wait(() => world.Resolve<ScreenManager>().GetScreen<LoginScreen>().gameObject.activeSelf == false);
+            Assert.Equal(1, world.Connected);
+
+            client.SetMicroStatus(true);
+            client.EnableInput(true);
+            Assert.True(client.Recorder.RecordingEnabled);
+            Assert.True(client._runner.ProvideInput);
+            Assert.True(client.IsGameConnnected());
+
+            client._runner.Invoke(c => c.OnShutdown(client._runner, ShutdownReason.Ok));
+            Assert.Equal(0, world.Failed);
+            client._runner.Invoke(c => c.OnDisconnectedFromServer(client._runner, NetDisconnectReason.Timeout));
+            Assert.Equal(1, world.Failed);
+        }
+    }
+}
