@@ -89,6 +89,19 @@ namespace Elrenex.Tests.Client
         }
 
         [Fact]
+        public void A_join_the_master_server_does_not_queue_calls_the_failure_handler()
+        {
+            using var world = new ClientWorld();
+            world.Backend.AnswerData("JoinWorld", new { joinWorld = new { vrWorldSession = (string)null } });
+            var failed = false;
+
+            world.Runner.JoinCustomWorld("asia", "w-2", () => failed = true);
+
+            ClientWorld.Wait(() => failed);
+            Assert.True(world.Requested("JoinWorld"));
+        }
+
+        [Fact]
         public void Logout_ends_the_server_session_closes_the_socket_and_reloads_the_client()
         {
             using var world = new ClientWorld();
