@@ -23,7 +23,7 @@ namespace Elrenex.Core.GameState
     using UnityEngine.ResourceManagement.ResourceProviders;
     using UnityEngine.SceneManagement;
     using Unity.Addressable;
-    using VContainer;
+    using global::VContainer;
 
     public class ProcessingManagerForDownload : ProcessingManager
     {
@@ -946,6 +946,7 @@ namespace Elrenex.Core.GameState
                     {
                         // A duplicate job keeps zero bytes so that it does not add to the total.
                         job.TotalBytes = job.CountInDownloadTotal ? size : 0;
+                        job.RemainingDownloadBytes = job.TotalBytes;
                     }
                 }
             }
