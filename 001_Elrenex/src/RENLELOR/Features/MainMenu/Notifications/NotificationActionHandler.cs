@@ -284,9 +284,10 @@ namespace RENLELOR.Features.MainMenu.Notifications
 
                 var result = await _friendServiceClient.AcceptFriendRequest(friend.receiverId, friend.senderId, friend.invitationId);
 
-                if (string.IsNullOrEmpty(result) || result == "accepted")
+                if (string.IsNullOrEmpty(result) || result != "accepted")
                 {
                     await _popupHelper.ShowErrorAsync(FRIENDS_ACCEPTED_TITLE_ERR, FRIENDS_ACCEPTED_MESSAGE_ERR);
+                    return;
                 }
 
                 UpdateFriendRequestData(friend, "accepted");
@@ -310,7 +311,7 @@ namespace RENLELOR.Features.MainMenu.Notifications
 
                 var result = await _friendServiceClient.RejectFriendRequest(friend.receiverId, friend.senderId, friend.invitationId);
 
-                if (string.IsNullOrEmpty(result) || result == "rejected")
+                if (string.IsNullOrEmpty(result) || result != "rejected")
                 {
                     await _popupHelper.ShowErrorAsync(FRIENDS_REJECTED_TITLE_ERR, FRIENDS_REJECTED_MESSAGE_ERR);
                     return;
