@@ -44,9 +44,13 @@ namespace Elrenex.Features.Client.Notifications
             return _lists.TryGetValue(category, out var list) ? list : new NotificationListData();
         }
 
-        public async Task<bool> LoadNotificationsAsync(string category, int limit)
+        /// <summary>
+        /// Fetches the newest notifications and files each under "" and under its service type;
+        /// the lists share the same items.
+        /// </summary>
+        public async Task<bool> LoadNotificationsAsync(int limit)
         {
-            var reply = await SendAsync(HttpMethod.Get, $"?category={Uri.EscapeDataString(category)}&limit={limit}", null);
+            var reply = await SendAsync(HttpMethod.Get, "?limit=" + limit, null);
             if (reply == null)
             {
                 return false;
@@ -55,10 +59,15 @@ namespace Elrenex.Features.Client.Notifications
             var json = JObject.Parse(reply);
             var items = json["items"] as JArray ?? new JArray();
             json.Remove("items");
-            var list = json.ToObject<NotificationListData>();
-            list.Items = items.Select(item => (NotificationData)item.ToObject(
+            var all = json.ToObject<NotificationListData>();
+            all.Items = items.Select(item => (NotificationData)item.ToObject(
                 TypeByService.TryGetValue((string)item["service_type"] ?? "", out var type) ? type : typeof(NotificationData))).ToList();
-            _lists[category] = list;
+            _lists.Clear();
+            _lists[""] = all;
+            foreach (var group in all.Items.GroupBy(item => item.serviceType ?? ""))
+            {
+                _lists[group.Key] = new NotificationListData { Items = group.ToList(), Total = group.Count() };
+            }
             OnNotificationDataChanged?.Invoke();
             return true;
         }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Elrenex._App.Shared.Datas.Notification;
 using Elrenex.Core.Ioc;
 using Elrenex.Features.Client.Notifications;
 using EnhancedUI.EnhancedScroller;
@@ -33,15 +32,12 @@ namespace RENLELOR.Features.MainMenu.Notification
         /// <summary>The first collection until a menu item picks another.</summary>
         private EnhancedScrollerCollection Active => _active ?? (_active = scrollerCollections[0]);
 
-        /// <summary>Shows the first category and asks the service for the first page of each.</summary>
+        /// <summary>Shows the first category and asks the service for the first page.</summary>
         public void Initialize(NotificationActionHandler actionHandler)
         {
             _actionHandler = actionHandler;
             ShowOnly(Active);
-            foreach (var collection in scrollerCollections)
-            {
-                _ = LoadFirstPageAsync(collection);
-            }
+            _ = LoadFirstPageAsync(Active);
         }
 
         private async Task LoadFirstPageAsync(EnhancedScrollerCollection collection)
@@ -49,7 +45,7 @@ namespace RENLELOR.Features.MainMenu.Notification
             collection.LoadingNew = true;
             try
             {
-                await _notificationDataManager.LoadNotificationsAsync(collection.GetTypeString(), collection.PageCount);
+                await _notificationDataManager.LoadNotificationsAsync(collection.PageCount);
             }
             catch (Exception e)
             {
