@@ -53,6 +53,10 @@ namespace Elrenex.Examples.ClientHost
             UnityHost.SetField(scope, "_globalSettingsManager", settings);
             var processing = new GameObject("ProcessingManager");
             UnityHost.SetField(scope, "_processingManagerForComponent", processing.AddComponent<ProcessingManagerForComponent>());
+            var (screens, popups, windows) = ClientMenuScene.Build();
+            UnityHost.SetField(scope, "_screenManager", screens);
+            UnityHost.SetField(scope, "_popupManager", popups);
+            UnityHost.SetField(scope, "_windowManager", windows);
         }
 
         /// <summary>

@@ -107,8 +107,8 @@ namespace TORREBEX.UI.Management
     }
 
     /// <summary>
-    /// The popups: Show activates one under the given parent (reusing a shown-before instance unless
-    /// allowMultiple), Hide deactivates every open one of the type.
+    /// The popups: Show activates one under the given parent (reusing a shown-before or placed
+    /// instance unless allowMultiple), Hide deactivates every open one of the type.
     /// </summary>
     public class PopupManager : MonoBehaviour
     {
@@ -126,7 +126,9 @@ namespace TORREBEX.UI.Management
             var popup = allowMultiple ? null : _popups.OfType<T>().FirstOrDefault();
             if (popup == null)
             {
-                popup = new GameObject(typeof(T).Name).AddComponent<T>();
+                // one placed under the manager (a popup prefab's instance) is taken before a new one is made
+                popup = (allowMultiple ? null : GetComponentsInChildren<T>(true).FirstOrDefault(p => p.GetType() == typeof(T)))
+                        ?? new GameObject(typeof(T).Name).AddComponent<T>();
                 popup.Attach(this);
                 _popups.Add(popup);
             }

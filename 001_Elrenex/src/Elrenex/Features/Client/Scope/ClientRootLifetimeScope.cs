@@ -4,6 +4,8 @@ using Elrenex.Core.Download;
 using Elrenex.Core.GameState;
 using Elrenex.Core.Ioc;
 using Elrenex.Core.Settings;
+using Elrenex.Features.Client.Notifications;
+using TORREBEX.UI.Management;
 using UnityEngine;
 using VContainer;
 
@@ -17,6 +19,9 @@ namespace Elrenex.Features.Client
     {
         [SerializeField] private GlobalSettingsManager _globalSettingsManager;
         [SerializeField] private ProcessingManagerForComponent _processingManagerForComponent;
+        [SerializeField] private ScreenManager _screenManager;
+        [SerializeField] private PopupManager _popupManager;
+        [SerializeField] private WindowManager _windowManager;
 
         public override string ScopeName => nameof(Scope.CLIENT_ROOT);
 
@@ -27,6 +32,10 @@ namespace Elrenex.Features.Client
             builder.RegisterInstance(new MultiProjectAddressableLoader(new Dictionary<string, string>()));
             builder.Register<IDownloadManager>(r => new DownloadManager(r.Resolve<MultiProjectAddressableLoader>()), Lifetime.Singleton);
             builder.RegisterInstance(_processingManagerForComponent);
+            builder.RegisterInstance(_screenManager);
+            builder.RegisterInstance(_popupManager);
+            builder.RegisterInstance(_windowManager);
+            builder.Register<NotificationDataManager>(Lifetime.Singleton);
         }
     }
 }
