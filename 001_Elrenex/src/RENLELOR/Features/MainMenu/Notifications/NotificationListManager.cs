@@ -26,7 +26,6 @@ namespace RENLELOR.Features.MainMenu.Notification
         [Inject]
         private NotificationDataManager _notificationDataManager;
         private NotificationActionHandler _actionHandler;
-        private NotificationPanelController _panel;
         private EnhancedScrollerCollection _active;
 
         /// <summary>The first collection until a menu item picks another.</summary>
@@ -59,7 +58,6 @@ namespace RENLELOR.Features.MainMenu.Notification
 
         public void AttachPanel(NotificationPanelController panel)
         {
-            _panel = panel;
             scrollerCollections.ForEach(collection => collection.scrollerList.Delegate = panel);
         }
 
@@ -116,7 +114,6 @@ namespace RENLELOR.Features.MainMenu.Notification
         public void Cleanup()
         {
             scrollerCollections.ForEach(collection => collection.scrollerList.Delegate = null);
-            _panel = null;
             _actionHandler = null;
         }
 
