@@ -3,6 +3,7 @@ using UnityEngine.SceneManagement;
 
 namespace Elrenex.Core.SceneLoader
 {
+    using Task = System.Threading.Tasks.Task; // 012's Elrenex.Core.Task namespace would take the name
     /// <summary>
     /// The client's own scene changes: the loading scene while a world connects, and the client
     /// scene again (its login) after logout. Each task ends when the scene has loaded.

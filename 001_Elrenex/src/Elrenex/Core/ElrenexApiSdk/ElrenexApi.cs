@@ -11,6 +11,7 @@ using Newtonsoft.Json;
 
 namespace Elrenex.Core.ElrenexApiSdk
 {
+    using Task = System.Threading.Tasks.Task; // 012's Elrenex.Core.Task namespace would take the name
     /// <summary>
     /// The backend clients of the program, built from the endpoint settings. Every request carries
     /// the signed-in user's token through the shared interceptor.

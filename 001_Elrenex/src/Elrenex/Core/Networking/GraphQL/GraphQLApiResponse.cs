@@ -8,6 +8,7 @@ using Newtonsoft.Json;
 
 namespace Elrenex.Core.Networking.GraphQL
 {
+    using Task = System.Threading.Tasks.Task; // 012's Elrenex.Core.Task namespace would take the name
     /// <summary>
     /// One GraphQL reply: the typed data and the errors that came with it.
     /// </summary>
