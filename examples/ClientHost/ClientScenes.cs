@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using Elrenex.Core.ElrenexApiSdk;
 using Elrenex.Core.GameState;
 using Elrenex._App.Core._Shared.WORLD_PLAYLIST.Scripts;
 using Elrenex.Core.Localization.Runtime;
@@ -24,10 +25,11 @@ namespace Elrenex.Examples.ClientHost
         public const string Boot = "0_BOOT";
         public const string Client = "1_CLIENT";
 
-        public static void Register()
+        /// <summary>The client scene's backend settings are those shipped beside the program unless given.</summary>
+        public static void Register(ElrenexApiSettings apiSettings = null)
         {
             UnityHost.RegisterScene(Boot, BuildBoot);
-            UnityHost.RegisterScene(Client, BuildClient);
+            UnityHost.RegisterScene(Client, () => BuildClient(apiSettings ?? ElrenexApiSettings.Load()));
         }
 
         static void BuildBoot()
@@ -36,7 +38,7 @@ namespace Elrenex.Examples.ClientHost
             UnityHost.SetField(loader, "_gameMode", GameModes.CLIENT);
         }
 
-        static void BuildClient()
+        static void BuildClient(ElrenexApiSettings apiSettings)
         {
             ShippedFiles();
             var localization = new GameObject("LocalizationManager").AddComponent<LocalizationManager>();
@@ -67,6 +69,7 @@ namespace Elrenex.Examples.ClientHost
             UnityHost.SetField(scope, "_screenManager", screens);
             UnityHost.SetField(scope, "_popupManager", popups);
             UnityHost.SetField(scope, "_windowManager", windows);
+            UnityHost.SetField(scope, "_apiSettings", apiSettings);
         }
 
         /// <summary>

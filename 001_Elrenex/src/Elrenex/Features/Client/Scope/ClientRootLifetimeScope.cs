@@ -28,6 +28,7 @@ namespace Elrenex.Features.Client
         [SerializeField] private ScreenManager _screenManager;
         [SerializeField] private PopupManager _popupManager;
         [SerializeField] private WindowManager _windowManager;
+        [SerializeField] private ElrenexApiSettings _apiSettings;
 
         public override string ScopeName => nameof(Scope.CLIENT_ROOT);
 
@@ -38,8 +39,9 @@ namespace Elrenex.Features.Client
             builder.RegisterInstance(new MultiProjectAddressableLoader(new Dictionary<string, string>()));
             builder.Register<IDownloadManager>(r => new DownloadManager(r.Resolve<MultiProjectAddressableLoader>()), Lifetime.Singleton);
             builder.RegisterInstance(_processingManagerForComponent);
-            // The backend clients, at the endpoints of the settings shipped beside the program.
-            builder.Register(r => new ElrenexApi(ElrenexApiSettings.Load()), Lifetime.Singleton);
+            // The backend clients, at the endpoints of the scene's settings (those shipped beside the program).
+            builder.RegisterInstance(_apiSettings);
+            builder.Register(r => new ElrenexApi(r.Resolve<ElrenexApiSettings>()), Lifetime.Singleton);
             builder.RegisterInstance(_elrenexNetworkConfig);
             builder.RegisterComponent(_processingManagerForDownload);
             builder.RegisterComponent(_playlistDataStorage);
