@@ -9,18 +9,14 @@ using UnityStandIn;
 namespace Elrenex.Examples.ClientHost
 {
     /// <summary>
-    /// The client scene's UI: the screen, window and popup managers (with the error popup's prefab
-    /// instance waiting under the popup manager), the main menu whose left window holds home, and
-    /// the notification components' object with its popup helper.
+    /// What the client scene's UI managers hold: the main menu whose left window holds home, the
+    /// centre window, the error popup's prefab instance waiting under the popup manager; and the
+    /// notification components' object with its popup helper.
     /// </summary>
     public static class ClientMenuScene
     {
-        public static (ScreenManager, PopupManager, WindowManager) Build()
+        public static void Build(ScreenManager screens, PopupManager popups, WindowManager windows)
         {
-            var ui = new GameObject("UI").transform;
-            var screens = Child<ScreenManager>(ui, "ScreenManager");
-            var popups = Child<PopupManager>(ui, "PopupManager");
-            var windows = Child<WindowManager>(ui, "WindowManager");
             Child<CenterWindow>(windows.transform, "CenterWindow");
             var menu = Child<MainMenuScreen>(screens.transform, "MainMenuScreen");
             menu.LeftWindow = Child<LeftWindow>(menu.transform, "LeftWindow");
@@ -33,7 +29,6 @@ namespace Elrenex.Examples.ClientHost
             error.gameObject.SetActive(false);
 
             new GameObject("NotificationActions").AddComponent<PopupHelper>();
-            return (screens, popups, windows);
         }
 
         public static T Child<T>(Transform parent, string name) where T : Component

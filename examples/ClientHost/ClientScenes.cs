@@ -10,6 +10,7 @@ using Elrenex.Core.Settings;
 using Elrenex.Core.UI.Theme.Runtime.Data;
 using Elrenex.Features.Client;
 using Elrenex.Shared.Config.Network;
+using TORREBEX.UI.Management;
 using Newtonsoft.Json;
 using UnityEngine;
 using UnityStandIn;
@@ -65,10 +66,12 @@ namespace Elrenex.Examples.ClientHost
             var network = ScriptableObject.CreateInstance<ElrenexNetworkConfig>();
             network.ApiHelperConfig.Default_X_unity_token = "client-default-token";
             UnityHost.SetField(scope, "_elrenexNetworkConfig", network);
-            var (screens, popups, windows) = ClientMenuScene.Build();
-            UnityHost.SetField(scope, "_screenManager", screens);
-            UnityHost.SetField(scope, "_popupManager", popups);
-            UnityHost.SetField(scope, "_windowManager", windows);
+            // the UI: screens, popups and windows
+            var ui = new GameObject("UI");
+            UnityHost.SetField(scope, "_screenManager", ui.AddComponent<ScreenManager>());
+            UnityHost.SetField(scope, "_popupManager", ui.AddComponent<PopupManager>());
+            UnityHost.SetField(scope, "_windowManager", ui.AddComponent<WindowManager>());
+            ClientMenuScene.Build(ui.GetComponent<ScreenManager>(), ui.GetComponent<PopupManager>(), ui.GetComponent<WindowManager>());
             UnityHost.SetField(scope, "_apiSettings", apiSettings);
         }
 

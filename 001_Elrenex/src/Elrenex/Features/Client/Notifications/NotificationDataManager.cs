@@ -64,9 +64,9 @@ namespace Elrenex.Features.Client.Notifications
                 TypeByService.TryGetValue((string)item["service_type"] ?? "", out var type) ? type : typeof(NotificationData))).ToList();
             _lists.Clear();
             _lists[""] = all;
-            foreach (var group in all.Items.GroupBy(item => item.serviceType ?? ""))
+            foreach (var group in all.Items.Where(item => !string.IsNullOrEmpty(item.serviceType)).GroupBy(item => item.serviceType))
             {
-                _lists[group.Key] = new NotificationListData { Items = group.ToList(), Total = group.Count() };
+                _lists[group.Key] = new NotificationListData { Items = group.ToList() };
             }
             OnNotificationDataChanged?.Invoke();
             return true;
