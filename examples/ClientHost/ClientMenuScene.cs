@@ -9,9 +9,9 @@ using UnityStandIn;
 namespace Elrenex.Examples.ClientHost
 {
     /// <summary>
-    /// What the client scene's UI managers hold: the main menu whose left window holds home, the
-    /// centre window, the error popup's prefab instance waiting under the popup manager; and the
-    /// notification components' object with its popup helper.
+    /// What the client scene's UI managers hold: the main menu whose left window holds home and the
+    /// panels, the centre window, the error popup's prefab instance waiting under the popup manager,
+    /// and the notification components' object with its popup helper.
     /// </summary>
     public static class ClientMenuScene
     {
@@ -28,7 +28,7 @@ namespace Elrenex.Examples.ClientHost
             UnityHost.SetField(error, "txtMessage", Child<TextMeshProUGUI>(error.transform, "Message"));
             error.gameObject.SetActive(false);
 
-            new GameObject("NotificationActions").AddComponent<PopupHelper>();
+            ClientNotificationScene.Build(menu.LeftWindow, Child<PopupHelper>(screens.transform, "NotificationActions"));
         }
 
         public static T Child<T>(Transform parent, string name) where T : Component

@@ -6,7 +6,10 @@ using BackendStandIn;
 using Elrenex._App.Shared.Datas.Notification;
 using Elrenex.Features.Client.Notifications;
 using Elrenex.Shared.DataStorage;
+using Elrenex.Features.Client.Runner;
 using EnhancedUI.EnhancedScroller;
+using Fusion;
+using FusionStandIn;
 using RENLELOR.Features.Loading;
 using RENLELOR.Features.MainMenu;
 using RENLELOR.Features.MainMenu.Notifications;
@@ -42,14 +45,14 @@ namespace Elrenex.Tests.Notify
 
         public void Dispose()
         {
-            UnityHost.Quit();
-            _backend.Dispose();
+            FusionHost.StartGameAnswer = null;
+            Stop(_backend);
         }
 
         private void StartClient()
         {
             _backend.Rest("GET", "/api/notifications", Notifications);
-            StartWithPanels(_backend);
+            Start(_backend);
             _handler = UnityEngine.Object.FindObjectOfType<NotificationActionHandler>();
             _data = Resolve<NotificationDataManager>();
             Assert.True(UnityHost.RunUntil(() => Cells("ALL_TYPES") == 4));
@@ -121,22 +124,43 @@ namespace Elrenex.Tests.Notify
             Assert.True(Resolve<ScreenManager>().GetScreen<LoadingScreen>().gameObject.activeSelf);
         }
 
-        [Fact]
-        public void Session_invitation_that_cannot_start_goes_back_to_the_main_menu()
+        private WorldInviteData ConfirmSessionInvitation()
         {
-            StartClient();
             _backend.Rest("PATCH", "/api/notifications/n1/read", "{}");
             Answer("GetWorldByID", "getWorldByID", new { world_id = "w7", metadata = new { name = "Stage" } });
             Answer("AcceptInvitationWorld", "acceptInvitationWorld", "accepted");
             var invite = (WorldInviteData)_data.GetNotificationByID("n1");
-
             var join = _handler.HandleJoinWorldAsync(invite);
             Confirm(join).OnClickConfirm();
             Run(join);
-            Assert.True(UnityHost.RunUntil(() => Resolve<ScreenManager>().GetScreen<MainMenuScreen>().gameObject.activeSelf));
-
             Assert.Equal("w7", (string)_backend.Requests.Single(r => r.OperationName == "GetWorldByID").Variables["worldId"]);
             Assert.Equal("w7_asia_s1", invite.session);
+            return invite;
+        }
+
+        [Fact]
+        public void Session_invitation_joins_the_session_and_leaves_the_list()
+        {
+            StartClient();
+
+            ConfirmSessionInvitation();
+
+            Assert.Equal("w7", Resolve<ClientDataStorage>().CurrentWorld.WorldId);
+            Assert.Equal("w7_asia_s1", UnityEngine.Object.FindObjectOfType<ClientRunner>().GetCurrentSessionName());
+            Assert.Null(_data.GetNotificationByID("n1"));
+            Assert.Equal(3, Cells("ALL_TYPES"));
+            Assert.False(Resolve<ScreenManager>().GetScreen<LoadingScreen>().gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void Session_invitation_whose_session_is_refused_goes_back_to_the_main_menu()
+        {
+            StartClient();
+            FusionHost.AnswerWith(ShutdownReason.GameNotFound);
+
+            var invite = ConfirmSessionInvitation();
+            Assert.True(UnityHost.RunUntil(() => Resolve<ScreenManager>().GetScreen<MainMenuScreen>().gameObject.activeSelf));
+
             Assert.False(Resolve<ScreenManager>().GetScreen<LoadingScreen>().gameObject.activeSelf);
             Assert.Same(invite, _data.GetNotificationByID("n1"));
             Assert.Null(Resolve<ClientDataStorage>().CurrentWorld);

@@ -18,11 +18,7 @@ namespace Elrenex.Tests.Notify
     {
         private readonly Backend _backend = Backend.Start();
 
-        public void Dispose()
-        {
-            UnityHost.Quit();
-            _backend.Dispose();
-        }
+        public void Dispose() => Stop(_backend);
 
         [Fact]
         public void Confirm_cancel_back_to_the_main_menu_and_the_error_popup()
