@@ -13,17 +13,17 @@ namespace Elrenex.Core.SceneLoader
         public const string LoadingScene = "5_LOADING";
         public const string ClientScene = "1_CLIENT";
 
-        public static System.Threading.Tasks.Task OpenLoadingScene()
+        public static Task OpenLoadingScene()
         {
             return Load(LoadingScene);
         }
 
-        public static System.Threading.Tasks.Task Logout()
+        public static Task Logout()
         {
             return Load(ClientScene);
         }
 
-        private static System.Threading.Tasks.Task Load(string sceneName)
+        private static Task Load(string sceneName)
         {
             var done = new TaskCompletionSource<bool>();
             SceneManager.LoadSceneAsync(sceneName, LoadSceneMode.Single).completed += _ => done.TrySetResult(true);

@@ -47,7 +47,7 @@ namespace Elrenex.Core.ElrenexApiSdk
         /// <summary>
         /// Ends the session on the server; the token is dropped even when that call fails.
         /// </summary>
-        public async System.Threading.Tasks.Task LogoutFromCurrentSession()
+        public async Task LogoutFromCurrentSession()
         {
             try
             {
@@ -72,12 +72,12 @@ namespace Elrenex.Core.ElrenexApiSdk
             _token = token;
         }
 
-        public System.Threading.Tasks.Task InterceptAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+        public Task InterceptAsync(HttpRequestMessage request, CancellationToken cancellationToken)
         {
             var token = _token();
             if (!string.IsNullOrEmpty(token))
                 request.Headers.TryAddWithoutValidation("Authorization", "Bearer " + token);
-            return System.Threading.Tasks.Task.CompletedTask;
+            return Task.CompletedTask;
         }
     }
 

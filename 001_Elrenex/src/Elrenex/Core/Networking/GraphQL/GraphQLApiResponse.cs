@@ -41,7 +41,7 @@ namespace Elrenex.Core.Networking.GraphQL
     /// </summary>
     public interface IRequestInterceptor
     {
-        System.Threading.Tasks.Task InterceptAsync(HttpRequestMessage request, CancellationToken cancellationToken);
+        Task InterceptAsync(HttpRequestMessage request, CancellationToken cancellationToken);
     }
 
     /// <summary>
