@@ -111,6 +111,7 @@ namespace Elrenex.Examples.ClientHost
             UnityHost.SetField(scope, "_popupManager", ui.AddComponent<PopupManager>());
             UnityHost.SetField(scope, "_windowManager", ui.AddComponent<WindowManager>());
             new GameObject(nameof(LoginScreen)).AddComponent<LoginScreen>().transform.SetParent(ui.transform, false);
+            ClientMenuScene.Build(ui.GetComponent<ScreenManager>(), ui.GetComponent<PopupManager>(), ui.GetComponent<WindowManager>());
             var reticle = new GameObject("ReticleManager").AddComponent<ReticleManager>();
             UnityHost.SetField(scope, "_reticleManager", reticle);
             var inGame = new GameObject("InGameLifeTimeScope").AddComponent<InGameLifeTimeScope>();

@@ -14,6 +14,7 @@ using Elrenex.Service.Interaction;
 using Elrenex.Service.Profile;
 using Elrenex.Service.Worlds;
 using Elrenex.Shared.Config.Network;
+using Elrenex.Features.Client.Notifications;
 using Elrenex.Shared.DataStorage;
 using Elrenex.Shared.WebSocket;
 using Elrenex.Shared.WebSocket.Notifications;
@@ -54,6 +55,7 @@ namespace Elrenex.Features.Client
             builder.RegisterInstance(_processingManagerForComponent);
             // The backend clients, at the endpoints of the settings shipped beside the program.
             var settings = _apiSettings ?? ElrenexApiSettings.Load();
+            builder.RegisterInstance(settings);
             builder.Register(r => new ElrenexApi(settings), Lifetime.Singleton);
             List<IRequestInterceptor> Token(IObjectResolver r)
             {
@@ -71,6 +73,7 @@ namespace Elrenex.Features.Client
             builder.RegisterInstance(_screenManager);
             builder.RegisterInstance(_popupManager);
             builder.RegisterInstance(_windowManager);
+            builder.Register<NotificationDataManager>(Lifetime.Singleton);
             builder.RegisterInstance(_reticleManager);
             builder.RegisterInstance(_elrenexNetworkConfig);
             builder.RegisterComponent(_processingManagerForDownload);
