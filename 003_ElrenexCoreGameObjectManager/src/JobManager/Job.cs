@@ -11,15 +11,13 @@ namespace Elrenex.Core.JobManager
     {
         internal readonly Func<IProgress<float>, CancellationToken, UniTask<object>> Work;
 
-        internal Job(int id, string name, Func<IProgress<float>, CancellationToken, UniTask<object>> work)
+        internal Job(int id, Func<IProgress<float>, CancellationToken, UniTask<object>> work)
         {
             Id = id;
-            Name = name;
             Work = work;
         }
 
         public int Id { get; }
-        public string Name { get; }
         public object Result { get; private set; }
 
         public event Action<float> ProgressChanged;

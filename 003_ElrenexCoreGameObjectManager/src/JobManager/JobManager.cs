@@ -29,7 +29,7 @@ namespace Elrenex.Core.JobManager
 
         public Job CreateJob(Func<IProgress<float>, CancellationToken, UniTask<object>> work, string name)
         {
-            return new Job(Interlocked.Increment(ref lastJobId), name, work);
+            return new Job(Interlocked.Increment(ref lastJobId), work);
         }
 
         public void EnqueueJob(Job job)

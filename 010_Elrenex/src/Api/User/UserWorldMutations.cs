@@ -67,11 +67,6 @@ namespace Elrenex.Api.User
                 Variables = variables,
             };
         }
-
-        public static GraphQLRequest getUserJoinWorldGQL()
-        {
-            return Request(null);
-        }
     }
     /// <summary>
     /// Takes the world's String id and returns the world as the backend reports it after the change.
@@ -93,11 +88,6 @@ namespace Elrenex.Api.User
                 OperationName = "StartUserHome",
                 Variables = variables,
             };
-        }
-
-        public static GraphQLRequest getStartUserHomeGQL()
-        {
-            return Request(null);
         }
     }
     /// <summary>
@@ -121,11 +111,6 @@ namespace Elrenex.Api.User
                 Variables = variables,
             };
         }
-
-        public static GraphQLRequest getUserLikeWorldGQL()
-        {
-            return Request(null);
-        }
     }
     /// <summary>
     /// Takes the world's String id and returns the world as the backend reports it after the change.
@@ -147,11 +132,6 @@ namespace Elrenex.Api.User
                 OperationName = "UserUnLikeWorld",
                 Variables = variables,
             };
-        }
-
-        public static GraphQLRequest getUserUnLikeWorldGQL()
-        {
-            return Request(null);
         }
     }
     /// <summary>
@@ -175,11 +155,6 @@ namespace Elrenex.Api.User
                 Variables = variables,
             };
         }
-
-        public static GraphQLRequest getUserFavoriteWorldGQL()
-        {
-            return Request(null);
-        }
     }
     /// <summary>
     /// Takes the world's String id and returns the world as the backend reports it after the change.
@@ -202,11 +177,6 @@ namespace Elrenex.Api.User
                 Variables = variables,
             };
         }
-
-        public static GraphQLRequest getUserUnFavoriteWorldGQL()
-        {
-            return Request(null);
-        }
     }
     /// <summary>
     /// Takes the new status text and returns the caller's profile after the change.
@@ -228,11 +198,6 @@ namespace Elrenex.Api.User
                 OperationName = "ChangeStatus",
                 Variables = variables,
             };
-        }
-
-        public static GraphQLRequest getChangeStatusGQL()
-        {
-            return Request(null);
         }
     }
 }

@@ -8,14 +8,10 @@ namespace TORREBEX.UI.Components
     /// </summary>
     public abstract class UIScreen : MonoBehaviour
     {
-        /// <summary>What the screen was last shown with (ScreenConfig's data), or null.</summary>
-        public object Data { get; private set; }
-
         internal void Apply(ScreenConfig config)
         {
             if (config == null)
                 return;
-            Data = config.Data;
             if (config.Scale.HasValue)
                 transform.localScale = config.Scale.Value;
         }

@@ -9,15 +9,13 @@ namespace Elrenex.Shared.WebSocket.Notifications
 {
     /// <summary>
     /// Turns the websocket's messages ({"event": name, "data": {...}, "status": ...}) into typed
-    /// notifications: "match_found" raises OnNewMatchMakingNotificationReceived, every other event
-    /// OnNotificationReceived with its name and the whole message.
+    /// notifications: "match_found" raises OnNewMatchMakingNotificationReceived.
     /// </summary>
     public class NotificationScheduler
     {
         public const string MatchFoundEvent = "match_found";
 
         public event Action<NotificationSocketData<MatchFoundData>> OnNewMatchMakingNotificationReceived;
-        public event Action<string, string> OnNotificationReceived;
 
         public NotificationScheduler(WebSocketManager webSocketManager)
         {
@@ -40,8 +38,6 @@ namespace Elrenex.Shared.WebSocket.Notifications
             var eventName = (string)json["event"];
             if (eventName == MatchFoundEvent)
                 OnNewMatchMakingNotificationReceived?.Invoke(json.ToObject<NotificationSocketData<MatchFoundData>>());
-            else
-                OnNotificationReceived?.Invoke(eventName, message);
         }
     }
 }

@@ -14,11 +14,8 @@ namespace _App.Features.CLIENT.SETUP_CLIENT.Scripts
             Reticle
         }
 
-        public ControlMode CurrentMode { get; private set; }
-
         public void SetControlMode(ControlMode mode)
         {
-            CurrentMode = mode;
             Cursor.visible = mode == ControlMode.MouseCursor;
             Cursor.lockState = mode == ControlMode.MouseCursor ? CursorLockMode.None : CursorLockMode.Locked;
         }
