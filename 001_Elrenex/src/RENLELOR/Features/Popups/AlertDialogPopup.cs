@@ -5,7 +5,6 @@ namespace RENLELOR.Features.Popups
     public enum AlertType
     {
         Info,
-        Warning,
         Error
     }
 
@@ -15,7 +14,7 @@ namespace RENLELOR.Features.Popups
     }
 
     /// <summary>
-    /// A message with its kind (info, warning, error).
+    /// A message with its kind (info, error).
     /// </summary>
     public class AlertDialogPopup : UIPopup
     {

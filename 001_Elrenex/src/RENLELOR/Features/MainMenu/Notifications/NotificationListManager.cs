@@ -25,7 +25,6 @@ namespace RENLELOR.Features.MainMenu.Notification
 
         [Inject]
         private NotificationDataManager _notificationDataManager;
-        private NotificationActionHandler _actionHandler;
         private EnhancedScrollerCollection _active;
 
         /// <summary>The first collection until a menu item picks another.</summary>
@@ -34,7 +33,6 @@ namespace RENLELOR.Features.MainMenu.Notification
         /// <summary>Shows the first category and asks the service for the first page.</summary>
         public void Initialize(NotificationActionHandler actionHandler)
         {
-            _actionHandler = actionHandler;
             ShowOnly(Active);
             _ = LoadFirstPageAsync(Active);
         }
@@ -114,7 +112,6 @@ namespace RENLELOR.Features.MainMenu.Notification
         public void Cleanup()
         {
             scrollerCollections.ForEach(collection => collection.scrollerList.Delegate = null);
-            _actionHandler = null;
         }
 
         public List<string> GetListIDUnreadActive()
