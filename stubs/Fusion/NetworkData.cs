@@ -139,15 +139,13 @@ namespace Fusion
     [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field)]
     public sealed class CapacityAttribute : Attribute
     {
-        public int Length { get; }
-        public CapacityAttribute(int length) { Length = length; }
+        public CapacityAttribute(int length) { }
     }
 
     /// <summary>The size in 4-byte words that the weaver gave a network struct.</summary>
     [AttributeUsage(AttributeTargets.Struct)]
     public sealed class NetworkStructWeavedAttribute : Attribute
     {
-        public int WordCount { get; }
-        public NetworkStructWeavedAttribute(int wordCount) { WordCount = wordCount; }
+        public NetworkStructWeavedAttribute(int wordCount) { }
     }
 }

@@ -10,9 +10,9 @@ using UnityEngine.SceneManagement;
 
 namespace Fusion
 {
-    public enum GameMode { Single = 1, Shared, Server, Host, Client, AutoHostOrClient }
+    public enum GameMode { Single = 1, Shared, Server, Host, Client }
 
-    public enum ShutdownReason { Ok, Error, IncompatibleConfiguration, ServerInRoom, DisconnectedByPluginLogic, GameClosed, GameNotFound, MaxCcuReached, InvalidRegion, GameIdAlreadyExists, GameIsFull, InvalidAuthentication, CustomAuthenticationFailed, AuthenticationTicketExpired, PhotonCloudTimeout, AlreadyRunning, InvalidArguments, HostMigration, ConnectionTimeout, ConnectionRefused, OperationTimeout, OperationCanceled }
+    public enum ShutdownReason { Ok, GameNotFound, AlreadyRunning }
 
     /// <summary>Marks a behaviour whose callbacks user code may call.</summary>
     public interface IPublicFacingInterface { }
@@ -43,7 +43,6 @@ namespace Fusion
     {
         public string Name { get; set; }
         public string Region { get; set; }
-        public bool IsValid => !string.IsNullOrEmpty(Name);
     }
 
     /// <summary>What a runner's input callbacks fill in one poll: the last Set wins.</summary>
@@ -64,9 +63,6 @@ namespace Fusion
     {
         public class ConnectRequest
         {
-            public NetAddress RemoteAddress { get; set; }
-            public void Accept() { }
-            public void Refuse() { }
         }
     }
 
@@ -110,7 +106,6 @@ namespace Fusion
         public bool ProvideInput { get; set; }
         public GameMode GameMode { get; private set; }
         public SessionInfo SessionInfo { get; private set; } = new SessionInfo();
-        public bool IsClient => GameMode == GameMode.Client;
 
         /// <summary>The input the last poll produced (what would be sent to the server).</summary>
         public object LastInput { get; private set; }
@@ -134,12 +129,6 @@ namespace Fusion
             foreach (var callback in callbacks)
                 if (callback != null && !_callbacks.Contains(callback))
                     _callbacks.Add(callback);
-        }
-
-        public void RemoveCallbacks(params INetworkRunnerCallbacks[] callbacks)
-        {
-            foreach (var callback in callbacks)
-                _callbacks.Remove(callback);
         }
 
         public async Task<StartGameResult> StartGame(StartGameArgs args)
@@ -336,8 +325,6 @@ namespace Fusion
     {
         private List<(SceneRef Scene, LoadSceneMode Mode)> _scenes;
 
-        public int SceneCount => _scenes?.Count ?? 0;
-
         public bool AddSceneRef(SceneRef sceneRef, LoadSceneMode loadSceneMode = LoadSceneMode.Single, LocalPhysicsMode localPhysicsMode = LocalPhysicsMode.None, bool activeOnLoad = false)
         {
             if (!sceneRef.IsValid) return false;
@@ -358,21 +345,17 @@ namespace Fusion.Sockets
         public override string ToString() => "[NetAddress]";
     }
 
-    public enum NetDisconnectReason { Unknown, Requested, Timeout, SendWindowFull, ByRemote, DisconnectedByPluginLogic }
+    public enum NetDisconnectReason { Unknown, Timeout }
 
-    public enum NetConnectFailedReason { Timeout = 1, ServerFull = 2, ServerRefused = 3 }
+    public enum NetConnectFailedReason { Timeout = 1 }
 }
 
 namespace Fusion.Photon.Realtime
 {
     public class FusionAppSettings
     {
-        public string AppIdFusion;
-        public string AppVersion;
         public bool UseNameServer = true;
         public string FixedRegion;
-        public string Server;
-        public int Port;
 
         public FusionAppSettings GetCopy() => (FusionAppSettings)MemberwiseClone();
     }

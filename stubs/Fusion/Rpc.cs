@@ -14,13 +14,8 @@ namespace Fusion
     [AttributeUsage(AttributeTargets.Method)]
     public sealed class RpcAttribute : Attribute
     {
-        public RpcSources Sources { get; }
-        public RpcTargets Targets { get; }
-
         public RpcAttribute(RpcSources sources, RpcTargets targets)
         {
-            Sources = sources;
-            Targets = targets;
         }
     }
 }
