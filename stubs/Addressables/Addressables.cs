@@ -37,7 +37,7 @@ namespace UnityEngine.AddressableAssets
         public static string BundleCachePath => Path.Combine(Application.persistentDataPath, "com.unity.addressables", "BundleCache");
 
         public static AsyncOperationHandle<IResourceLocator> InitializeAsync() =>
-            new(Start(new AsyncOp { Tick = op => { op.Succeed(new ResourceLocationMap("AddressablesMainContentCatalog")); return true; } }));
+            new(Start(new AsyncOp { Tick = op => { op.Succeed(new ResourceLocationMap()); return true; } }));
 
         public static AsyncOperationHandle<IResourceLocator> LoadContentCatalogAsync(string catalogPath, bool autoReleaseHandle = false)
         {
@@ -334,7 +334,7 @@ namespace UnityEngine.AddressableAssets
                 bundles[b.Name] = new ResourceLocationBase(b.Name, file.IsFile ? file.LocalPath : file.AbsoluteUri, typeof(object),
                     new AssetBundleRequestOptions { Hash = (string)b.Value["hash"], BundleName = b.Name, BundleSize = (long?)b.Value["size"] ?? 0 }, null);
             }
-            var locator = new ResourceLocationMap(catalogPath);
+            var locator = new ResourceLocationMap();
             foreach (var a in (root["assets"] as JObject ?? new JObject()).Properties())
             {
                 var type = (string)a.Value["type"] == "Scene" ? typeof(SceneInstance) : typeof(GameObject);

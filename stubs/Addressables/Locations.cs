@@ -55,8 +55,6 @@ namespace UnityEngine.AddressableAssets.ResourceLocators
 {
     public interface IResourceLocator
     {
-        string LocatorId { get; }
-        IEnumerable<object> Keys { get; }
         bool Locate(object key, Type type, out IList<IResourceLocation> locations);
     }
 
@@ -65,9 +63,6 @@ namespace UnityEngine.AddressableAssets.ResourceLocators
     {
         readonly Dictionary<object, List<IResourceLocation>> locations = new();
 
-        public ResourceLocationMap(string id) { LocatorId = id; }
-
-        public string LocatorId { get; }
         public IEnumerable<object> Keys => locations.Keys;
 
         public void Add(object key, IResourceLocation location)

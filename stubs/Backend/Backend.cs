@@ -44,7 +44,6 @@ namespace BackendStandIn
         private readonly Dictionary<string, (int Status, string Body)> _graphQL = new Dictionary<string, (int, string)>();
         private readonly Dictionary<string, (int Status, string Body)> _rest = new Dictionary<string, (int, string)>();
         private readonly List<RecordedRequest> _requests = new List<RecordedRequest>();
-        private readonly List<string> _socketReceived = new List<string>();
         private readonly List<WebSocket> _sockets = new List<WebSocket>();
 
         public int Port { get; }
@@ -55,7 +54,6 @@ namespace BackendStandIn
         public event Action<RecordedRequest> Received;
 
         public List<RecordedRequest> Requests { get { lock (_requests) return _requests.ToList(); } }
-        public List<string> SocketReceived { get { lock (_socketReceived) return _socketReceived.ToList(); } }
         public int OpenSockets { get { lock (_sockets) return _sockets.Count(s => s.State == WebSocketState.Open); } }
 
         private Backend(int port)
@@ -267,7 +265,6 @@ namespace BackendStandIn
             var socket = (await context.AcceptWebSocketAsync(null)).WebSocket;
             lock (_sockets) _sockets.Add(socket);
             var buffer = new byte[8192];
-            var message = new MemoryStream();
             try
             {
                 while (socket.State == WebSocketState.Open)
@@ -278,11 +275,6 @@ namespace BackendStandIn
                         await socket.CloseOutputAsync(WebSocketCloseStatus.NormalClosure, null, CancellationToken.None);
                         break;
                     }
-                    message.Write(buffer, 0, result.Count);
-                    if (!result.EndOfMessage)
-                        continue;
-                    lock (_socketReceived) _socketReceived.Add(Encoding.UTF8.GetString(message.ToArray()));
-                    message.SetLength(0);
                 }
             }
             catch (WebSocketException)
