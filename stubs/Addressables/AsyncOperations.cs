@@ -78,9 +78,7 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
         public bool IsValid() => op != null && op.Version == version;
         public bool IsDone => Op.IsDone;
         public AsyncOperationStatus Status => Op.Status;
-        public object Result => Op.Result;
         public Exception OperationException => Op.Error;
-        public Task<object> Task => Op.Task;
         public DownloadStatus GetDownloadStatus() => Op.GetDownloadStatus();
     }
 
@@ -99,7 +97,6 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
         public TObject Result => Op.Result is TObject result ? result : default;
         public Exception OperationException => Op.Error;
         public Task<TObject> Task => Typed(Op);
-        public DownloadStatus GetDownloadStatus() => Op.GetDownloadStatus();
 
         static async Task<TObject> Typed(AsyncOp op) => await op.Task is TObject result ? result : default;
 

@@ -16,8 +16,6 @@ namespace EnhancedUI.EnhancedScroller
         public string cellIdentifier;
         public int dataIndex;
         public int cellIndex;
-
-        public virtual void RefreshCellView() { }
     }
 
     /// <summary>

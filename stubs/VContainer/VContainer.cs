@@ -1,5 +1,5 @@
 // Stand-in for VContainer (DI for Unity): a small working container — registrations by factory, type or instance,
-// singleton/transient/scoped lifetimes, parent fallback, [Inject] on fields, properties and methods (base classes too).
+// singleton lifetimes, parent fallback, [Inject] on fields, properties and methods (base classes too).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,15 +7,14 @@ using System.Reflection;
 
 namespace VContainer
 {
-    public enum Lifetime { Transient, Singleton, Scoped }
+    public enum Lifetime { Singleton }
 
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property | AttributeTargets.Method | AttributeTargets.Constructor)]
     public sealed class InjectAttribute : Attribute { }
 
     public class VContainerException : Exception
     {
-        public VContainerException(Type type, string message) : base(message) { InvalidType = type; }
-        public Type InvalidType { get; }
+        public VContainerException(Type type, string message) : base(message) { }
     }
 
     public interface IObjectResolver
@@ -87,7 +86,6 @@ namespace VContainer
             if (type == typeof(IObjectResolver)) return this;
             if (registrations.TryGetValue(type, out var registration))
             {
-                if (registration.lifetime == Lifetime.Transient) return registration.factory(this);
                 if (!singletons.TryGetValue(type, out var instance))
                     singletons[type] = instance = registration.factory(this);
                 return instance;
