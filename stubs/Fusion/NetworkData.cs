@@ -33,8 +33,6 @@ namespace Fusion
 
         public NetworkString(string value) : this() { Value = value; }
 
-        public int Length => _length;
-
         public string Value
         {
             get
