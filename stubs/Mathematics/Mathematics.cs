@@ -18,7 +18,6 @@ namespace Unity.Mathematics
         public static bool3 operator <(float3 a, float b) => new bool3(a.x < b, a.y < b, a.z < b);
         public static bool3 operator >(float3 a, float b) => new bool3(a.x > b, a.y > b, a.z > b);
         public static implicit operator float3(UnityEngine.Vector3 v) => new float3(v.x, v.y, v.z);
-        public static implicit operator UnityEngine.Vector3(float3 v) => new UnityEngine.Vector3(v.x, v.y, v.z);
     }
 
     public struct quaternion

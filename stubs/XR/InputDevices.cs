@@ -7,7 +7,6 @@ namespace UnityEngine.XR
     [Flags]
     public enum InputDeviceCharacteristics : uint
     {
-        None = 0,
         HardwareTracked = 1 << 0,
         Controller = 1 << 1,
     }
