@@ -33,8 +33,6 @@ namespace Fusion
 
         public NetworkString(string value) : this() { Value = value; }
 
-        public int Length => _length;
-
         public string Value
         {
             get
@@ -59,13 +57,10 @@ namespace Fusion
         }
 
         public static implicit operator NetworkString<TSize>(string value) => new NetworkString<TSize>(value);
-        public static implicit operator string(NetworkString<TSize> value) => value.Value;
 
         public bool Equals(NetworkString<TSize> other) => Value == other.Value;
         public override bool Equals(object obj) => obj is NetworkString<TSize> other && Equals(other);
         public override int GetHashCode() => Value.GetHashCode();
-        public static bool operator ==(NetworkString<TSize> a, NetworkString<TSize> b) => a.Equals(b);
-        public static bool operator !=(NetworkString<TSize> a, NetworkString<TSize> b) => !a.Equals(b);
         public override string ToString() => Value;
     }
 
@@ -139,15 +134,13 @@ namespace Fusion
     [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field)]
     public sealed class CapacityAttribute : Attribute
     {
-        public int Length { get; }
-        public CapacityAttribute(int length) { Length = length; }
+        public CapacityAttribute(int length) { }
     }
 
     /// <summary>The size in 4-byte words that the weaver gave a network struct.</summary>
     [AttributeUsage(AttributeTargets.Struct)]
     public sealed class NetworkStructWeavedAttribute : Attribute
     {
-        public int WordCount { get; }
-        public NetworkStructWeavedAttribute(int wordCount) { WordCount = wordCount; }
+        public NetworkStructWeavedAttribute(int wordCount) { }
     }
 }

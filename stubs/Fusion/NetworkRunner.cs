@@ -10,9 +10,9 @@ using UnityEngine.SceneManagement;
 
 namespace Fusion
 {
-    public enum GameMode { Single = 1, Shared, Server, Host, Client, AutoHostOrClient }
+    public enum GameMode { Single = 1, Shared, Server, Host, Client }
 
-    public enum ShutdownReason { Ok, Error, IncompatibleConfiguration, ServerInRoom, DisconnectedByPluginLogic, GameClosed, GameNotFound, MaxCcuReached, InvalidRegion, GameIdAlreadyExists, GameIsFull, InvalidAuthentication, CustomAuthenticationFailed, AuthenticationTicketExpired, PhotonCloudTimeout, AlreadyRunning, InvalidArguments, HostMigration, ConnectionTimeout, ConnectionRefused, OperationTimeout, OperationCanceled }
+    public enum ShutdownReason { Ok, GameNotFound, AlreadyRunning }
 
     /// <summary>Marks a behaviour whose callbacks user code may call.</summary>
     public interface IPublicFacingInterface { }
@@ -43,7 +43,6 @@ namespace Fusion
     {
         public string Name { get; set; }
         public string Region { get; set; }
-        public bool IsValid => !string.IsNullOrEmpty(Name);
     }
 
     /// <summary>What a runner's input callbacks fill in one poll: the last Set wins.</summary>
@@ -64,31 +63,15 @@ namespace Fusion
     {
         public class ConnectRequest
         {
-            public NetAddress RemoteAddress { get; set; }
-            public void Accept() { }
-            public void Refuse() { }
         }
     }
 
     public interface INetworkRunnerCallbacks
     {
-        void OnObjectExitAOI(NetworkRunner runner, NetworkObject obj, PlayerRef player);
-        void OnObjectEnterAOI(NetworkRunner runner, NetworkObject obj, PlayerRef player);
-        void OnPlayerJoined(NetworkRunner runner, PlayerRef player);
-        void OnPlayerLeft(NetworkRunner runner, PlayerRef player);
         void OnInput(NetworkRunner runner, NetworkInput input);
-        void OnInputMissing(NetworkRunner runner, PlayerRef player, NetworkInput input);
         void OnShutdown(NetworkRunner runner, ShutdownReason shutdownReason);
         void OnConnectedToServer(NetworkRunner runner);
         void OnDisconnectedFromServer(NetworkRunner runner, NetDisconnectReason reason);
-        void OnConnectRequest(NetworkRunner runner, NetworkRunnerCallbackArgs.ConnectRequest request, byte[] token);
-        void OnConnectFailed(NetworkRunner runner, NetAddress remoteAddress, NetConnectFailedReason reason);
-        void OnUserSimulationMessage(NetworkRunner runner, SimulationMessagePtr message);
-        void OnSessionListUpdated(NetworkRunner runner, List<SessionInfo> sessionList);
-        void OnCustomAuthenticationResponse(NetworkRunner runner, Dictionary<string, object> data);
-        void OnHostMigration(NetworkRunner runner, HostMigrationToken hostMigrationToken);
-        void OnReliableDataReceived(NetworkRunner runner, PlayerRef player, ReliableKey key, ArraySegment<byte> data);
-        void OnReliableDataProgress(NetworkRunner runner, PlayerRef player, ReliableKey key, float progress);
         void OnSceneLoadDone(NetworkRunner runner);
         void OnSceneLoadStart(NetworkRunner runner);
     }
@@ -110,7 +93,6 @@ namespace Fusion
         public bool ProvideInput { get; set; }
         public GameMode GameMode { get; private set; }
         public SessionInfo SessionInfo { get; private set; } = new SessionInfo();
-        public bool IsClient => GameMode == GameMode.Client;
 
         /// <summary>The input the last poll produced (what would be sent to the server).</summary>
         public object LastInput { get; private set; }
@@ -134,12 +116,6 @@ namespace Fusion
             foreach (var callback in callbacks)
                 if (callback != null && !_callbacks.Contains(callback))
                     _callbacks.Add(callback);
-        }
-
-        public void RemoveCallbacks(params INetworkRunnerCallbacks[] callbacks)
-        {
-            foreach (var callback in callbacks)
-                _callbacks.Remove(callback);
         }
 
         public async Task<StartGameResult> StartGame(StartGameArgs args)
@@ -301,22 +277,9 @@ namespace Fusion
         public InputEvent OnInput = new InputEvent();
 
         void INetworkRunnerCallbacks.OnInput(NetworkRunner runner, NetworkInput input) => OnInput.Invoke(runner, input);
-        public void OnObjectExitAOI(NetworkRunner runner, NetworkObject obj, PlayerRef player) { }
-        public void OnObjectEnterAOI(NetworkRunner runner, NetworkObject obj, PlayerRef player) { }
-        public void OnPlayerJoined(NetworkRunner runner, PlayerRef player) { }
-        public void OnPlayerLeft(NetworkRunner runner, PlayerRef player) { }
-        public void OnInputMissing(NetworkRunner runner, PlayerRef player, NetworkInput input) { }
         public void OnShutdown(NetworkRunner runner, ShutdownReason shutdownReason) { }
         public void OnConnectedToServer(NetworkRunner runner) { }
         public void OnDisconnectedFromServer(NetworkRunner runner, NetDisconnectReason reason) { }
-        public void OnConnectRequest(NetworkRunner runner, NetworkRunnerCallbackArgs.ConnectRequest request, byte[] token) { }
-        public void OnConnectFailed(NetworkRunner runner, NetAddress remoteAddress, NetConnectFailedReason reason) { }
-        public void OnUserSimulationMessage(NetworkRunner runner, SimulationMessagePtr message) { }
-        public void OnSessionListUpdated(NetworkRunner runner, List<SessionInfo> sessionList) { }
-        public void OnCustomAuthenticationResponse(NetworkRunner runner, Dictionary<string, object> data) { }
-        public void OnHostMigration(NetworkRunner runner, HostMigrationToken hostMigrationToken) { }
-        public void OnReliableDataReceived(NetworkRunner runner, PlayerRef player, ReliableKey key, ArraySegment<byte> data) { }
-        public void OnReliableDataProgress(NetworkRunner runner, PlayerRef player, ReliableKey key, float progress) { }
         public void OnSceneLoadDone(NetworkRunner runner) { }
         public void OnSceneLoadStart(NetworkRunner runner) { }
     }
@@ -335,8 +298,6 @@ namespace Fusion
     public struct NetworkSceneInfo
     {
         private List<(SceneRef Scene, LoadSceneMode Mode)> _scenes;
-
-        public int SceneCount => _scenes?.Count ?? 0;
 
         public bool AddSceneRef(SceneRef sceneRef, LoadSceneMode loadSceneMode = LoadSceneMode.Single, LocalPhysicsMode localPhysicsMode = LocalPhysicsMode.None, bool activeOnLoad = false)
         {
@@ -358,21 +319,17 @@ namespace Fusion.Sockets
         public override string ToString() => "[NetAddress]";
     }
 
-    public enum NetDisconnectReason { Unknown, Requested, Timeout, SendWindowFull, ByRemote, DisconnectedByPluginLogic }
+    public enum NetDisconnectReason { Unknown, Timeout }
 
-    public enum NetConnectFailedReason { Timeout = 1, ServerFull = 2, ServerRefused = 3 }
+    public enum NetConnectFailedReason { Timeout = 1 }
 }
 
 namespace Fusion.Photon.Realtime
 {
     public class FusionAppSettings
     {
-        public string AppIdFusion;
-        public string AppVersion;
         public bool UseNameServer = true;
         public string FixedRegion;
-        public string Server;
-        public int Port;
 
         public FusionAppSettings GetCopy() => (FusionAppSettings)MemberwiseClone();
     }
