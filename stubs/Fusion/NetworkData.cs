@@ -57,6 +57,7 @@ namespace Fusion
         }
 
         public static implicit operator NetworkString<TSize>(string value) => new NetworkString<TSize>(value);
+        public static implicit operator string(NetworkString<TSize> value) => value.Value;
 
         public bool Equals(NetworkString<TSize> other) => Value == other.Value;
         public override bool Equals(object obj) => obj is NetworkString<TSize> other && Equals(other);
