@@ -62,6 +62,8 @@ namespace Fusion
         public bool Equals(NetworkString<TSize> other) => Value == other.Value;
         public override bool Equals(object obj) => obj is NetworkString<TSize> other && Equals(other);
         public override int GetHashCode() => Value.GetHashCode();
+        public static bool operator ==(NetworkString<TSize> a, NetworkString<TSize> b) => a.Equals(b);
+        public static bool operator !=(NetworkString<TSize> a, NetworkString<TSize> b) => !a.Equals(b);
         public override string ToString() => Value;
     }
 
