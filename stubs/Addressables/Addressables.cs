@@ -133,6 +133,8 @@ namespace UnityEngine.AddressableAssets
 
         public static void Release(AsyncOperationHandle handle) => Release(handle.op, handle.IsValid());
 
+        public static void Release<TObject>(AsyncOperationHandle<TObject> handle) => Release(handle.op, handle.IsValid());
+
         /// <summary>Deletes cached bundles that no loaded catalog names and no live operation holds.</summary>
         public static AsyncOperationHandle<bool> CleanBundleCache() =>
             new(Start(new AsyncOp
