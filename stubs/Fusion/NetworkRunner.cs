@@ -68,10 +68,23 @@ namespace Fusion
 
     public interface INetworkRunnerCallbacks
     {
+        void OnObjectExitAOI(NetworkRunner runner, NetworkObject obj, PlayerRef player);
+        void OnObjectEnterAOI(NetworkRunner runner, NetworkObject obj, PlayerRef player);
+        void OnPlayerJoined(NetworkRunner runner, PlayerRef player);
+        void OnPlayerLeft(NetworkRunner runner, PlayerRef player);
         void OnInput(NetworkRunner runner, NetworkInput input);
+        void OnInputMissing(NetworkRunner runner, PlayerRef player, NetworkInput input);
         void OnShutdown(NetworkRunner runner, ShutdownReason shutdownReason);
         void OnConnectedToServer(NetworkRunner runner);
         void OnDisconnectedFromServer(NetworkRunner runner, NetDisconnectReason reason);
+        void OnConnectRequest(NetworkRunner runner, NetworkRunnerCallbackArgs.ConnectRequest request, byte[] token);
+        void OnConnectFailed(NetworkRunner runner, NetAddress remoteAddress, NetConnectFailedReason reason);
+        void OnUserSimulationMessage(NetworkRunner runner, SimulationMessagePtr message);
+        void OnSessionListUpdated(NetworkRunner runner, List<SessionInfo> sessionList);
+        void OnCustomAuthenticationResponse(NetworkRunner runner, Dictionary<string, object> data);
+        void OnHostMigration(NetworkRunner runner, HostMigrationToken hostMigrationToken);
+        void OnReliableDataReceived(NetworkRunner runner, PlayerRef player, ReliableKey key, ArraySegment<byte> data);
+        void OnReliableDataProgress(NetworkRunner runner, PlayerRef player, ReliableKey key, float progress);
         void OnSceneLoadDone(NetworkRunner runner);
         void OnSceneLoadStart(NetworkRunner runner);
     }
@@ -277,9 +290,22 @@ namespace Fusion
         public InputEvent OnInput = new InputEvent();
 
         void INetworkRunnerCallbacks.OnInput(NetworkRunner runner, NetworkInput input) => OnInput.Invoke(runner, input);
+        public void OnObjectExitAOI(NetworkRunner runner, NetworkObject obj, PlayerRef player) { }
+        public void OnObjectEnterAOI(NetworkRunner runner, NetworkObject obj, PlayerRef player) { }
+        public void OnPlayerJoined(NetworkRunner runner, PlayerRef player) { }
+        public void OnPlayerLeft(NetworkRunner runner, PlayerRef player) { }
+        public void OnInputMissing(NetworkRunner runner, PlayerRef player, NetworkInput input) { }
         public void OnShutdown(NetworkRunner runner, ShutdownReason shutdownReason) { }
         public void OnConnectedToServer(NetworkRunner runner) { }
         public void OnDisconnectedFromServer(NetworkRunner runner, NetDisconnectReason reason) { }
+        public void OnConnectRequest(NetworkRunner runner, NetworkRunnerCallbackArgs.ConnectRequest request, byte[] token) { }
+        public void OnConnectFailed(NetworkRunner runner, NetAddress remoteAddress, NetConnectFailedReason reason) { }
+        public void OnUserSimulationMessage(NetworkRunner runner, SimulationMessagePtr message) { }
+        public void OnSessionListUpdated(NetworkRunner runner, List<SessionInfo> sessionList) { }
+        public void OnCustomAuthenticationResponse(NetworkRunner runner, Dictionary<string, object> data) { }
+        public void OnHostMigration(NetworkRunner runner, HostMigrationToken hostMigrationToken) { }
+        public void OnReliableDataReceived(NetworkRunner runner, PlayerRef player, ReliableKey key, ArraySegment<byte> data) { }
+        public void OnReliableDataProgress(NetworkRunner runner, PlayerRef player, ReliableKey key, float progress) { }
         public void OnSceneLoadDone(NetworkRunner runner) { }
         public void OnSceneLoadStart(NetworkRunner runner) { }
     }
