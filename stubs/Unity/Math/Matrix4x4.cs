@@ -47,7 +47,6 @@ namespace UnityEngine
         }
 
         public Vector4 GetColumn(int index) => new Vector4(this[0, index], this[1, index], this[2, index], this[3, index]);
-        public Vector4 GetRow(int index) => new Vector4(this[index, 0], this[index, 1], this[index, 2], this[index, 3]);
 
         /// <summary>Translation * Rotation * Scale.</summary>
         public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
@@ -57,11 +56,6 @@ namespace UnityEngine
                 new Vector4(c2.x, c2.y, c2.z, 0f), new Vector4(pos.x, pos.y, pos.z, 1f));
         }
 
-        public Vector3 MultiplyPoint(Vector3 p)
-        {
-            float w = m30 * p.x + m31 * p.y + m32 * p.z + m33;
-            return MultiplyPoint3x4(p) / w;
-        }
         public Vector3 MultiplyPoint3x4(Vector3 p) => new Vector3(
             m00 * p.x + m01 * p.y + m02 * p.z + m03,
             m10 * p.x + m11 * p.y + m12 * p.z + m13,
@@ -72,10 +66,6 @@ namespace UnityEngine
             m20 * v.x + m21 * v.y + m22 * v.z);
 
         public Matrix4x4 inverse => Inverse(this);
-        public Matrix4x4 transpose
-        {
-            get { var t = new Matrix4x4(); for (int i = 0; i < 16; i++) t[i / 4, i % 4] = this[i % 4, i / 4]; return t; }
-        }
 
         /// <summary>Inverse by cofactors; the zero matrix when m is singular (as Unity).</summary>
         public static Matrix4x4 Inverse(Matrix4x4 m)
@@ -114,11 +104,6 @@ namespace UnityEngine
                     m[row, col] = l[row, 0] * r[0, col] + l[row, 1] * r[1, col] + l[row, 2] * r[2, col] + l[row, 3] * r[3, col];
             return m;
         }
-        public static Vector4 operator *(Matrix4x4 m, Vector4 v) => new Vector4(
-            m.m00 * v.x + m.m01 * v.y + m.m02 * v.z + m.m03 * v.w,
-            m.m10 * v.x + m.m11 * v.y + m.m12 * v.z + m.m13 * v.w,
-            m.m20 * v.x + m.m21 * v.y + m.m22 * v.z + m.m23 * v.w,
-            m.m30 * v.x + m.m31 * v.y + m.m32 * v.z + m.m33 * v.w);
 
         public static bool operator ==(Matrix4x4 a, Matrix4x4 b) =>
             a.GetColumn(0) == b.GetColumn(0) && a.GetColumn(1) == b.GetColumn(1) && a.GetColumn(2) == b.GetColumn(2) && a.GetColumn(3) == b.GetColumn(3);
