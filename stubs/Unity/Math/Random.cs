@@ -11,9 +11,7 @@ namespace UnityEngine
 
         private static State s_State = Seeded(Environment.TickCount);
 
-        public static State state { get => s_State; set => s_State = value; }
 
-        public static void InitState(int seed) => s_State = Seeded(seed);
 
         private static State Seeded(int seed)
         {
@@ -49,7 +47,6 @@ namespace UnityEngine
         }
 
         public static Color ColorHSV() => ColorHSV(0f, 1f, 0f, 1f, 0f, 1f, 1f, 1f);
-        public static Color ColorHSV(float hueMin, float hueMax) => ColorHSV(hueMin, hueMax, 0f, 1f, 0f, 1f, 1f, 1f);
         public static Color ColorHSV(float hueMin, float hueMax, float saturationMin, float saturationMax, float valueMin, float valueMax,
             float alphaMin = 1f, float alphaMax = 1f)
         {
