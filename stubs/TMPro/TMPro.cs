@@ -80,11 +80,9 @@ namespace TMPro
     public class TMP_InputField : Selectable
     {
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
-        [Serializable] public class SubmitEvent : UnityEvent<string> { }
 
         [SerializeField] private string m_Text = "";
         private OnChangeEvent _onValueChanged;
-        private SubmitEvent _onEndEdit;
         private int _owner;
 
         /// <summary>Runtime listeners belong to this instance: a clone made by Instantiate starts with none.</summary>
@@ -92,15 +90,12 @@ namespace TMPro
         {
             if (_owner == GetInstanceID()) return;
             _onValueChanged = new OnChangeEvent();
-            _onEndEdit = new SubmitEvent();
             _owner = GetInstanceID();
         }
 
         public OnChangeEvent onValueChanged { get { Own(); return _onValueChanged; } set { Own(); _onValueChanged = value; } }
-        public SubmitEvent onEndEdit { get { Own(); return _onEndEdit; } set { Own(); _onEndEdit = value; } }
 
         public string text { get => m_Text; set => SetText(value, true); }
-        public void SetTextWithoutNotify(string input) => SetText(input, false);
 
         private void SetText(string value, bool notify)
         {
@@ -141,7 +136,6 @@ namespace TMPro
         public List<OptionData> options { get => m_Options; set { m_Options = value; RefreshShownValue(); } }
 
         public int value { get => m_Value; set => Set(value, true); }
-        public void SetValueWithoutNotify(int input) => Set(input, false);
 
         private void Set(int input, bool notify)
         {

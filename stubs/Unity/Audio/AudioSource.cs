@@ -34,8 +34,6 @@ namespace UnityEngine
         public bool mute;
         public float volume = 1f;
         public float pitch = 1f;
-        public float spatialBlend;
-        public AudioMixerGroup outputAudioMixerGroup;
 
         /// <summary>A new clip stops the source, as in Unity.</summary>
         public AudioClip clip
@@ -72,7 +70,6 @@ namespace UnityEngine
 
         public void Pause() { if (_playing) _paused = true; }
 
-        public void UnPause() => _paused = false;
 
         public void Stop()
         {
@@ -158,11 +155,6 @@ namespace UnityEngine
             return r;
         }
 
-        public void GetOutputData(float[] samples, int channel)
-        {
-            if (!isPlaying) { Array.Clear(samples); return; }
-            Output(channel, samples.Length).CopyTo(samples, 0);
-        }
 
         /// <summary>samples.Length magnitudes from 0 Hz to the Nyquist frequency: the feed's, else an
         /// FFT of the last 2 * samples.Length output samples under the window (a full-scale sine gives

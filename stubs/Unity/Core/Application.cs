@@ -23,21 +23,15 @@ namespace UnityEngine
         public static string streamingAssetsPath { get; internal set; }
         public static string temporaryCachePath { get; internal set; }
         public static bool isPlaying { get; internal set; }
-        public static bool isEditor => false;
         public static RuntimePlatform platform =>
             OperatingSystem.IsWindows() ? RuntimePlatform.WindowsPlayer : OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
         public static string version { get; set; } = "1.0";
-        public static string productName { get; set; } = "Elrenex";
         public static string identifier { get; set; } = "com.elrenex.client";
         public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; } = true;
-        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 
         /// <summary>Asks the host to stop (UnityHost.RunFor/RunUntil return; the host then calls UnityHost.Quit).</summary>
         public static void Quit() => UnityHost.QuitRequested = true;
 
-        /// <summary>Opening a URL is logged only.</summary>
-        public static void OpenURL(string url) => Debug.Log("Application.OpenURL: " + url);
 
         internal static void RaiseLog(string message, string stackTrace, LogType type) => logMessageReceived?.Invoke(message, stackTrace, type);
         internal static void RaiseQuitting() => quitting?.Invoke();
@@ -52,11 +46,9 @@ namespace UnityEngine
 
         public static float time => (float)s_time;
         public static double timeAsDouble => s_time;
-        public static float unscaledTime => (float)s_unscaledTime;
         public static double unscaledTimeAsDouble => s_unscaledTime;
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
-        public static float fixedTime => (float)s_fixedTime;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float maximumDeltaTime { get; set; } = 1f / 3f;
         public static float timeScale { get; set; } = 1f;
@@ -76,9 +68,6 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue = "") => Get(key, defaultValue);
         public static int GetInt(string key, int defaultValue = 0) => Get(key, defaultValue);
         public static float GetFloat(string key, float defaultValue = 0f) => Get(key, defaultValue);
-        public static bool HasKey(string key) { lock (s_values) return s_values.ContainsKey(key); }
-        public static void DeleteKey(string key) { lock (s_values) s_values.Remove(key); }
-        public static void DeleteAll() { lock (s_values) s_values.Clear(); }
         public static void Save() { }
 
         private static T Get<T>(string key, T defaultValue)

@@ -17,7 +17,6 @@ namespace UnityEngine
         public GameObject gameObject => _gameObject;
         public Transform transform => _gameObject?._transform;
         public string tag { get => _gameObject?.tag; set { if (_gameObject is not null) _gameObject.tag = value; } }
-        public bool CompareTag(string tag) => _gameObject is not null && _gameObject.CompareTag(tag);
 
         public T GetComponent<T>() => _gameObject is null ? default : _gameObject.GetComponent<T>();
         public Component GetComponent(Type type) => _gameObject?.GetComponent(type);
@@ -26,7 +25,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive = false) => _gameObject is null ? default : _gameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _gameObject is null ? new T[0] : _gameObject.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>(bool includeInactive = false) => _gameObject is null ? default : _gameObject.GetComponentInParent<T>(includeInactive);
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => _gameObject is null ? new T[0] : _gameObject.GetComponentsInParent<T>(includeInactive);
     }
 
     /// <summary>A component that can be enabled and disabled (OnEnable/OnDisable).</summary>

@@ -76,7 +76,6 @@ namespace UnityEngine
     }
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     /// <summary>A yield that waits while keepWaiting is true (checked once a frame).</summary>
     public abstract class CustomYieldInstruction : IEnumerator
@@ -87,23 +86,6 @@ namespace UnityEngine
         public virtual void Reset() { }
     }
 
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        private double _until = -1;
-        public float waitTime { get; set; }
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
-
-        public override bool keepWaiting
-        {
-            get
-            {
-                if (_until < 0) _until = Time.realtimeSinceStartupAsDouble + waitTime;
-                if (Time.realtimeSinceStartupAsDouble < _until) return true;
-                _until = -1;
-                return false;
-            }
-        }
-    }
 
     public sealed class WaitUntil : CustomYieldInstruction
     {
@@ -112,12 +94,6 @@ namespace UnityEngine
         public override bool keepWaiting => !_predicate();
     }
 
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> _predicate;
-        public WaitWhile(Func<bool> predicate) { _predicate = predicate; }
-        public override bool keepWaiting => _predicate();
-    }
 
     /// <summary>An engine operation that completes later (scene loads, Resources.LoadAsync, web requests).</summary>
     public class AsyncOperation : YieldInstruction

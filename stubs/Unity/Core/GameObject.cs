@@ -143,9 +143,5 @@ namespace UnityEngine
             return null;
         }
 
-        public static GameObject FindWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-        public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
-        public static GameObject[] FindGameObjectsWithTag(string tag) =>
-            Engine.AllGameObjects().Where(go => go._tag == tag && go.activeInHierarchy).ToArray();
     }
 }

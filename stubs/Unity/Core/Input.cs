@@ -23,11 +23,9 @@ namespace UnityEngine
         internal static readonly Dictionary<string, float> Axes = new Dictionary<string, float>();
 
         public static Vector3 mousePosition { get; internal set; }
-        public static bool anyKey => Held.Count > 0;
 
         public static bool GetKey(KeyCode key) => Held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => Down.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => Up.Contains(key);
         public static bool GetMouseButton(int button) => Held.Contains(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => Down.Contains(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonUp(int button) => Up.Contains(KeyCode.Mouse0 + button);

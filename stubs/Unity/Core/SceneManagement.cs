@@ -55,9 +55,7 @@ namespace UnityEngine.SceneManagement
         public string path => Data == null ? null : "Assets/Scenes/" + Data.Name + ".unity";
         public int buildIndex => Data?.BuildIndex ?? -1;
         public bool isLoaded => Data?.IsLoaded ?? false;
-        public int rootCount => Data?.Roots.Count ?? 0;
         public bool IsValid() => Data != null;
-        public GameObject[] GetRootGameObjects() => Data?.Roots.Where(g => !g._destroyed).ToArray() ?? new GameObject[0];
 
         public static bool operator ==(Scene a, Scene b) => a.m_Handle == b.m_Handle;
         public static bool operator !=(Scene a, Scene b) => a.m_Handle != b.m_Handle;
@@ -76,23 +74,12 @@ namespace UnityEngine.SceneManagement
         internal static readonly List<(string Name, Action Build)> Registered = new List<(string, Action)>();
         internal static List<(Action Run, AsyncOperation Op)> Pending = new List<(Action, AsyncOperation)>();
 
-        public static int sceneCount => UnityStandIn.Engine.Scenes.Count;
         public static int sceneCountInBuildSettings => Registered.Count;
 
         public static Scene GetActiveScene() => new Scene(UnityStandIn.Engine.ActiveScene?.Handle ?? 0);
-        public static Scene GetSceneAt(int index) => new Scene(UnityStandIn.Engine.Scenes[index].Handle);
         public static Scene GetSceneByName(string name) =>
             new Scene(UnityStandIn.Engine.Scenes.FirstOrDefault(s => s.Name == name)?.Handle ?? 0);
 
-        public static bool SetActiveScene(Scene scene)
-        {
-            var data = UnityStandIn.SceneData.ByHandle.TryGetValue(scene.handle, out var d) ? d : null;
-            if (data == null || !data.IsLoaded || !UnityStandIn.Engine.Scenes.Contains(data)) return false;
-            var old = GetActiveScene();
-            UnityStandIn.Engine.ActiveScene = data;
-            if (old != scene) activeSceneChanged?.Invoke(old, scene);
-            return true;
-        }
 
         public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) => LoadSceneAsync(sceneName, mode);
         public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) => LoadSceneAsync(sceneBuildIndex, mode);
@@ -121,17 +108,7 @@ namespace UnityEngine.SceneManagement
             return op;
         }
 
-        public static AsyncOperation UnloadSceneAsync(string sceneName) => UnloadSceneAsync(GetSceneByName(sceneName));
-        public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) =>
-            UnloadSceneAsync(new Scene(UnityStandIn.Engine.Scenes.FirstOrDefault(s => s.BuildIndex == sceneBuildIndex)?.Handle ?? 0));
 
-        public static AsyncOperation UnloadSceneAsync(Scene scene)
-        {
-            if (!scene.isLoaded) return null;
-            var op = new AsyncOperation();
-            lock (Pending) Pending.Add((() => Unload(UnityStandIn.SceneData.ByHandle[scene.handle]), op));
-            return op;
-        }
 
         /// <summary>Runs the queued loads/unloads (held while an operation's allowSceneActivation is false).</summary>
         internal static void RunPending()

@@ -60,7 +60,6 @@ namespace UnityEngine
         public Matrix4x4 worldToLocalMatrix => localToWorldMatrix.inverse;
 
         public void SetPositionAndRotation(Vector3 position, Quaternion rotation) { this.rotation = rotation; this.position = position; }
-        public void SetLocalPositionAndRotation(Vector3 localPosition, Quaternion localRotation) { this.localPosition = localPosition; this.localRotation = localRotation; }
 
         // ---- conversions ----
 
@@ -76,19 +75,12 @@ namespace UnityEngine
             return Divide(Quaternion.Inverse(_localRotation) * (inParent - _localPosition), _localScale);
         }
 
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-        public Vector3 TransformVector(Vector3 v) => TransformPoint(v) - TransformPoint(Vector3.zero);
-        public Vector3 InverseTransformVector(Vector3 v) => InverseTransformPoint(v) - InverseTransformPoint(Vector3.zero);
 
         private static Vector3 Divide(Vector3 a, Vector3 b) =>
             new Vector3(b.x == 0 ? 0 : a.x / b.x, b.y == 0 ? 0 : a.y / b.y, b.z == 0 ? 0 : a.z / b.z);
 
         // ---- motion ----
 
-        public void Translate(Vector3 translation, Space relativeTo = Space.Self) =>
-            position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
-        public void Translate(float x, float y, float z, Space relativeTo = Space.Self) => Translate(new Vector3(x, y, z), relativeTo);
 
         public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
         {
@@ -105,21 +97,7 @@ namespace UnityEngine
             else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
         }
 
-        public void RotateAround(Vector3 point, Vector3 axis, float angle)
-        {
-            var q = Quaternion.AngleAxis(angle, axis);
-            position = point + q * (position - point);
-            rotation = q * rotation;
-        }
 
-        public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
-        public void LookAt(Transform target, Vector3 worldUp) => LookAt(target.position, worldUp);
-        public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
-        public void LookAt(Vector3 worldPosition, Vector3 worldUp)
-        {
-            var dir = worldPosition - position;
-            if (dir != Vector3.zero) rotation = Quaternion.LookRotation(dir, worldUp);
-        }
 
         // ---- hierarchy ----
 
@@ -129,11 +107,6 @@ namespace UnityEngine
         public Transform GetChild(int index) => _children[index];
         public IEnumerator GetEnumerator() => _children.ToArray().GetEnumerator();
 
-        public bool IsChildOf(Transform parent)
-        {
-            for (var t = this; t is not null; t = t._parent) if (t == parent) return true;
-            return false;
-        }
 
         /// <summary>Child by name or by path "a/b" (inactive children included).</summary>
         public Transform Find(string n)
@@ -185,7 +158,6 @@ namespace UnityEngine
 
         private List<Transform> Siblings => _parent is not null ? _parent._children : _gameObject._scene?.RootTransforms();
 
-        public int GetSiblingIndex() => Siblings?.IndexOf(this) ?? 0;
 
         public void SetSiblingIndex(int index)
         {
@@ -195,11 +167,6 @@ namespace UnityEngine
         }
 
         public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
-        public void DetachChildren()
-        {
-            foreach (var c in _children.ToArray()) c.SetParent(null, true);
-        }
     }
 }

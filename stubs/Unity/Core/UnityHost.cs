@@ -186,7 +186,6 @@ namespace UnityStandIn
         public static void SetKey(KeyCode key, bool down) => UnityEngine.Input.Set(key, down);
         public static void SetMouseButton(int button, bool down) => UnityEngine.Input.Set(KeyCode.Mouse0 + button, down);
         public static void SetAxis(string axis, float value) => UnityEngine.Input.Axes[axis] = value;
-        public static void SetMousePosition(Vector3 p) => UnityEngine.Input.mousePosition = p;
 
         // ---- logs ----
 
@@ -195,14 +194,6 @@ namespace UnityStandIn
             lock (s_logLock) Logs.Add((type, message));
         }
 
-        /// <summary>The last message logged (of that type, if given), or null.</summary>
-        public static string LastLog(LogType? type = null)
-        {
-            lock (s_logLock)
-                for (int i = Logs.Count - 1; i >= 0; i--)
-                    if (type == null || Logs[i].Type == type) return Logs[i].Message;
-            return null;
-        }
 
         // ---- frames ----
 
@@ -322,11 +313,6 @@ namespace UnityStandIn
             Application.isPlaying = false;
         }
 
-        /// <summary>OnApplicationPause/OnApplicationFocus to every live behaviour.</summary>
-        public static void SendApplicationMessage(string message, bool value)
-        {
-            foreach (var c in Engine.Live.ToArray()) if (!c._destroyed && c is Behaviour) Engine.Send(c, message, value);
-        }
 
         /// <summary>Runs posted continuations on the main thread when the player loop pumps it.</summary>
         private sealed class MainThreadContext : SynchronizationContext

@@ -36,7 +36,6 @@ namespace UnityEngine
     public class Material : Object
     {
         private Dictionary<int, object> _props = new Dictionary<int, object>();
-        private HashSet<string> _keywords = new HashSet<string>();
         private int _owner;
 
         public Material(Shader shader) { this.shader = shader; _owner = GetInstanceID(); }
@@ -47,7 +46,6 @@ namespace UnityEngine
             name = source.name;
             renderQueue = source.renderQueue;
             _props = new Dictionary<int, object>(source._props);
-            _keywords = new HashSet<string>(source._keywords);
             _owner = GetInstanceID();
         }
 
@@ -56,14 +54,12 @@ namespace UnityEngine
 
         private Dictionary<int, object> Store()
         {
-            if (_owner != GetInstanceID()) { _props = new Dictionary<int, object>(_props); _keywords = new HashSet<string>(_keywords); _owner = GetInstanceID(); }
+            if (_owner != GetInstanceID()) { _props = new Dictionary<int, object>(_props); _owner = GetInstanceID(); }
             return _props;
         }
 
         private T Get<T>(int id, T fallback) => _props.TryGetValue(id, out var v) && v is T t ? t : fallback;
 
-        public bool HasProperty(string name) => _props.ContainsKey(Shader.PropertyToID(name));
-        public bool HasProperty(int nameID) => _props.ContainsKey(nameID);
 
         public void SetColor(string name, Color value) => Store()[Shader.PropertyToID(name)] = value;
         public void SetColor(int nameID, Color value) => Store()[nameID] = value;
@@ -81,10 +77,6 @@ namespace UnityEngine
         public Texture GetTexture(int nameID) => Get<Texture>(nameID, null);
 
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-        public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
 
-        public void EnableKeyword(string keyword) { Store(); _keywords.Add(keyword); }
-        public void DisableKeyword(string keyword) { Store(); _keywords.Remove(keyword); }
-        public bool IsKeywordEnabled(string keyword) => _keywords.Contains(keyword);
     }
 }

@@ -21,7 +21,6 @@ namespace UnityEngine
         public Rendering.IndexFormat indexFormat { get; set; }
         public Vector3[] vertices { get => (Vector3[])_vertices.Clone(); set => _vertices = (Vector3[])(value ?? new Vector3[0]).Clone(); }
         public Vector3[] normals { get => (Vector3[])_normals.Clone(); set => _normals = (Vector3[])(value ?? new Vector3[0]).Clone(); }
-        public Vector2[] uv { get => (Vector2[])_uv.Clone(); set => _uv = (Vector2[])(value ?? new Vector2[0]).Clone(); }
         public int vertexCount => _vertices.Length;
 
         /// <summary>All submeshes' indices in order; setting makes a single submesh.</summary>
@@ -37,15 +36,7 @@ namespace UnityEngine
             set { var n = new int[value][]; for (int i = 0; i < value; i++) n[i] = i < _subMeshes.Length ? _subMeshes[i] : new int[0]; _subMeshes = n; }
         }
 
-        public int[] GetTriangles(int submesh) => (int[])_subMeshes[submesh].Clone();
 
-        public void SetTriangles(int[] triangles, int submesh)
-        {
-            if (submesh >= _subMeshes.Length) throw new IndexOutOfRangeException($"Failed setting triangles. Submesh index is out of bounds.");
-            var n = (int[][])_subMeshes.Clone();
-            n[submesh] = (int[])triangles.Clone();
-            _subMeshes = n;
-        }
 
         internal Mesh Copy(string name) => new Mesh { name = name, indexFormat = indexFormat, _vertices = _vertices, _normals = _normals, _uv = _uv, _subMeshes = _subMeshes };
 
@@ -129,7 +120,6 @@ namespace UnityEngine
 
         public bool enabled { get; set; } = true;
         public Material[] sharedMaterials { get => (Material[])_sharedMaterials.Clone(); set { _sharedMaterials = (Material[])(value ?? new Material[0]).Clone(); _instancedBy = 0; } }
-        public Material sharedMaterial { get => _sharedMaterials.Length > 0 ? _sharedMaterials[0] : null; set => sharedMaterials = new[] { value }; }
 
         /// <summary>The first read gives the renderer its own copies of its materials (as Unity does).</summary>
         public Material[] materials

@@ -7,7 +7,6 @@ namespace UnityEngine
     {
         public bool isPlaying { get; private set; }
         public bool isPaused { get; private set; }
-        public bool isStopped => !isPlaying && !isPaused;
         public int particleCount { get; private set; }
         public float time { get; set; }
 
@@ -41,7 +40,6 @@ namespace UnityEngine
             }
         }
 
-        public void Emit(int count) { if (count > 0) particleCount += count; }
     }
 
     public class Animator : Behaviour { }

@@ -33,21 +33,13 @@ namespace UnityEngine
 
     public static class QualitySettings
     {
-        private static int s_level = 2;
-
         public static string[] names { get; } = { "Very Low", "Low", "Medium", "High", "Very High", "Ultra" };
 
-        public static int GetQualityLevel() => s_level;
-
-        /// <summary>An index outside names is ignored.</summary>
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges = true)
-        {
-            if (index >= 0 && index < names.Length) s_level = index;
-        }
+        public static void SetQualityLevel(int index, bool applyExpensiveChanges = true) { }
 
         internal static void Reset()
         {
-            s_level = 2; antiAliasing = 0; shadowResolution = ShadowResolution.Medium; shadows = ShadowQuality.All; lodBias = 1f; vSyncCount = 1;
+            antiAliasing = 0; shadowResolution = ShadowResolution.Medium; shadows = ShadowQuality.All; lodBias = 1f; vSyncCount = 1;
         }
 
         public static int antiAliasing { get; set; }

@@ -42,15 +42,6 @@ namespace UnityEngine
             return _pixels;
         }
 
-        private static int Wrap(int v, int size) => ((v % size) + size) % size;
-
-        public Color GetPixel(int x, int y) => _width == 0 || _height == 0 ? default : _pixels[Wrap(y, _height) * _width + Wrap(x, _width)];
-
-        public void SetPixel(int x, int y, Color color)
-        {
-            if (x < 0 || y < 0 || x >= _width || y >= _height) return;
-            Writable()[y * _width + x] = color;
-        }
 
         public Color[] GetPixels() => (Color[])_pixels.Clone();
 

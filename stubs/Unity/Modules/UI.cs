@@ -9,7 +9,6 @@ namespace UnityEngine
     /// when a RectTransform is added (CORE's part).</summary>
     public sealed class RectTransform : Transform
     {
-        public Vector2 anchoredPosition { get; set; }
         public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
         public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
@@ -61,7 +60,6 @@ namespace UnityEngine.EventSystems
     {
         public GameObject gameObject { get; set; }
         public float distance { get; set; }
-        public bool isValid => gameObject != null;
     }
 }
 

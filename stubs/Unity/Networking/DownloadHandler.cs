@@ -86,7 +86,6 @@ namespace UnityEngine.Networking
         private readonly AudioType _type;
 
         public bool streamAudio { get; set; }
-        public bool compressed { get; set; }
 
         public AudioClip audioClip { get; private set; }
 

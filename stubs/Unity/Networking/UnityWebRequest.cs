@@ -44,7 +44,6 @@ namespace UnityEngine.Networking
         }
 
         public string url { get; set; }
-        public Uri uri { get => new Uri(url); set => url = value.AbsoluteUri; }
         public string method { get; set; } = "GET";
         /// <summary>Seconds; 0 waits forever.</summary>
         public int timeout { get; set; }
@@ -58,7 +57,6 @@ namespace UnityEngine.Networking
         public string error { get; private set; }
         public bool isDone { get; private set; }
         public ulong downloadedBytes => (ulong)Interlocked.Read(ref _received);
-        public float uploadProgress => isDone || _uploaded ? 1f : 0f;
 
         public float downloadProgress
         {
@@ -94,7 +92,6 @@ namespace UnityEngine.Networking
         public string GetResponseHeader(string name) =>
             _responseHeaders != null && _responseHeaders.TryGetValue(name, out var v) ? v : null;
 
-        public Dictionary<string, string> GetResponseHeaders() => _responseHeaders;
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
