@@ -8,7 +8,6 @@ using UnityStandIn;
 namespace UnityEngine
 {
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
     /// <summary>The running player: folders are real writable directories set by UnityHost.Boot.</summary>
     public static class Application
@@ -41,7 +40,7 @@ namespace UnityEngine
     /// <summary>Frame clock advanced by the player loop; realtimeSinceStartup is the real clock since Boot.</summary>
     public static class Time
     {
-        internal static double s_time, s_unscaledTime, s_fixedTime;
+        internal static double s_time, s_unscaledTime;
         internal static System.Diagnostics.Stopwatch s_clock = System.Diagnostics.Stopwatch.StartNew();
 
         public static float time => (float)s_time;

@@ -54,7 +54,7 @@ namespace UnityStandIn
             Cursor.lockState = CursorLockMode.None;
             Cursor.visible = true;
             QuitRequested = false;
-            Time.s_time = Time.s_unscaledTime = Time.s_fixedTime = 0;
+            Time.s_time = Time.s_unscaledTime = 0;
             Time.deltaTime = Time.unscaledDeltaTime = 0;
             Time.frameCount = 0;
             Time.timeScale = 1f;
@@ -258,7 +258,6 @@ namespace UnityStandIn
             Time.deltaTime = (float)(delta * Time.timeScale);
             Time.s_unscaledTime += delta;
             Time.s_time += delta * Time.timeScale;
-            Time.s_fixedTime = Time.s_time;
         }
 
         private static bool Runs(Component c) => !c._destroyed && c is Behaviour b && b._started && b.isActiveAndEnabled;

@@ -17,18 +17,6 @@ namespace UnityEngine
         /// <summary>Index of the named layer, or -1 when no layer has that name.</summary>
         public static int NameToLayer(string layerName) =>
             string.IsNullOrEmpty(layerName) ? -1 : Array.IndexOf(UnityStandIn.LayerNames.Names, layerName);
-        public static string LayerToName(int layer) =>
-            layer >= 0 && layer < 32 ? UnityStandIn.LayerNames.Names[layer] ?? "" : "";
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (var name in layerNames)
-            {
-                int layer = NameToLayer(name);
-                if (layer != -1) mask |= 1 << layer;
-            }
-            return mask;
-        }
     }
 }
 
