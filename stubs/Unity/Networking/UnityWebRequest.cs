@@ -56,7 +56,6 @@ namespace UnityEngine.Networking
         public long responseCode { get; private set; }
         public string error { get; private set; }
         public bool isDone { get; private set; }
-        public ulong downloadedBytes => (ulong)Interlocked.Read(ref _received);
 
         public float downloadProgress
         {
@@ -70,12 +69,8 @@ namespace UnityEngine.Networking
 
         public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, "GET", new DownloadHandlerBuffer(), null);
         public static UnityWebRequest Head(string uri) => new UnityWebRequest(uri, "HEAD");
-        public static UnityWebRequest Delete(string uri) => new UnityWebRequest(uri, "DELETE");
 
-        public static UnityWebRequest Put(string uri, byte[] bodyData) =>
-            new UnityWebRequest(uri, "PUT", new DownloadHandlerBuffer(), new UploadHandlerRaw(bodyData));
 
-        public static UnityWebRequest Put(string uri, string bodyData) => Put(uri, Encoding.UTF8.GetBytes(bodyData));
 
         public static UnityWebRequest Post(string uri, string postData, string contentType) =>
             new UnityWebRequest(uri, "POST", new DownloadHandlerBuffer(), new UploadHandlerRaw(Encoding.UTF8.GetBytes(postData)) { contentType = contentType });
@@ -87,7 +82,6 @@ namespace UnityEngine.Networking
             return Post(uri, string.Join("&", form), "application/x-www-form-urlencoded");
         }
 
-        public void SetRequestHeader(string name, string value) => _headers[name] = value;
 
         public string GetResponseHeader(string name) =>
             _responseHeaders != null && _responseHeaders.TryGetValue(name, out var v) ? v : null;
