@@ -112,7 +112,6 @@ namespace UnityEngine.Networking
     {
         public byte[] data { get; protected set; }
         public string contentType { get; set; }
-        public float progress { get; internal set; }
 
         public virtual void Dispose() { }
     }
