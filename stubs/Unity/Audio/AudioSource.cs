@@ -70,7 +70,6 @@ namespace UnityEngine
 
         public void Pause() { if (_playing) _paused = true; }
 
-
         public void Stop()
         {
             _playing = _paused = false;
@@ -154,7 +153,6 @@ namespace UnityEngine
             }
             return r;
         }
-
 
         /// <summary>samples.Length magnitudes from 0 Hz to the Nyquist frequency: the feed's, else an
         /// FFT of the last 2 * samples.Length output samples under the window (a full-scale sine gives

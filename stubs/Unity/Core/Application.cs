@@ -31,7 +31,6 @@ namespace UnityEngine
         /// <summary>Asks the host to stop (UnityHost.RunFor/RunUntil return; the host then calls UnityHost.Quit).</summary>
         public static void Quit() => UnityHost.QuitRequested = true;
 
-
         internal static void RaiseLog(string message, string stackTrace, LogType type) => logMessageReceived?.Invoke(message, stackTrace, type);
         internal static void RaiseQuitting() => quitting?.Invoke();
         internal static void ResetEvents() { logMessageReceived = null; quitting = null; }

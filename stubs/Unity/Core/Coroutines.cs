@@ -86,14 +86,12 @@ namespace UnityEngine
         public virtual void Reset() { }
     }
 
-
     public sealed class WaitUntil : CustomYieldInstruction
     {
         private readonly Func<bool> _predicate;
         public WaitUntil(Func<bool> predicate) { _predicate = predicate; }
         public override bool keepWaiting => !_predicate();
     }
-
 
     /// <summary>An engine operation that completes later (scene loads, Resources.LoadAsync, web requests).</summary>
     public class AsyncOperation : YieldInstruction

@@ -142,6 +142,5 @@ namespace UnityEngine
             }
             return null;
         }
-
     }
 }

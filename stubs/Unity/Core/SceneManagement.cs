@@ -80,7 +80,6 @@ namespace UnityEngine.SceneManagement
         public static Scene GetSceneByName(string name) =>
             new Scene(UnityStandIn.Engine.Scenes.FirstOrDefault(s => s.Name == name)?.Handle ?? 0);
 
-
         public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) => LoadSceneAsync(sceneName, mode);
         public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) => LoadSceneAsync(sceneBuildIndex, mode);
 
@@ -107,8 +106,6 @@ namespace UnityEngine.SceneManagement
             lock (Pending) Pending.Add((() => LoadNow(index, mode), op));
             return op;
         }
-
-
 
         /// <summary>Runs the queued loads/unloads (held while an operation's allowSceneActivation is false).</summary>
         internal static void RunPending()

@@ -75,12 +75,10 @@ namespace UnityEngine
             return Divide(Quaternion.Inverse(_localRotation) * (inParent - _localPosition), _localScale);
         }
 
-
         private static Vector3 Divide(Vector3 a, Vector3 b) =>
             new Vector3(b.x == 0 ? 0 : a.x / b.x, b.y == 0 ? 0 : a.y / b.y, b.z == 0 ? 0 : a.z / b.z);
 
         // ---- motion ----
-
 
         public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
         {
@@ -97,8 +95,6 @@ namespace UnityEngine
             else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
         }
 
-
-
         // ---- hierarchy ----
 
         public Transform parent { get => _parent; set => SetParent(value); }
@@ -106,7 +102,6 @@ namespace UnityEngine
         public int childCount => _children.Count;
         public Transform GetChild(int index) => _children[index];
         public IEnumerator GetEnumerator() => _children.ToArray().GetEnumerator();
-
 
         /// <summary>Child by name or by path "a/b" (inactive children included).</summary>
         public Transform Find(string n)
@@ -158,7 +153,6 @@ namespace UnityEngine
 
         private List<Transform> Siblings => _parent is not null ? _parent._children : _gameObject._scene?.RootTransforms();
 
-
         public void SetSiblingIndex(int index)
         {
             if (_parent is null) { _gameObject._scene?.MoveRoot(_gameObject, index); return; }
@@ -167,6 +161,5 @@ namespace UnityEngine
         }
 
         public void SetAsFirstSibling() => SetSiblingIndex(0);
-
     }
 }

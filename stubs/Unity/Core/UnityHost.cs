@@ -194,7 +194,6 @@ namespace UnityStandIn
             lock (s_logLock) Logs.Add((type, message));
         }
 
-
         // ---- frames ----
 
         public static void RunFrames(int n)
@@ -311,7 +310,6 @@ namespace UnityStandIn
             foreach (var o in others) if (o is ScriptableObject) Engine.DestroyNow(o);
             Application.isPlaying = false;
         }
-
 
         /// <summary>Runs posted continuations on the main thread when the player loop pumps it.</summary>
         private sealed class MainThreadContext : SynchronizationContext

@@ -12,7 +12,6 @@ namespace UnityEngine
 
         public Pose(Vector3 position, Quaternion rotation) { this.position = position; this.rotation = rotation; }
 
-
         public bool Equals(Pose other) => position == other.position && rotation == other.rotation;
         public override bool Equals(object obj) => obj is Pose p && Equals(p);
         public override int GetHashCode() => position.GetHashCode() ^ (rotation.GetHashCode() << 1);

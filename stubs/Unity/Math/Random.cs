@@ -11,8 +11,6 @@ namespace UnityEngine
 
         private static State s_State = Seeded(Environment.TickCount);
 
-
-
         private static State Seeded(int seed)
         {
             var st = new State { s0 = (uint)seed };

@@ -60,7 +60,6 @@ namespace UnityEngine
 
         private T Get<T>(int id, T fallback) => _props.TryGetValue(id, out var v) && v is T t ? t : fallback;
 
-
         public void SetColor(string name, Color value) => Store()[Shader.PropertyToID(name)] = value;
         public void SetColor(int nameID, Color value) => Store()[nameID] = value;
         public Color GetColor(string name) => Get(Shader.PropertyToID(name), default(Color));
@@ -77,6 +76,5 @@ namespace UnityEngine
         public Texture GetTexture(int nameID) => Get<Texture>(nameID, null);
 
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-
     }
 }

@@ -36,8 +36,6 @@ namespace UnityEngine
             set { var n = new int[value][]; for (int i = 0; i < value; i++) n[i] = i < _subMeshes.Length ? _subMeshes[i] : new int[0]; _subMeshes = n; }
         }
 
-
-
         internal Mesh Copy(string name) => new Mesh { name = name, indexFormat = indexFormat, _vertices = _vertices, _normals = _normals, _uv = _uv, _subMeshes = _subMeshes };
 
         /// <summary>Every instance brings all vertices of its mesh and the indices of its submesh; merged

@@ -39,7 +39,6 @@ namespace UnityEngine
                 p.isPaused = true;
             }
         }
-
     }
 
     public class Animator : Behaviour { }

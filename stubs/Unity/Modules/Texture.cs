@@ -42,7 +42,6 @@ namespace UnityEngine
             return _pixels;
         }
 
-
         public Color[] GetPixels() => (Color[])_pixels.Clone();
 
         public void SetPixels(Color[] colors)

@@ -70,8 +70,6 @@ namespace UnityEngine.Networking
         public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, "GET", new DownloadHandlerBuffer(), null);
         public static UnityWebRequest Head(string uri) => new UnityWebRequest(uri, "HEAD");
 
-
-
         public static UnityWebRequest Post(string uri, string postData, string contentType) =>
             new UnityWebRequest(uri, "POST", new DownloadHandlerBuffer(), new UploadHandlerRaw(Encoding.UTF8.GetBytes(postData)) { contentType = contentType });
 
@@ -82,10 +80,8 @@ namespace UnityEngine.Networking
             return Post(uri, string.Join("&", form), "application/x-www-form-urlencoded");
         }
 
-
         public string GetResponseHeader(string name) =>
             _responseHeaders != null && _responseHeaders.TryGetValue(name, out var v) ? v : null;
-
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
