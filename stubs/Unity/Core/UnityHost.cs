@@ -54,7 +54,7 @@ namespace UnityStandIn
             Cursor.lockState = CursorLockMode.None;
             Cursor.visible = true;
             QuitRequested = false;
-            Time.s_time = Time.s_unscaledTime = Time.s_fixedTime = 0;
+            Time.s_time = Time.s_unscaledTime = 0;
             Time.deltaTime = Time.unscaledDeltaTime = 0;
             Time.frameCount = 0;
             Time.timeScale = 1f;
@@ -186,22 +186,12 @@ namespace UnityStandIn
         public static void SetKey(KeyCode key, bool down) => UnityEngine.Input.Set(key, down);
         public static void SetMouseButton(int button, bool down) => UnityEngine.Input.Set(KeyCode.Mouse0 + button, down);
         public static void SetAxis(string axis, float value) => UnityEngine.Input.Axes[axis] = value;
-        public static void SetMousePosition(Vector3 p) => UnityEngine.Input.mousePosition = p;
 
         // ---- logs ----
 
         internal static void AddLog(LogType type, string message)
         {
             lock (s_logLock) Logs.Add((type, message));
-        }
-
-        /// <summary>The last message logged (of that type, if given), or null.</summary>
-        public static string LastLog(LogType? type = null)
-        {
-            lock (s_logLock)
-                for (int i = Logs.Count - 1; i >= 0; i--)
-                    if (type == null || Logs[i].Type == type) return Logs[i].Message;
-            return null;
         }
 
         // ---- frames ----
@@ -267,7 +257,6 @@ namespace UnityStandIn
             Time.deltaTime = (float)(delta * Time.timeScale);
             Time.s_unscaledTime += delta;
             Time.s_time += delta * Time.timeScale;
-            Time.s_fixedTime = Time.s_time;
         }
 
         private static bool Runs(Component c) => !c._destroyed && c is Behaviour b && b._started && b.isActiveAndEnabled;
@@ -320,12 +309,6 @@ namespace UnityStandIn
             lock (Engine.Others) others = Engine.Others.ToArray();
             foreach (var o in others) if (o is ScriptableObject) Engine.DestroyNow(o);
             Application.isPlaying = false;
-        }
-
-        /// <summary>OnApplicationPause/OnApplicationFocus to every live behaviour.</summary>
-        public static void SendApplicationMessage(string message, bool value)
-        {
-            foreach (var c in Engine.Live.ToArray()) if (!c._destroyed && c is Behaviour) Engine.Send(c, message, value);
         }
 
         /// <summary>Runs posted continuations on the main thread when the player loop pumps it.</summary>

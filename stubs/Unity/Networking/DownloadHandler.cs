@@ -86,7 +86,6 @@ namespace UnityEngine.Networking
         private readonly AudioType _type;
 
         public bool streamAudio { get; set; }
-        public bool compressed { get; set; }
 
         public AudioClip audioClip { get; private set; }
 
@@ -113,7 +112,6 @@ namespace UnityEngine.Networking
     {
         public byte[] data { get; protected set; }
         public string contentType { get; set; }
-        public float progress { get; internal set; }
 
         public virtual void Dispose() { }
     }
