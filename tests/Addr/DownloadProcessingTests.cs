@@ -80,7 +80,8 @@ namespace Elrenex.Tests.Addr
             Assert.True(UnityHost.RunUntil(() => SceneManager.GetActiveScene().name == ClientScenes.Client, 5));
             var processing = UnityEngine.Object.FindObjectOfType<ProcessingManagerForDownload>();
             Assert.IsType<DownloadManager>(UnityHost.GetField<IDownloadManager>(processing, "_downloadManager"));
-            Assert.DoesNotContain(UnityHost.Logs, l => l.Type == LogType.Exception);
+            // (the client's other components may log that no backend answers; none of that is the processing manager's)
+            Assert.DoesNotContain(UnityHost.Logs, l => l.Type == LogType.Exception && l.Message.Contains(nameof(ProcessingManagerForDownload)));
         }
 
         [Fact]

@@ -42,6 +42,9 @@ namespace UnityStandIn
         /// [RuntimeInitializeOnLoadMethod] methods around loading firstScene.</summary>
         public static void Boot(string firstScene = null, params Assembly[] assemblies)
         {
+            // what a run left alive goes as an unloaded scene's objects do (OnDisable, OnDestroy), so its
+            // subscriptions to static events end with it
+            foreach (var go in Engine.AllRoots().ToArray()) Engine.DestroyNow(go);
             Engine.Reset();
             SceneManager.ResetEvents();
             Application.ResetEvents();

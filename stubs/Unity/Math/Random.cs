@@ -11,6 +11,8 @@ namespace UnityEngine
 
         private static State s_State = Seeded(Environment.TickCount);
 
+        public static void InitState(int seed) => s_State = Seeded(seed);
+
         private static State Seeded(int seed)
         {
             var st = new State { s0 = (uint)seed };
