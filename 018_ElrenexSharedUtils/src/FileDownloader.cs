@@ -29,6 +29,8 @@ namespace Elrenex.Shared.Utils
 
                 if (request.result != UnityWebRequest.Result.Success)
                 {
+                    // The error page the server sent must not stand at the target path as if downloaded.
+                    File.Delete(filePath);
                     throw new IOException($"Download failed: {url} - {request.error}");
                 }
 

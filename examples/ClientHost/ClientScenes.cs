@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using _App.Features.CLIENT.SETUP_CLIENT.Scripts;
@@ -15,6 +16,8 @@ using Elrenex.Core.UI.Theme.Runtime.Data;
 using Elrenex.Features.Client;
 using Elrenex.Features.Client.Runner;
 using Elrenex.Features.Client.SceneTransition;
+using Elrenex.Features.Client.XR;
+using Elrenex.Features.Client.XR.Input;
 using Elrenex.Shared.Config.Network;
 using Elrenex.Shared.VContainer;
 using Fusion;
@@ -23,6 +26,7 @@ using Photon.Voice.Unity.UtilityScripts;
 using RENLELOR.Features.Login;
 using TORREBEX.UI.Management;
 using UnityEngine.InputSystem;
+using UnityEngine.UI;
 using Newtonsoft.Json;
 using UnityEngine;
 using UnityStandIn;
@@ -89,20 +93,22 @@ namespace Elrenex.Examples.ClientHost
             network.FusionConfigInfo.LobbyName = "ElrenexLobby";
             UnityHost.SetField(scope, "_elrenexNetworkConfig", network);
             UnityHost.SetField(scope, "_apiSettings", ApiSettings);
-            // the session: ClientRunner starts runners from a prefab carrying the input relay and the voice parts
+            // the session: ClientRunner starts runners from a prefab carrying the input relay and the voice parts;
+            // its runners provide this client's input
             var runnerPrefab = UnityHost.Prefab(() =>
             {
                 var go = new GameObject("NetworkRunner");
                 go.AddComponent<NetworkEvents>();
                 go.AddComponent<MicAmplifier>();
                 go.AddComponent<Recorder>();
-                go.AddComponent<NetworkRunner>();
+                go.AddComponent<NetworkRunner>().ProvideInput = true;
                 return go;
             });
             var client = new GameObject("ClientRunner");
             var clientRunner = client.AddComponent<ClientRunner>();
             UnityHost.SetField(clientRunner, "_runnerPrefab", runnerPrefab.GetComponent<NetworkRunner>());
-            UnityHost.SetField(clientRunner, "_playerVRInputAction", ScriptableObject.CreateInstance<InputActionAsset>());
+            var vrActions = ScriptableObject.CreateInstance<InputActionAsset>();
+            UnityHost.SetField(clientRunner, "_playerVRInputAction", vrActions);
             client.AddComponent<NetworkConnectivityChecker>();
             UnityHost.SetField(scope, "_clientRunner", clientRunner);
             // the UI: screens, popups and windows, the login screen up first
@@ -110,13 +116,16 @@ namespace Elrenex.Examples.ClientHost
             UnityHost.SetField(scope, "_screenManager", ui.AddComponent<ScreenManager>());
             UnityHost.SetField(scope, "_popupManager", ui.AddComponent<PopupManager>());
             UnityHost.SetField(scope, "_windowManager", ui.AddComponent<WindowManager>());
-            new GameObject(nameof(LoginScreen)).AddComponent<LoginScreen>().transform.SetParent(ui.transform, false);
+            var login = new GameObject(nameof(LoginScreen)).AddComponent<LoginScreen>();
+            login.transform.SetParent(ui.transform, false);
+            UnityHost.SetField(login, "_btnSignIn", Child(login.gameObject, "SignIn").AddComponent<Button>());
             ClientMenuScene.Build(ui.GetComponent<ScreenManager>(), ui.GetComponent<PopupManager>(), ui.GetComponent<WindowManager>());
             var reticle = new GameObject("ReticleManager").AddComponent<ReticleManager>();
             UnityHost.SetField(scope, "_reticleManager", reticle);
             var inGame = new GameObject("InGameLifeTimeScope").AddComponent<InGameLifeTimeScope>();
             inGame.parent = scope;
-            // the player's rig: the main camera (with its fader) and the loading camera
+            // the player's rig: the main camera (with its fader) and the loading camera; its XR input reads the
+            // headset (the main camera's tracked pose) and both controllers from the player's VR actions
             var rig = new GameObject("HardwareRig");
             var hardware = rig.AddComponent<HardwareComponentReferences>();
             hardware.MainCameraTransform = Child(rig, "MainCamera").AddComponent<Camera>();
@@ -124,6 +133,14 @@ namespace Elrenex.Examples.ClientHost
             hardware.MainCameraTransform.gameObject.AddComponent<AdvancedCameraFader>();
             hardware.LoadingCamera = Child(rig, "LoadingCamera").AddComponent<Camera>();
             hardware.LoadingCamera.enabled = false;
+            var head = hardware.MainCameraTransform.gameObject.AddComponent<AdvancedTrackedPoseDriver>();
+            head.positionInput = new InputActionProperty(vrActions.AddAction("Head/Position"));
+            head.rotationInput = new InputActionProperty(vrActions.AddAction("Head/Rotation"));
+            var xr = rig.AddComponent<XRInput>();
+            UnityHost.SetField(xr, "ActionAssets", new List<InputActionAsset> { vrActions });
+            xr.LocalHeadTransform = head.transform;
+            xr.LeftController = Hand(rig, "Left", vrActions);
+            xr.RightController = Hand(rig, "Right", vrActions);
             foreach (var root in new Component[] { localization, settings, scope, processing.transform, music.transform, client.transform, ui.transform, inGame, rig.transform, reticle })
                 root.gameObject.AddComponent<DontDestroyKeeper>();
         }
@@ -133,6 +150,16 @@ namespace Elrenex.Examples.ClientHost
             var child = new GameObject(name);
             child.transform.SetParent(parent.transform, false);
             return child;
+        }
+
+        /// <summary>A controller of the rig, each of its actions one of the asset's, named "Side/Field".</summary>
+        static LocalController Hand(GameObject rig, string side, InputActionAsset actions)
+        {
+            var controller = Child(rig, side + "Hand").AddComponent<LocalController>();
+            foreach (var field in typeof(LocalController).GetFields())
+                if (field.FieldType == typeof(InputActionProperty))
+                    field.SetValue(controller, new InputActionProperty(actions.AddAction(side + "/" + field.Name)));
+            return controller;
         }
 
         /// <summary>

@@ -136,6 +136,10 @@ namespace Elrenex.Tests.Addr
             var missing = manager.DownloadFile(server.Url + "missing.wav", dir);
             Assert.True(UnityHost.RunUntil(() => missing.IsCompleted));
             Assert.True(missing.IsFaulted);
+            Assert.False(File.Exists(Path.Combine(dir, "UnknownFile.mp3"))); // the 404 page is not left as the fallback-named file
+            var alsoMissing = manager.DownloadFile(server.Url + "gone.wav", dir);
+            Assert.True(UnityHost.RunUntil(() => alsoMissing.IsCompleted));
+            Assert.True(alsoMissing.IsFaulted);
         }
 
         [Fact]

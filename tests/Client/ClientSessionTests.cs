@@ -15,7 +15,9 @@ using RENLELOR.Features.Loading;
 using RENLELOR.Features.Login;
 using TORREBEX.UI.Management;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using UnityStandIn;
 using Xunit;
 
@@ -62,11 +64,14 @@ namespace Elrenex.Tests.Client
         }
 
         [Fact]
-        public void Login_joins_the_home_through_the_master_server_and_the_match_found_message_starts_it()
+        public void Signing_in_joins_the_home_through_the_master_server_and_the_match_found_message_takes_the_client_there()
         {
-            using var world = new ClientWorld();
-            world.Runner.JoinUserHomeAfterLogin();
+            using var world = new ClientWorld(sessionScene: ClientScenes.InGame);
+            var login = world.Resolve<ScreenManager>().GetScreen<LoginScreen>();
+            Assert.True(login.gameObject.activeSelf);
+            ((IPointerClickHandler)login.GetComponentInChildren<Button>()).OnPointerClick(new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left });
             ClientWorld.Wait(() => world.Requested("JoinWorld"));
+            Assert.True(world.Requested("GetCountry") && world.Requested("GetUserHomeWorld"));
             var join = world.Backend.Requests.Single(r => r.OperationName == "JoinWorld").Variables;
             Assert.Equal("asia", (string)join["region"]);
             Assert.Equal("home-1", (string)join["worldId"]);
@@ -76,6 +81,8 @@ namespace Elrenex.Tests.Client
             ClientWorld.Wait(() => world.Runner._runner != null && world.Runner._runner.IsConnectedToServer);
             Assert.Equal("home-1_asia_1", world.Runner.GetCurrentSessionName());
             Assert.Equal("home-1", world.Resolve<ClientDataStorage>().CurrentWorldId);
+            ClientWorld.Wait(() => SceneManager.GetActiveScene().name == ClientScenes.InGame && !login.gameObject.activeSelf);
+            Assert.True(world.Resolve<ClientDataStorage>().IsInUserHome);
         }
 
         [Fact]
@@ -102,23 +109,29 @@ namespace Elrenex.Tests.Client
         }
 
         [Fact]
-        public void Logout_ends_the_server_session_closes_the_socket_and_reloads_the_client()
+        public void Right_control_logs_out_even_when_the_server_refuses_closing_the_socket_and_reloading_the_client()
         {
             using var world = new ClientWorld();
+            world.Backend.Answer("Logout", "{\"errors\":[{\"message\":\"token expired\",\"extensions\":{\"code\":\"UNAUTHENTICATED\"}}],\"data\":null}");
             var client = world.Runner;
             Assert.True(Run(client.StartClientAsync("home-1", false)));
             var runner = client._runner;
             var socket = world.Resolve<WebSocketManager>();
+            var api = world.Resolve<ElrenexApi>();
+            api.AccessToken = "tok-1";
             Constant.SetIsAutoLogin(true);
 
-            client.Logout();
+            UnityHost.SetKey(KeyCode.RightControl, true);
+            UnityHost.Frame();
+            UnityHost.SetKey(KeyCode.RightControl, false);
 
             ClientWorld.Wait(() => world.Runner != null && world.Runner != client && SceneManager.GetActiveScene().name == ClientScenes.Client);
             Assert.True(world.Requested("Logout"));
             Assert.False(socket.IsConnected);
             Assert.False(runner != null && runner.IsConnectedToServer);
             Assert.Equal(0, PlayerPrefs.GetInt("IsAutoLogin"));
-            Assert.Null(world.Resolve<ElrenexApi>().AccessToken);
+            Assert.Null(api.AccessToken);
+            Assert.True(world.Resolve<ScreenManager>().GetScreen<LoginScreen>().gameObject.activeSelf);
         }
 
         [Fact]
@@ -132,9 +145,9 @@ namespace Elrenex.Tests.Client
             Assert.Equal(1, world.Connected);
 
             client.SetMicroStatus(true);
-            client.EnableInput(true);
+            client.EnableInput(false);
             Assert.True(client.Recorder.RecordingEnabled);
-            Assert.True(client._runner.ProvideInput);
+            Assert.False(client._runner.ProvideInput);
             Assert.True(client.IsGameConnnected());
 
             client._runner.Invoke(c => c.OnShutdown(client._runner, ShutdownReason.Ok));

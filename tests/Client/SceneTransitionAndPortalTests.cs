@@ -1,10 +1,16 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using Elrenex._App.Core._Shared.WORLD_PLAYLIST.Scripts;
+using Elrenex.Core.GameState;
 using Elrenex.Core.Networking.Checker;
 using Elrenex.Examples.ClientHost;
 using Elrenex.Features.Client.Runner;
 using Elrenex.Features.Client.SceneTransition;
 using Elrenex.Shared.DataStorage;
+using Elrenex.Tests.Addr;
 using Fusion;
 using FusionStandIn;
 using TMPro;
@@ -13,6 +19,7 @@ using UnityEngine.Rendering.Universal;
 using UnityEngine.SceneManagement;
 using UnityStandIn;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace Elrenex.Tests.Client
 {
@@ -42,6 +49,46 @@ namespace Elrenex.Tests.Client
             SceneTransitionVisualDirector.SetLoadingCameraActive(true, "test");
             Assert.True(HardwareComponentReferences.Instance.LoadingCamera.enabled);
             Assert.Equal(CameraRenderType.Overlay, HardwareComponentReferences.Instance.MainCameraTransform.GetUniversalAdditionalCameraData().renderType);
+        }
+
+        [Fact]
+        public void A_loaded_world_is_set_up_once_with_a_blink_and_ends_its_download_totals()
+        {
+            var folder = AddrContent.NewFolder();
+            using var files = new FileServer(folder);
+            File.WriteAllBytes(Path.Combine(folder, "first.bin"), new byte[1000]);
+            File.WriteAllBytes(Path.Combine(folder, "second.bin"), new byte[300]);
+            var saved = Path.Combine(folder, "saved");
+            int Finalized() => UnityHost.Logs.Count(l => l.Message.Contains("Download/AggregateProgressFinalized"));
+            using var world = new ClientWorld(sessionScene: ClientScenes.InGame);
+            var downloads = Object.FindObjectOfType<ProcessingManagerForDownload>();
+            var totals = new List<DownloadProgressInfo>();
+            downloads.OnUpdateDownloadProgress += totals.Add;
+            var fader = Object.FindObjectOfType<AdvancedCameraFader>();
+            var blinks = new List<float>();
+            Action setupDone = () => blinks.Add(fader.Alpha);
+            ProcessingManagerForComponent.OnAllComponentSetupDone += setupDone;
+            try
+            {
+                var first = downloads.DownloadFile(files.Url + "first.bin", saved);
+                ClientWorld.Wait(() => first.IsCompleted && Finalized() == 1);
+                Assert.Equal(1000, totals.Last().TotalBytes);
+
+                var start = world.Runner.StartClientAsync("home-1", false);
+                ClientWorld.Wait(() => start.IsCompleted && SceneManager.GetActiveScene().name == ClientScenes.InGame && blinks.Count > 0);
+                UnityHost.RunFor(0.5);
+                Assert.Equal(new[] { 1f }, blinks); // the director blinked the main camera's fader before the later handlers ran
+                Assert.True(UnityHost.GetField<bool>(Object.FindObjectOfType<PlaylistDataStorage>(), "_isWorldSetupDone"));
+
+                var second = downloads.DownloadFile(files.Url + "second.bin", saved);
+                ClientWorld.Wait(() => second.IsCompleted && Finalized() == 2);
+                Assert.Equal(300, totals.Last().TotalBytes);
+            }
+            finally
+            {
+                ProcessingManagerForComponent.OnAllComponentSetupDone -= setupDone;
+                Directory.Delete(folder, true);
+            }
         }
 
         [Fact]

@@ -4,6 +4,7 @@ using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
 using Elrenex._App.Core.ElrenexApiSdk.UserApiSdk;
+using Elrenex.Core.Log;
 using Elrenex.Core.Networking.GraphQL;
 using Elrenex.Service.Avatar;
 using GraphQL;
@@ -45,13 +46,18 @@ namespace Elrenex.Core.ElrenexApiSdk
         }
 
         /// <summary>
-        /// Ends the session on the server; the token is dropped even when that call fails.
+        /// Ends the session on the server; the token is dropped even when that call fails, and the
+        /// failure is logged, not thrown.
         /// </summary>
         public async Task LogoutFromCurrentSession()
         {
             try
             {
                 await _auth.LogoutAsync();
+            }
+            catch (Exception e)
+            {
+                LogHelper.LogWarning("[Logout] The server did not end the session: " + e.Message);
             }
             finally
             {

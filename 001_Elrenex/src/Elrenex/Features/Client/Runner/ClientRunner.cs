@@ -19,6 +19,7 @@ using Elrenex.Core.ElrenexApiSdk;
 using Elrenex.Core.SceneLoader;
 using Elrenex.Core.Settings;
 using Elrenex.Features.Client.Notifications;
+using Elrenex.Features.Client.XR.Input;
 using Elrenex.Features.Server.Cmd;
 using Elrenex.Features.Sync.Event;
 using Elrenex.Shared.Config.Network;
@@ -97,11 +98,13 @@ namespace Elrenex.Features.Client.Runner
         private void OnEnable()
         {
             _notificationScheduler.OnNewMatchMakingNotificationReceived += ListenMatchFound;
+            OnSceneLoaded += ClientRunnerOnOnSceneLoaded;
         }
 
         private void OnDisable()
         {
             _notificationScheduler.OnNewMatchMakingNotificationReceived -= ListenMatchFound;
+            OnSceneLoaded -= ClientRunnerOnOnSceneLoaded;
         }
 
 
@@ -139,8 +142,8 @@ namespace Elrenex.Features.Client.Runner
         public void StartCustomSeason()
         {
             StartClient(_elrenexNetworkConfig.FusionConfigInfo.worldId, true);
-            // Each call adds another handler and none is ever removed, so repeated switches hide
-            // the login screen once per earlier subscription.
+            // Each call adds another handler beside the one OnEnable keeps, and these are never
+            // removed, so repeated switches hide the login screen once per earlier subscription.
             OnSceneLoaded += ClientRunnerOnOnSceneLoaded;
         }
 
@@ -376,6 +379,7 @@ namespace Elrenex.Features.Client.Runner
             // NetworkEvents is registered before this component, so its callbacks are added first.
             newRunner.AddCallbacks(networkEvents);
             newRunner.AddCallbacks(this);
+            LocalInputBase.Instance?.Setup(newRunner);
             _globalSettingsManager.GetSoundSettings().MicAmplifier(MicAmplifier);
 
             SceneTransitionFlowLogger.Log(
