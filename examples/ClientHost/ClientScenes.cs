@@ -124,8 +124,8 @@ namespace Elrenex.Examples.ClientHost
             UnityHost.SetField(scope, "_reticleManager", reticle);
             var inGame = new GameObject("InGameLifeTimeScope").AddComponent<InGameLifeTimeScope>();
             inGame.parent = scope;
-            // the player's rig: the main camera (with its fader) and the loading camera; its XR input reads the
-            // headset (the main camera's tracked pose) and both controllers from the player's VR actions
+            // the player's rig: the main camera (with its fader) and the loading camera; the XR input, a root of its
+            // own, reads the headset (the main camera's tracked pose) and both controllers from the player's VR actions
             var rig = new GameObject("HardwareRig");
             var hardware = rig.AddComponent<HardwareComponentReferences>();
             hardware.MainCameraTransform = Child(rig, "MainCamera").AddComponent<Camera>();
@@ -136,12 +136,12 @@ namespace Elrenex.Examples.ClientHost
             var head = hardware.MainCameraTransform.gameObject.AddComponent<AdvancedTrackedPoseDriver>();
             head.positionInput = new InputActionProperty(vrActions.AddAction("Head/Position"));
             head.rotationInput = new InputActionProperty(vrActions.AddAction("Head/Rotation"));
-            var xr = rig.AddComponent<XRInput>();
+            var xr = new GameObject("XRInput").AddComponent<XRInput>();
             UnityHost.SetField(xr, "ActionAssets", new List<InputActionAsset> { vrActions });
             xr.LocalHeadTransform = head.transform;
-            xr.LeftController = Hand(rig, "Left", vrActions);
-            xr.RightController = Hand(rig, "Right", vrActions);
-            foreach (var root in new Component[] { localization, settings, scope, processing.transform, music.transform, client.transform, ui.transform, inGame, rig.transform, reticle })
+            xr.LeftController = Hand(xr.gameObject, "Left", vrActions);
+            xr.RightController = Hand(xr.gameObject, "Right", vrActions);
+            foreach (var root in new Component[] { localization, settings, scope, processing.transform, music.transform, client.transform, ui.transform, inGame, rig.transform, xr, reticle })
                 root.gameObject.AddComponent<DontDestroyKeeper>();
         }
 
@@ -152,10 +152,10 @@ namespace Elrenex.Examples.ClientHost
             return child;
         }
 
-        /// <summary>A controller of the rig, each of its actions one of the asset's, named "Side/Field".</summary>
-        static LocalController Hand(GameObject rig, string side, InputActionAsset actions)
+        /// <summary>A controller under the XR input, each of its actions one of the asset's, named "Side/Field".</summary>
+        static LocalController Hand(GameObject input, string side, InputActionAsset actions)
         {
-            var controller = Child(rig, side + "Hand").AddComponent<LocalController>();
+            var controller = Child(input, side + "Hand").AddComponent<LocalController>();
             foreach (var field in typeof(LocalController).GetFields())
                 if (field.FieldType == typeof(InputActionProperty))
                     field.SetValue(controller, new InputActionProperty(actions.AddAction(side + "/" + field.Name)));

@@ -4,6 +4,9 @@ using System.Threading.Tasks;
 using Elrenex.Core.ElrenexApiSdk;
 using Elrenex.Examples.ClientHost;
 using Elrenex.Features.Client;
+using Elrenex.Features.Client.Runner;
+using Elrenex.Features.Client.XR;
+using Elrenex.Features.Client.XR.Input;
 using Elrenex.Shared.DataStorage;
 using Elrenex.Shared.Utils;
 using Elrenex.Shared.WebSocket;
@@ -20,6 +23,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityStandIn;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace Elrenex.Tests.Client
 {
@@ -132,6 +136,23 @@ namespace Elrenex.Tests.Client
             Assert.Equal(0, PlayerPrefs.GetInt("IsAutoLogin"));
             Assert.Null(api.AccessToken);
             Assert.True(world.Resolve<ScreenManager>().GetScreen<LoginScreen>().gameObject.activeSelf);
+
+            // one rig and one XR input, the reloaded scene's, and the next session polls them
+            UnityHost.RunFrames(2);
+            var rig = Assert.Single(Object.FindObjectsOfType<HardwareComponentReferences>(true));
+            Assert.Same(HardwareComponentReferences.Instance, rig);
+            var input = Assert.Single(Object.FindObjectsOfType<XRInput>(true));
+            Assert.Same(LocalInputBase.Instance, input);
+            Assert.Same(rig.MainCameraTransform.transform, input.LocalHeadTransform);
+            Assert.True(Run(world.Runner.StartClientAsync("home-1", false)));
+            input.LocalHeadTransform.GetComponent<AdvancedTrackedPoseDriver>().positionInput.action.SetValue(new Vector3(0f, 1.7f, 0.1f));
+            input.RightController.Position.action.SetValue(new Vector3(0.25f, 1.1f, 0.3f));
+            UnityHost.RunFrames(2);
+            var polled = (HeadsetInputData)world.Runner._runner.LastInput;
+            Assert.Equal(new Vector3(0f, 1.7f, 0.1f), polled.HeadPosition);
+            Assert.Equal(new Vector3(0.25f, 1.1f, 0.3f), polled.Right.Position);
+            world.Runner.BlockPlayerInputFromController(true);
+            Assert.False(input.RightController.Position.action.enabled);
         }
 
         [Fact]

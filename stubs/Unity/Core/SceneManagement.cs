@@ -72,7 +72,7 @@ namespace UnityEngine.SceneManagement
         public static event UnityAction<Scene, Scene> activeSceneChanged;
 
         internal static readonly List<(string Name, Action Build)> Registered = new List<(string, Action)>();
-        internal static List<(Action Run, AsyncOperation Op)> Pending = new List<(Action, AsyncOperation)>();
+        internal static List<(Action Run, AsyncOperation Op, int Frame)> Pending = new List<(Action, AsyncOperation, int)>();
 
         public static int sceneCountInBuildSettings => Registered.Count;
 
@@ -103,18 +103,26 @@ namespace UnityEngine.SceneManagement
                 return null;
             }
             var op = new AsyncOperation();
-            lock (Pending) Pending.Add((() => LoadNow(index, mode), op));
+            lock (Pending) Pending.Add((() => LoadNow(index, mode), op, Time.frameCount));
             return op;
         }
 
-        /// <summary>Runs the queued loads/unloads (held while an operation's allowSceneActivation is false).</summary>
+        /// <summary>
+        /// Runs the loads queued in an earlier frame, after that frame's destroys (held while an operation's
+        /// allowSceneActivation is false).
+        /// </summary>
         internal static void RunPending()
         {
-            List<(Action Run, AsyncOperation Op)> ready;
+            List<(Action Run, AsyncOperation Op, int Frame)> ready;
             lock (Pending)
             {
-                ready = new List<(Action, AsyncOperation)>();
-                foreach (var p in Pending) { if (!p.Op.allowSceneActivation) { p.Op.progress = 0.9f; break; } ready.Add(p); }
+                ready = new List<(Action, AsyncOperation, int)>();
+                foreach (var p in Pending)
+                {
+                    if (p.Frame >= Time.frameCount) break;
+                    if (!p.Op.allowSceneActivation) { p.Op.progress = 0.9f; break; }
+                    ready.Add(p);
+                }
                 Pending.RemoveRange(0, ready.Count);
             }
             foreach (var p in ready) { p.Run(); p.Op.Finish(); }
