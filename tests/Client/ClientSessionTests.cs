@@ -87,6 +87,11 @@ namespace Elrenex.Tests.Client
             Assert.Equal("home-1", world.Resolve<ClientDataStorage>().CurrentWorldId);
             ClientWorld.Wait(() => SceneManager.GetActiveScene().name == ClientScenes.InGame && !login.gameObject.activeSelf);
             Assert.True(world.Resolve<ClientDataStorage>().IsInUserHome);
+
+            world.Runner.BackToUserHome(); // going home joins the home again and keeps the user signed in
+            ClientWorld.Wait(() => world.Backend.Requests.Count(r => r.OperationName == "JoinWorld") == 2);
+            UnityHost.RunFrames(10);
+            Assert.False(world.Requested("Logout"));
         }
 
         [Fact]

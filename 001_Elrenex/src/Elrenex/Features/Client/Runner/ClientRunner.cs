@@ -738,20 +738,22 @@ namespace Elrenex.Features.Client.Runner
         public void BackToUserHome(bool isReconnect = false)
         {
             LogHelper.Log($"BackToUserHome");
-            JoinWorldSession();
-            // Uses the non-short-circuit &, which gives the same result as && here. A reconnect is
-            // counted up to the fourth attempt (counter values 0 through 3). After that, or for
-            // any non-reconnect call, the player is logged out and the counter resets.
-            // JoinWorldSession is called before this check, so a join is started even on the path
-            // that logs out.
-            if (_reconnectCounter <= 3 & isReconnect)
+            // A reconnect is counted up to the fourth attempt (counter values 0 through 3). After
+            // that, the player is logged out and the counter resets without starting a join.
+            // Non-reconnect calls always join the home world.
+            if (isReconnect && _reconnectCounter > 3)
             {
-                _reconnectCounter += 1;
+                Logout(true);
+                _reconnectCounter = 0;
                 return;
             }
 
-            Logout(true);
-            _reconnectCounter = 0;
+            if (isReconnect)
+            {
+                _reconnectCounter += 1;
+            }
+
+            JoinWorldSession();
         }
 
         public void JoinUserHomeAfterLogin()
