@@ -125,9 +125,9 @@ namespace Elrenex._App.Core.Shared.USER_HOME.Scripts
                 {
                     goPortals[i].SetActive(true);
                     portalTexts[i].SetText(worldData.Name);
-                    // Handlers are added, not replaced; a trigger reused across repeated home
-                    // loads keeps its earlier handlers and can fire several joins per entry.
-                    portalTriggers[i].onPortalPlayerEnter += () => { OnPortalEnter(worldData); };
+                    // The handler is replaced, not added, so a trigger reused across repeated
+                    // home loads fires one join per entry, for the latest world only.
+                    portalTriggers[i].onPortalPlayerEnter = () => { OnPortalEnter(worldData); };
                 }
             }
         }
