@@ -49,9 +49,11 @@ namespace Elrenex.Tests.Music
                 player.PlaySong("s1");
                 MusicWorld.Wait(() => world.Source.isPlaying);
                 Assert.True(world.Source.loop);
-                player.PlayNextSong(); // the same song, which is already playing
+                player.SeekTo(2f);
+                player.PlayNextSong(); // the same song, which is already playing, starts again
                 Assert.Equal("s1", player.CurrentSongId);
                 Assert.True(world.Source.isPlaying);
+                Assert.True(world.Source.time < 1f);
 
                 player.StopCurrentPlayback();
                 Assert.False(world.Source.isPlaying);

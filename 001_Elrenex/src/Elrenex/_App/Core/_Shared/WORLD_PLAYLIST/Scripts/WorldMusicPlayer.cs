@@ -337,6 +337,7 @@ namespace Elrenex._App.Core._Shared.WORLD_PLAYLIST.Scripts
             if (_currentDuration <= 0) _currentDuration = 180f;
 
             _streamingWebRequest = UnityWebRequestMultimedia.GetAudioClip(url, AudioType.OGGVORBIS);
+            var request = _streamingWebRequest;
             var downloadHandler = (DownloadHandlerAudioClip)_streamingWebRequest.downloadHandler;
             downloadHandler.streamAudio = true;
 
@@ -347,8 +348,8 @@ namespace Elrenex._App.Core._Shared.WORLD_PLAYLIST.Scripts
                 // A newer PlaySong call changes the current id, so this loop and the ones below
                 // stop once the user has moved on to another song, and a stale stream never takes
                 // over the audio source.
-                if (_currentSongId != song.id) break;
-                if (IsRequestFailed(_streamingWebRequest)) break;
+                if (_currentSongId != song.id || _streamingWebRequest != request) break;
+                if (IsRequestFailed(request)) break;
 
                 bool clipReady = false;
 
@@ -372,17 +373,19 @@ namespace Elrenex._App.Core._Shared.WORLD_PLAYLIST.Scripts
                 await Task.Yield();
             }
 
-            if (IsRequestFailed(_streamingWebRequest))
+            if (_streamingWebRequest != request) return;
+
+            if (IsRequestFailed(request))
             {
-                Debug.LogError($"[WorldMusicPlayer] Streaming error: {_streamingWebRequest.error}");
+                Debug.LogError($"[WorldMusicPlayer] Streaming error: {request.error}");
                 _isLoading = false;
                 WorldPlayListDownloader?.NotifySongFailed(song.id);
                 OnSongPlaybackFailed?.Invoke(song.id);
                 return;
             }
 
-            // This check comes after the failure check, so a failed request still reports the
-            // failure even if the user has since picked another song.
+            // This check comes after the failure check; a request that was stopped for another
+            // song has already returned above.
             if (_currentSongId != song.id) return;
 
             AudioClip clip = null;
@@ -405,6 +408,7 @@ namespace Elrenex._App.Core._Shared.WORLD_PLAYLIST.Scripts
                 var fullClip = await WaitForFullDownload(song.id);
                 if (fullClip != null && _currentSongId == song.id)
                 {
+                    _isStreaming = false;
                     _audioSource.clip = fullClip;
                     _hasStartedPlaying = false;
                     _audioSource.loop = _repeatMode == RepeatMode.RepeatOne;
@@ -438,9 +442,9 @@ namespace Elrenex._App.Core._Shared.WORLD_PLAYLIST.Scripts
 
             // The data is cached and the clip attached to the song only when the whole download
             // succeeded and the song is still current.
-            if (operation.isDone && _streamingWebRequest.result == UnityWebRequest.Result.Success && _currentSongId == song.id)
+            if (_currentSongId == song.id && _streamingWebRequest == request && operation.isDone && request.result == UnityWebRequest.Result.Success)
             {
-                WorldPlayListDownloader.SaveSongToCache(song.id, _streamingWebRequest.downloadHandler.data);
+                WorldPlayListDownloader.SaveSongToCache(song.id, request.downloadHandler.data);
                 song.LoadAudioClip(_streamingAudioClip);
             }
         }
@@ -493,6 +497,7 @@ namespace Elrenex._App.Core._Shared.WORLD_PLAYLIST.Scripts
                 if (clampedTarget > downloadedDuration)
                 {
                     Debug.Log($"[WorldMusicPlayer] Seek target {clampedTarget}s not loaded yet (downloaded {downloadedDuration}s). Waiting...");
+                    var seekRequest = _streamingWebRequest;
                     // This waits frame by frame until enough of the stream has arrived, the stream
                     // finishes, or streaming is stopped by StopCurrentPlayback.
                     while (_isStreaming && _streamingWebRequest != null && !_streamingWebRequest.isDone)
@@ -503,7 +508,7 @@ namespace Elrenex._App.Core._Shared.WORLD_PLAYLIST.Scripts
                     }
 
                     // Re-check after waiting
-                    if (_audioSource != null && _audioSource.clip != null && _currentSongId != null)
+                    if (_audioSource != null && _audioSource.clip != null && _currentSongId != null && _streamingWebRequest == seekRequest)
                     {
                         try
                         {
@@ -642,7 +647,8 @@ namespace Elrenex._App.Core._Shared.WORLD_PLAYLIST.Scripts
             // through to normal advance.
             if (_repeatMode == RepeatMode.RepeatOne && curIdx >= 0)
             {
-                PlaySong(allSongs[curIdx].id);
+                if (_audioSource != null && _audioSource.isPlaying) SeekTo(0f);
+                else PlaySong(allSongs[curIdx].id);
                 return;
             }
 
