@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Text;
 using Elrenex.Shared.Utils;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -22,6 +23,7 @@ namespace Elrenex.Core.Localization.Runtime
         private CultureInfo _currentCulture;
         private CultureInfo _previousCulture;
         private Dictionary<string, string> _localizedText = new Dictionary<string, string>();
+        private bool _isLoading;
         
         /// <summary>
         /// Assigned in Awake, so components reading it must run their Start after this object's
@@ -33,8 +35,8 @@ namespace Elrenex.Core.Localization.Runtime
         private string _localizationDirectory;
 
         /// <summary>
-        /// Raised only after a successful load from cache or CSV; a failed CSV load raises nothing,
-        /// yet the current culture has already changed.
+        /// Raised only after a successful load from cache or CSV; a failed CSV load raises nothing
+        /// and restores the previous culture and text.
         /// </summary>
         public event Action<CultureInfo> OnLocalizationLoaded;
 
@@ -51,6 +53,12 @@ namespace Elrenex.Core.Localization.Runtime
             }
             
             SetUpLocalizationDirectory();
+        }
+
+        private void OnDisable()
+        {
+            // Disabling stops all coroutines, so no load is running any more.
+            _isLoading = false;
         }
 
         private void SetUpLocalizationDirectory()
@@ -71,7 +79,24 @@ namespace Elrenex.Core.Localization.Runtime
 
         public void LoadLanguagePack(CultureCodes cultureCode)
         {
-            StartCoroutine(LoadLanguagePackRoutine(cultureCode));
+            StartCoroutine(LoadLanguagePackQueued(cultureCode));
+        }
+
+        private IEnumerator LoadLanguagePackQueued(CultureCodes cultureCode)
+        {
+            while (_isLoading)
+                yield return null;
+            _isLoading = true;
+            try
+            {
+                IEnumerator routine = LoadLanguagePackRoutine(cultureCode);
+                while (routine.MoveNext())
+                    yield return routine.Current;
+            }
+            finally
+            {
+                _isLoading = false;
+            }
         }
 
         /// <summary>
@@ -101,6 +126,7 @@ namespace Elrenex.Core.Localization.Runtime
 
             // Load from CSV files if cache is unavailable
             bool success = false;
+            Dictionary<string, string> previousText = _localizedText;
             // Waits for every CSV file; success is set through the callback because coroutines
             // cannot return values.
             yield return StartCoroutine(TryLoadFromCSV(_currentCulture.TwoLetterISOLanguageName, result => success = result));
@@ -113,6 +139,8 @@ namespace Elrenex.Core.Localization.Runtime
             else
             {
                 Debug.LogError("Failed to load localization for " + _currentCulture.TwoLetterISOLanguageName);
+                _localizedText = previousText;
+                _currentCulture = _previousCulture;
             }
         }
 
@@ -166,9 +194,9 @@ namespace Elrenex.Core.Localization.Runtime
                 yield break;
             }
 
-            // The table is cleared only once files are known to exist, so an error before this
+            // The table is replaced only once files are known to exist, so an error before this
             // keeps the previous language's text.
-            _localizedText.Clear();
+            _localizedText = new Dictionary<string, string>();
             foreach (string csvFile in csvFiles)
             {
                 string normalizedCsvFile = csvFile.Replace('\\', '/');
@@ -203,8 +231,8 @@ namespace Elrenex.Core.Localization.Runtime
         }
 
         /// <summary>
-        /// Line-based parser: the first line is a header, columns split on every comma, and quotes
-        /// are not treated specially.
+        /// Line-based parser: the first line is a header, columns split on commas outside double
+        /// quotes, and quoted values are unquoted.
         /// </summary>
         private void ParseFromCSV(string csvContent, string filePath)
         {
@@ -222,9 +250,9 @@ namespace Elrenex.Core.Localization.Runtime
 
                     if (!string.IsNullOrWhiteSpace(line))
                     {
-                        // Splitting on every comma cuts values containing commas; for example
-                        // "greeting,\"Hello {0},welcome\"" yields the value "\"Hello {0}".
-                        string[] parts = line.Split(',');
+                        // Commas inside quotes stay in the value; for example
+                        // "greeting,\"Hello {0},welcome\"" yields the value "Hello {0},welcome".
+                        string[] parts = SplitCsvLine(line);
                         if (parts.Length >= 2)
                         {
                             string key = parts[0].Trim();
@@ -245,6 +273,40 @@ namespace Elrenex.Core.Localization.Runtime
                     }
                 }
             }
+        }
+
+        private static string[] SplitCsvLine(string line)
+        {
+            List<string> fields = new List<string>();
+            StringBuilder field = new StringBuilder();
+            bool inQuotes = false;
+            for (int i = 0; i < line.Length; i++)
+            {
+                char c = line[i];
+                if (c == '"')
+                {
+                    if (inQuotes && i + 1 < line.Length && line[i + 1] == '"')
+                    {
+                        field.Append('"');
+                        i++;
+                    }
+                    else
+                    {
+                        inQuotes = !inQuotes;
+                    }
+                }
+                else if (c == ',' && !inQuotes)
+                {
+                    fields.Add(field.ToString());
+                    field.Clear();
+                }
+                else
+                {
+                    field.Append(c);
+                }
+            }
+            fields.Add(field.ToString());
+            return fields.ToArray();
         }
 
         /// <summary>

@@ -37,12 +37,13 @@ namespace Elrenex.Tests.Settings
             var loaded = new List<string>();
             var manager = Start(loaded);
             string csv = Pack("en", "Text", "ui.csv", "Key,Value\nstart_game,Start Game");
-            Pack("en", "Text/menus", "more.csv", "Key,Value\nexit_game,Exit Game");
+            Pack("en", "Text/menus", "more.csv", "Key,Value\nexit_game,Exit Game\ngreeting,\"Hello {0}, welcome\"");
             Pack("fr", "Text", "ui.csv", "Key,Value\nstart_game,Commencer");
 
             manager.LoadLanguagePack(CultureCodes.English_UnitedStates);
             Assert.True(UnityHost.RunUntil(() => loaded.Count == 1, 5));
             Assert.Equal("Exit Game", manager.GetLocalizedText("exit_game"));
+            Assert.Equal("Hello Alice, welcome", manager.GetLocalizedText("greeting", "Alice"));
             Assert.True(File.Exists(Path.Combine(Constant.LocalizationCacheDirectory, "en_localization.dat")));
 
             manager.LoadLanguagePack(CultureCodes.French_France);
@@ -73,6 +74,11 @@ namespace Elrenex.Tests.Settings
             Assert.Contains(UnityHost.Logs, log => log.Type == LogType.Error && log.Message.StartsWith("Localization directory not found: "));
             Assert.Contains(UnityHost.Logs, log => log.Message == "Failed to load localization for de");
             Assert.Equal("Start Game", manager.GetLocalizedText("start_game"));
+
+            Pack("de", "Text", "ui.csv", "Key,Value\nstart_game,Spiel starten"); // the pack arrives and the user tries again
+            manager.LoadLanguagePack(CultureCodes.German_Germany);
+            Assert.True(UnityHost.RunUntil(() => loaded.Count == 2, 5));
+            Assert.Equal("Spiel starten", manager.GetLocalizedText("start_game"));
         }
 
         [Fact]
