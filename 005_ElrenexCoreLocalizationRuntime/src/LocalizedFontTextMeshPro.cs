@@ -30,6 +30,12 @@ namespace Elrenex.Core.Localization.Runtime
             LocalizationManager.Instance.OnLocalizationLoaded += ApplyLocalizationFont ;
         }
 
+        private void OnDestroy()
+        {
+            if (LocalizationManager.Instance != null)
+                LocalizationManager.Instance.OnLocalizationLoaded -= ApplyLocalizationFont;
+        }
+
         public TMP_FontAsset GetFontForCurrentLanguage(CultureInfo cultureInfo)
         {
             var twoLetterISOLanguageName = cultureInfo.TwoLetterISOLanguageName;
