@@ -151,6 +151,18 @@ namespace Elrenex.Tests.Settings
             Assert.Contains(UnityHost.Logs, log => log.Message == "start_game: start_game (Expected: Start Game)");
             Assert.Contains(UnityHost.Logs, log => log.Message == "greeting: greeting (Expected: Hello Alice, welcome to the adventure!)");
             Assert.False(Directory.Exists(Path.Combine(Application.dataPath, "LocalizationAssets")));
+
+            // a project that already has packs there keeps them
+            string ownPack = Path.Combine(Application.dataPath, "LocalizationAssets", "fr", "Text", "ui.csv");
+            Directory.CreateDirectory(Path.GetDirectoryName(ownPack));
+            File.WriteAllText(ownPack, "Key,Value\nstart_game,Commencer");
+            UnityHost.Load(() =>
+            {
+                new GameObject("Localization").AddComponent<LocalizationManager>();
+                new GameObject("SelfTest").AddComponent<TestLocalizationManager>();
+            });
+            UnityHost.RunFrames(3);
+            Assert.True(File.Exists(ownPack));
         }
 
         static byte[] Wav(int samples)

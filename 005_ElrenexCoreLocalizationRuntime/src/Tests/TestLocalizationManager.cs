@@ -11,6 +11,7 @@ namespace Elrenex.Core.Localization.Runtime.Tests
     {
         private LocalizationManager localizationManager;
         private string localizationDirectory;
+        private bool createdDirectory;
         
         private void Start()
         {
@@ -28,16 +29,16 @@ namespace Elrenex.Core.Localization.Runtime.Tests
             if (!Directory.Exists(localizationDirectory))
             {
                 Directory.CreateDirectory(localizationDirectory);
+                createdDirectory = true;
             }
         }
 
         private void TearDown()
         {
             // Cleanup after tests to avoid leftover test data
-            if (Directory.Exists(localizationDirectory))
+            if (createdDirectory && Directory.Exists(localizationDirectory))
             {
-                // Deletes the whole LocalizationAssets folder recursively, including any files
-                // that were there before the tests.
+                // Deletes the LocalizationAssets folder only when these tests created it.
                 Directory.Delete(localizationDirectory, true);
             }
         }
@@ -76,8 +77,8 @@ namespace Elrenex.Core.Localization.Runtime.Tests
             Debug.Log($"start_game: {startGameText} (Expected: Start Game)");
             Debug.Log($"exit_game: {exitGameText} (Expected: Exit Game)");
             
-            // Removes the pack folder while the load may still be running.
-            Directory.Delete(localizationDirectory, true);
+            // Removes the pack file while the load may still be running.
+            File.Delete(csvFilePath);
         }
 
         private void TestGetLocalizedText_WithArgs()
@@ -101,7 +102,7 @@ namespace Elrenex.Core.Localization.Runtime.Tests
             // Check if localized text with formatting is loaded correctly
             string greetingText = localizationManager.GetLocalizedText("greeting", "Alice");
             Debug.Log($"greeting: {greetingText} (Expected: Hello Alice, welcome to the adventure!)");
-            Directory.Delete(localizationDirectory, true);
+            File.Delete(csvFilePath);
         }
 
         /// <summary>
