@@ -149,7 +149,7 @@ namespace Elrenex.Core.Component
         public static IEnumerable<Type> GetDerivedTypes(Type type, Assembly assembly)
         {
             var types =
-                from t in assembly.GetTypes()
+                from t in GetLoadableTypes(assembly)
                 where type.IsInterface ? type.IsAssignableFrom(t) : t.IsSubclassOf(type)
                 select t;
 
