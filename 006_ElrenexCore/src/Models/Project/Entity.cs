@@ -86,7 +86,7 @@ namespace Elrenex.Core.Models.Project
 
         /// <summary>
         /// A shallow copy: the lists are new, but the child entities and components are the same
-        /// instances. IsGroup is not copied and comes back false.
+        /// instances. IsGroup is copied as well.
         /// </summary>
         public Entity Clone()
         {
@@ -94,6 +94,7 @@ namespace Elrenex.Core.Models.Project
             {
                 id = id,
                 parentId = parentId,
+                IsGroup = IsGroup,
                 key = key,
                 name = name,
                 type = type,
