@@ -75,7 +75,8 @@ namespace Elrenex.Core.GameState
             _downloadManager.DownloadFailed -= OnDownloadFailed;
             ProcessingManagerForComponent.OnLoadedAll -= OnWorldLoadedAll;
             StopAggregateProgressLoop();
-            // Clears the world session so that a later enable starts counting from zero.
+            // Ends the download and world sessions so that a later enable starts counting from zero.
+            _isDownloadSessionActive = false;
             ResetWorldDownloadProgressSession();
         }
 
@@ -147,6 +148,7 @@ namespace Elrenex.Core.GameState
             _aggregateProgressCts.Cancel();
             _aggregateProgressCts.Dispose();
             _aggregateProgressCts = null;
+            _isAggregatingProgress = false;
         }
 
         private void OnDownloadProgressChanged(int jobId, float percent)
@@ -734,9 +736,9 @@ namespace Elrenex.Core.GameState
 
                 if (headRequest.result != UnityWebRequest.Result.Success)
                 {
-                    // A fixed fallback name is used when the HEAD request fails, so every such URL
-                    // in a folder maps to the same path and hits the File.Exists check above.
-                    return "UnknownFile.mp3";
+                    // A fallback name derived from the URL is used when the HEAD request fails, so
+                    // each such URL in a folder maps to its own path.
+                    return $"UnknownFile_{Hash128.Compute(url)}.mp3";
                 }
 
                 // Check Content-Disposition header

@@ -132,11 +132,13 @@ namespace Elrenex.Tests.Addr
             Assert.Equal(Path.Combine(dir, "named.wav"), byUrl);
             Assert.Equal(Path.Combine(dir, "song.wav"), byKey);
             Assert.Equal(1644, new FileInfo(byKey).Length);
-            Assert.Equal("UnknownFile.mp3", Await(manager.GetFileNameFromUrl(server.Url + "missing.wav")));
+            var fallback = Await(manager.GetFileNameFromUrl(server.Url + "missing.wav"));
+            Assert.Matches("^UnknownFile_[0-9a-f]{32}\\.mp3$", fallback);
+            Assert.NotEqual(fallback, Await(manager.GetFileNameFromUrl(server.Url + "gone.wav"))); // each failed lookup gets its own name
             var missing = manager.DownloadFile(server.Url + "missing.wav", dir);
             Assert.True(UnityHost.RunUntil(() => missing.IsCompleted));
             Assert.True(missing.IsFaulted);
-            Assert.False(File.Exists(Path.Combine(dir, "UnknownFile.mp3"))); // the 404 page is not left as the fallback-named file
+            Assert.False(File.Exists(Path.Combine(dir, fallback))); // the 404 page is not left as the fallback-named file
             var alsoMissing = manager.DownloadFile(server.Url + "gone.wav", dir);
             Assert.True(UnityHost.RunUntil(() => alsoMissing.IsCompleted));
             Assert.True(alsoMissing.IsFaulted);
