@@ -30,9 +30,9 @@ namespace Elrenex.Api.Id
 
             var res = await SendQueryAsync<Types.Mutation>(request);
 
-            Debug.Log($"[CreateUser Resp] " + res.Data.createUser?.ToString());
+            Debug.Log($"[CreateUser Resp] " + res.Data?.createUser?.ToString());
             // Only id and email are filled, because CreateUserDocument selects nothing else.
-            return res.Data.createUser;
+            return res.Data?.createUser;
         }
 
         /// <summary>
