@@ -24,6 +24,9 @@ namespace Elrenex.Tests.Api
             var cache = new PersistentL2Cache("test", _dir);
             cache.SetStatic("count", 42);
             cache.SetStatic("when", "2026-01-02T03:04:05Z");
+            var id = Guid.NewGuid();
+            cache.SetStatic("id", id);
+            cache.SetDynamic("owner", id);
             cache.SetDynamic("list|p=1", new List<string> { "a" });
             cache.SetDynamic("list|p=2", new List<string> { "b" });
             cache.SetDynamic("other", new List<string> { "c" });
@@ -36,6 +39,10 @@ namespace Elrenex.Tests.Api
             Assert.Equal(42, count);
             Assert.True(reloaded.TryGetStatic("when", out string when));
             Assert.Equal("2026-01-02T03:04:05Z", when);
+            Assert.True(reloaded.TryGetStatic("id", out Guid staticId));
+            Assert.Equal(id, staticId);
+            Assert.True(reloaded.TryGetDynamic("owner", out Guid dynamicId));
+            Assert.Equal(id, dynamicId);
             Assert.False(reloaded.TryGetDynamic("list|p=1", out List<string> _));
             Assert.True(reloaded.TryGetDynamic("other", out List<string> other));
             Assert.Equal("c", other[0]);

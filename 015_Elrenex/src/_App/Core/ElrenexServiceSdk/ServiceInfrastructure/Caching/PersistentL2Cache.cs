@@ -126,11 +126,18 @@ namespace Elrenex._App.Core.ElrenexServiceSdk.ServiceInfrastructure.Caching
                     try
                     {
                         // A JSON string read as a non-string type is treated as nested JSON text
-                        // and parsed a second time.
+                        // and parsed a second time; a string that is not JSON is converted directly.
                         if (token.Type == JTokenType.String && typeof(T) != typeof(string))
                         {
                             var innerJson = token.ToObject<string>();
-                            value = JsonConvert.DeserializeObject<T>(innerJson);
+                            try
+                            {
+                                value = JsonConvert.DeserializeObject<T>(innerJson);
+                            }
+                            catch (JsonException)
+                            {
+                                value = token.ToObject<T>();
+                            }
                         }
                         else
                         {
@@ -167,7 +174,14 @@ namespace Elrenex._App.Core.ElrenexServiceSdk.ServiceInfrastructure.Caching
                         if (token.Type == JTokenType.String && typeof(T) != typeof(string))
                         {
                             var innerJson = token.ToObject<string>();
-                            value = JsonConvert.DeserializeObject<T>(innerJson);
+                            try
+                            {
+                                value = JsonConvert.DeserializeObject<T>(innerJson);
+                            }
+                            catch (JsonException)
+                            {
+                                value = token.ToObject<T>();
+                            }
                         }
                         else
                         {
