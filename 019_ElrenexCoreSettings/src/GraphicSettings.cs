@@ -224,10 +224,6 @@ namespace Elrenex.Core.Settings
         /// </summary>
         private void ApplyToUnityEngine()
         {
-            // Overwrites whatever preset was chosen before the preset is applied, so the engine
-            // always receives Medium here.
-            _qualityPreset = QualityPresetLevel.Medium;
-
             // Quality Preset
             QualitySettings.SetQualityLevel((int)_qualityPreset, true);
             
