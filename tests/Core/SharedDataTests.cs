@@ -55,6 +55,13 @@ namespace Elrenex.Tests.Core
             Assert.Equal((@"{""version"":2}", "intro"), (layout, layoutId));
             Assert.True(resolved.TryGetTimelineJson(out var timeline, out _));
             Assert.Equal(@"{""cues"":[1]}", timeline);
+
+            // a stored layout whose own id is the key it is stored under resolves to itself, once
+            var selfNamed = new StageLightSystemRuntimeData();
+            selfNamed.SetLayoutToken(new JValue("stage"));
+            var stored = selfNamed.CreateResolvedCopy(new Dictionary<string, JToken> { ["stage"] = JObject.Parse(@"{ ""id"": ""stage"", ""layers"": [] }") });
+            Assert.True(stored.TryGetLayoutJson(out var storedLayout, out _));
+            Assert.Equal(@"{""id"":""stage"",""layers"":[],""version"":3}", storedLayout);
         }
 
         [Fact]

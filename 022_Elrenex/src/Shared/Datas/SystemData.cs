@@ -511,10 +511,11 @@ namespace Elrenex.Shared.Datas
             // same object.
             sourceId = FirstString(value, "sourceId", "source_id", "id", "name", "key");
 
-            // When the id matches no stored entry, resolution falls through to the inline fields
-            // below while keeping the id as sourceId.
+            // When the id matches no stored entry, or only this object itself, resolution falls
+            // through to the inline fields below while keeping the id as sourceId.
             if (!string.IsNullOrWhiteSpace(sourceId) &&
-                TryFindReferencedPayload(sourceId, localData, externalData, out var referencedToken))
+                TryFindReferencedPayload(sourceId, localData, externalData, out var referencedToken) &&
+                !ReferenceEquals(referencedToken, value))
             {
                 return TryResolvePayload(referencedToken, kind, localData, externalData, out json, out _);
             }
