@@ -136,7 +136,7 @@ namespace Elrenex.Features.Client.StageLight
 			// A silent beat detector (zero intensity) blanks every effect type unless simulating.
 			// The effect objects are kept, but the None checks below stop them updating until new
 			// types are set.
-			if (listeningService is { } && listeningService.BeatDetector.IntensityLightBeam == 0f && !StartSimulation)
+			if (listeningService?.BeatDetector is { } && listeningService.BeatDetector.IntensityLightBeam == 0f && !StartSimulation)
 			{
 				CurrentIntensityEffect = IntensityEffectType.None;
 				CurrentVFXEffect = VfxEffectType.None;
@@ -632,7 +632,10 @@ namespace Elrenex.Features.Client.StageLight
 			// Set true before loading so LoadSetting can signal failure by clearing it. LateUpdate
 			// may run during the awaits because the flag is already true.
 			_isInitialized = true;
-			fieldPropertiesLightBeamConfigs = fieldProperties;
+			if (fieldProperties != null)
+			{
+				fieldPropertiesLightBeamConfigs = fieldProperties;
+			}
 			try
 			{
 				// Initialize default settings        
@@ -905,7 +908,7 @@ namespace Elrenex.Features.Client.StageLight
 			}
 
 			var geometry = lightBeamSD.GetBeamGeometry() as BeamGeometrySD;
-			if (!geometry.OnWillCameraRenderThisBeam(Camera.main))
+			if (geometry == null || !geometry.OnWillCameraRenderThisBeam(Camera.main))
 			{
 				return;
 			}
