@@ -11,7 +11,7 @@ namespace Elrenex.Features.Client.StageLight
     [RequireComponent(typeof(AudioSource))]
     /// <summary>
     /// Multiband beat detector with lazy initialization.
-    /// - Audio is analysed once per hop on the audio thread with Burst FFT/MagPhase/Flux jobs.
+    /// - Audio is analysed once per hop on the audio thread by running the FFT/MagPhase/Flux jobs directly.
     /// - Native buffers are allocated once by Initialize() and disposed on disable/destroy.
     /// - Detected onsets are queued from the audio thread and dispatched in Update on the main thread.
     /// </summary>
@@ -84,6 +84,8 @@ namespace Elrenex.Features.Client.StageLight
 
         // events (pushed from DSP thread, dispatched on Update main thread)
         private readonly object mainThreadEventLock = new object();
+        // guards native buffers shared by the audio thread and DisposeNative
+        private readonly object dspLock = new object();
         private List<PendingBeatEvent> pendingEvents = new List<PendingBeatEvent>(32);
 
         void Awake()
@@ -173,16 +175,19 @@ namespace Elrenex.Features.Client.StageLight
             // Without this guard a second call (OnDisable followed by OnDestroy) would try to
             // dispose again. Initialize can run again after a re-enable, because initialized is
             // reset to false.
-            if (!initialized) return;
+            lock (dspLock)
+            {
+                if (!initialized) return;
 
-            if (windowFunc.IsCreated) windowFunc.Dispose();
-            if (real.IsCreated) real.Dispose();
-            if (imag.IsCreated) imag.Dispose();
-            if (mag.IsCreated) mag.Dispose();
-            if (phase.IsCreated) phase.Dispose();
-            if (prevMag.IsCreated) prevMag.Dispose();
+                if (windowFunc.IsCreated) windowFunc.Dispose();
+                if (real.IsCreated) real.Dispose();
+                if (imag.IsCreated) imag.Dispose();
+                if (mag.IsCreated) mag.Dispose();
+                if (phase.IsCreated) phase.Dispose();
+                if (prevMag.IsCreated) prevMag.Dispose();
 
-            initialized = false;
+                initialized = false;
+            }
 
             if (debugLogs) Debug.Log("[ABD] Disposed native arrays.");
         }
@@ -198,6 +203,8 @@ namespace Elrenex.Features.Client.StageLight
             // after the source starts playing.
             if(!audioActive)
                 return;
+            lock (dspLock)
+            {
             if (!initialized)
             {
                 StartDetector(); // lazy-init on demand if you prefer, or return
@@ -237,16 +244,16 @@ namespace Elrenex.Features.Client.StageLight
                         imag[k] = 0f;
                     }
 
-                    // schedule FFT (on background job thread)
+                    // run FFT directly on this thread
                     var fftJob = new FFTJob { N = windowSize, real = real, imag = imag };
-                    var fftHandle = fftJob.Schedule();
+                    fftJob.Execute();
 
-                    // schedule MagPhase job
+                    // run MagPhase job
                     var magphaseJob = new MagPhaseJob { N = windowSize, real = real, imag = imag, magOut = mag, phaseOut = phase };
-                    var magphaseHandle = magphaseJob.Schedule(fftHandle);
+                    magphaseJob.Execute();
 
                     // These single-element outputs are allocated and disposed on every hop. They
-                    // must be disposed only after Complete().
+                    // must be disposed only after the flux job has run.
                     var bandLow = new NativeArray<float>(1, Allocator.TempJob);
                     var bandMid = new NativeArray<float>(1, Allocator.TempJob);
                     var bandHigh = new NativeArray<float>(1, Allocator.TempJob);
@@ -265,11 +272,8 @@ namespace Elrenex.Features.Client.StageLight
                         fluxTotal = fluxTotal
                     };
 
-                    var fluxHandle = fluxJob.Schedule(magphaseHandle);
-
-                    // wait so we can read bandEnergy (this is synchronous on background DSP thread,
-                    // not the main thread — acceptable because dspThread is heavy but once per hop)
-                    fluxHandle.Complete();
+                    // runs synchronously on the DSP thread, not the main thread, once per hop
+                    fluxJob.Execute();
 
                     float bl = bandLow[0];
                     float bm = bandMid[0];
@@ -286,7 +290,7 @@ namespace Elrenex.Features.Client.StageLight
                     float phaseConsistency = 0f;
                     int halfN = windowSize / 2;
                     // This is the mean absolute phase over the half spectrum, in the range 0 to
-                    // pi. It is computed after Complete() because phase is written by MagPhaseJob.
+                    // pi. It is computed after the jobs have run because phase is written by MagPhaseJob.
                     for (int k = 0; k < halfN; k++)
                         phaseConsistency += math.abs(phase[k]);
                     phaseConsistency /= halfN;
@@ -344,6 +348,7 @@ namespace Elrenex.Features.Client.StageLight
                     for (int k = 0; k < mag.Length; k++)
                         prevMag[k] = mag[k];
                 }
+            }
             }
         }
 
