@@ -31,8 +31,9 @@ namespace Elrenex.Features.Client.StageLight
 
             int beamCount = beams.Count;
             
-            // _center is not reset before summing, so applying the effect again adds onto the
-            // previous centre.
+            // _center is reset before summing, so applying the effect again starts from the
+            // new beams only.
+            _center = Vector3.zero;
             for (int i = 0; i < beamCount; i++)
             {
                 _center += beams[i].transform.localPosition;
