@@ -111,7 +111,7 @@ namespace Elrenex.Features.Client.StageLight
                     fanSettings.targetSpreadAngle = UnityEngine.Random.Range(fanSettings.minSpreadAngle, fanSettings.maxSpreadAngle);
                 }
             }
-            else if (settings is WaveEffectSettings waveSettings && waveSettings.randomAngleMode)
+            else if (settings is WaveEffectSettings waveSettings)
             {
                 if (waveSettings.randomAngleMode)
                 {
