@@ -616,6 +616,12 @@ namespace Elrenex.Features.Client.StageLight
 
             // Rewinds and swaps the clip before the mode branch, so both recording and replay
             // start from time 0.
+            if (_timelineCoroutine != null)
+            {
+                StopCoroutine(_timelineCoroutine);
+                _timelineCoroutine = null;
+            }
+
             audioSource.Stop();
             audioSource.clip = audioClips[index];
             audioSource.time = 0;
