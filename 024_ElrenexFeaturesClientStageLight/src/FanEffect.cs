@@ -122,9 +122,8 @@ namespace Elrenex.Features.Client.StageLight
 
                 float anglePosition = -startAngle + i * step;
                 float targetPosition = -targetAngle + i * targetStep;
-                // This compares the settings values, not the start and target fields used for the
-                // interpolation.
-                float yRotationLerp = Mathf.Approximately(_settings.spreadAngleOrigin, _settings.targetSpreadAngle)
+                // This compares the start and target fields used for the interpolation.
+                float yRotationLerp = Mathf.Approximately(_startSpreadAngle, _targetSpreadAngle)
                     ? anglePosition
                     : Mathf.Lerp(anglePosition, targetPosition, t);
 
