@@ -302,8 +302,9 @@ namespace Elrenex.Features.Client.StageLight
             beam.shaderAccuracy = ShaderAccuracy.Fast;
             beam.cameraClippingDistance = 0.5f;
 
-            var dynamicOcclusionRaycasting = beam.GetComponent<DynamicOcclusionRaycasting>() ??
-                                             beam.gameObject.AddComponent<DynamicOcclusionRaycasting>();
+            var dynamicOcclusionRaycasting = beam.GetComponent<DynamicOcclusionRaycasting>();
+            if (dynamicOcclusionRaycasting == null)
+                dynamicOcclusionRaycasting = beam.gameObject.AddComponent<DynamicOcclusionRaycasting>();
             dynamicOcclusionRaycasting.dimensions = Dimensions.Dim3D;
             dynamicOcclusionRaycasting.considerTriggers = false;
             dynamicOcclusionRaycasting.minOccluderArea = 3;
