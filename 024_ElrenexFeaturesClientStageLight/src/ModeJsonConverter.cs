@@ -9,6 +9,10 @@ namespace Elrenex.Features.Client.StageLight
         public override Mode ReadJson(JsonReader reader, Type objectType, Mode existingValue, bool hasExistingValue,
             JsonSerializer serializer)
         {
+            if (reader.TokenType == JsonToken.Null)
+            {
+                return null;
+            }
             var jsonObject = JObject.Load(reader);
             string typeName = jsonObject["@type"]?.ToString();
 
