@@ -72,6 +72,7 @@ namespace Elrenex.Features.Client.StageLight
             if (duration > 0)
             {
                 _settings.transitionTime = duration;
+                _isActive = true;
             }
             else
             {
@@ -85,6 +86,7 @@ namespace Elrenex.Features.Client.StageLight
                         beam.intensityGlobal = 0;
                     }
                 }
+                _isActive = false;
                 return;
             }
 
