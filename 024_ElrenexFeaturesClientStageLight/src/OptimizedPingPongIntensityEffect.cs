@@ -19,7 +19,7 @@ namespace Elrenex.Features.Client.StageLight
             [ReadOnly] public float cursor;
             [ReadOnly] public float maxI;
             [ReadOnly] public bool forwardDirection;
-            public NativeArray<float> intensities;
+            [NativeDisableParallelForRestriction] public NativeArray<float> intensities;
             
             public void Execute(int index)
             {
