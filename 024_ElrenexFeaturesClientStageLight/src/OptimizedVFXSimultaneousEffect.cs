@@ -118,12 +118,12 @@ namespace Elrenex.Features.Client.StageLight
             float transitionTime = _settings.transitionTime;
             float maxDelay = 0.05f;
 
-            // With one system the slot length is 0, so the window [0, 0) is empty and the system
-            // never plays during the transition.
+            // With one system the slot covers the whole transition, so the system plays from
+            // the start until transitionTime.
             if (vfxCount == 1)
             {
                 _delay = Mathf.Min(maxDelay, transitionTime);
-                _playDuration = 0f;
+                _playDuration = transitionTime;
             }
             else
             {
