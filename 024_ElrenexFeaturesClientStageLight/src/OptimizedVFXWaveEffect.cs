@@ -8,7 +8,7 @@ namespace Elrenex.Features.Client.StageLight
 {
     /// <summary>
     /// Same slot timing as the simultaneous variant, but the order of systems may be mirrored on
-    /// each frame.
+    /// each run.
     /// </summary>
     public class OptimizedVFXWaveEffect : AbstractLightEffect
     {
@@ -110,11 +110,11 @@ namespace Elrenex.Features.Client.StageLight
             float transitionTime = _settings.transitionTime;
             float maxDelay = 0.05f;
 
-            // With one system the slot length is 0, so its window is empty and it never plays.
+            // With one system the slot spans the whole transition.
             if (vfxCount == 1)
             {
                 _delay = Mathf.Min(maxDelay, transitionTime);
-                _playDuration = 0f;
+                _playDuration = transitionTime;
             }
             else
             {
@@ -138,6 +138,8 @@ namespace Elrenex.Features.Client.StageLight
             for (int i = 0; i < _vfxStates.Length; i++)
                 _vfxStates[i] = false;
 
+            // Direction is drawn once per run, so the slot-to-system mapping stays fixed.
+            _forward = Random.value > 0.5f;
             _isActive = true;
             _timer = 0f;
         }
@@ -170,10 +172,6 @@ namespace Elrenex.Features.Client.StageLight
                 StopAllVFXs();
                 return;
             }
-            
-            // Direction is redrawn every frame, so the system mapped to slot i can change between
-            // frames and trigger extra Play or Stop calls.
-            _forward = Random.value > 0.5f;
             
             _timer += deltaTime;
             if (_timer >= _settings.transitionTime)
