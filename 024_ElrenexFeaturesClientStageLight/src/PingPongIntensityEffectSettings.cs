@@ -28,7 +28,7 @@ namespace Elrenex.Features.Client.StageLight
                 settings.pingPongSpeed = pingPongSpeed;
                 settings.minIntensity = minIntensity;
                 settings.maxIntensity = maxIntensity;
-
+                settings.forwardDirection = forwardDirection;
             }
         }
     }
