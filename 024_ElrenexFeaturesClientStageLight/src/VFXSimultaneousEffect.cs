@@ -104,11 +104,11 @@ namespace Elrenex.Features.Client.StageLight
             float transitionTime = _settings.transitionTime;
             float maxDelay = 0.05f;
 
-            // With one system the slot length is 0, so it never plays in its window.
+            // With one system the slot covers the whole transition.
             if (vfxCount == 1)
             {
                 _delay = Mathf.Min(maxDelay, transitionTime);
-                _playDuration = 0f;
+                _playDuration = transitionTime;
             }
             else
             {
