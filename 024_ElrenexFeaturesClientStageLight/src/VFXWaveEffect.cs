@@ -4,8 +4,8 @@ using UnityEngine;
 namespace Elrenex.Features.Client.StageLight
 {
     /// <summary>
-    /// Managed wave effect. Slot timing matches the simultaneous variant, and direction is redrawn
-    /// at random each frame.
+    /// Managed wave effect. Slot timing matches the simultaneous variant, and direction is drawn
+    /// at random once per run.
     /// </summary>
     public class VFXWaveEffect : AbstractLightEffect
     {
@@ -105,11 +105,11 @@ namespace Elrenex.Features.Client.StageLight
             float transitionTime = _settings.transitionTime;
             float maxDelay = 0.05f;
 
-            // With one system the slot length is 0, so its window is empty.
+            // With one system the slot covers the whole transition.
             if (vfxCount == 1)
             {
                 _delay = Mathf.Min(maxDelay, transitionTime);
-                _playDuration = 0f;
+                _playDuration = transitionTime;
             }
             else
             {
@@ -132,6 +132,8 @@ namespace Elrenex.Features.Client.StageLight
             for (int i = 0; i < _vfxStates.Count; i++)
                 _vfxStates[i] = false;
 
+            // Direction is drawn once per run, so the slot-to-system mapping stays fixed.
+            _forward = Random.value > 0.5f;
             _isActive = true;
             _timer = 0f;
         }
@@ -143,9 +145,6 @@ namespace Elrenex.Features.Client.StageLight
                 StopAllVFXs();
                 return;
             }
-
-            // Redrawn every frame, so mirrored slots can swap systems from one frame to the next.
-            _forward = Random.value > 0.5f;
 
             _timer += deltaTime;
             if (_timer >= _settings.transitionTime)
