@@ -67,6 +67,8 @@ namespace Elrenex.Features.Client.StageLight
                 settings.maxAngleY = maxAngleY;
                 settings.minAngleZ = minAngleZ;
                 settings.maxAngleZ = maxAngleZ;
+                settings.centerOutwardCycles = centerOutwardCycles;
+                settings.centerOutwardPulseAtCenter = centerOutwardPulseAtCenter;
                 settings.syncWaveWithTransition = syncWaveWithTransition;
                 settings.customWaveCycleTime = customWaveCycleTime;
                 settings.propagationMode = propagationMode;
