@@ -179,9 +179,14 @@ namespace Elrenex.Features.Client.StageLight
 
             for (int i = 0; i < length; i++)
             {
+                float prevStart = _startIntensities[i];
+                float prevTarget = _targetIntensities[i];
                 _startIntensities[i] = _currentIntensities[i];
-                // Exact comparison: only a value exactly equal to min heads to max.
-                _targetIntensities[i] = (_startIntensities[i] == min) ? max : min;
+                // After a finished cycle each beam heads back to its previous start; otherwise
+                // only a value exactly equal to min heads to max.
+                _targetIntensities[i] = (prevStart != prevTarget && Mathf.Approximately(_currentIntensities[i], prevTarget))
+                    ? prevStart
+                    : ((_startIntensities[i] == min) ? max : min);
             }
 
             _transitionTimer = 0f;
