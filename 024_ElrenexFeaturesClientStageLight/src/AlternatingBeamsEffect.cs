@@ -47,9 +47,10 @@ namespace Elrenex.Features.Client.StageLight
 
             if (duration > 0)
             {
-                // A positive duration only updates the lerp length; zero or negative turns every
-                // beam off and leaves the state alone.
+                // A positive duration updates the lerp length; zero or negative turns every
+                // beam off and stops the effect until the next positive trigger.
                 _settings.transitionTime = duration;
+                _isActive = true;
             }
             else
             {
@@ -61,6 +62,7 @@ namespace Elrenex.Features.Client.StageLight
                         beam.intensityGlobal = 0;
                     }
                 }
+                _isActive = false;
                 return;
             }
 
