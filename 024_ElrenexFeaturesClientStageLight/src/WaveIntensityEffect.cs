@@ -49,7 +49,10 @@ namespace Elrenex.Features.Client.StageLight
             if (_lightGroup == null) return;
             {
                 if (duration > 0f)
+                {
                     _settings.transitionTime = duration;
+                    _isActive = true;
+                }
                 else
                 {
                     foreach (var beam in _lightGroup.GetBeams())
@@ -58,6 +61,7 @@ namespace Elrenex.Features.Client.StageLight
                             beam.intensityGlobal = 0f;
                     }
 
+                    _isActive = false;
                     return;
                 }
             }
