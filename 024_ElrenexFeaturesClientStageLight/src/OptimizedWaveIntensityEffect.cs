@@ -56,7 +56,10 @@ namespace Elrenex.Features.Client.StageLight
             if (_lightGroup == null) return;
             {
                 if (duration > 0f)
+                {
                     _settings.transitionTime = duration;
+                    _isActive = true;
+                }
                 else
                 {
                     foreach (VolumetricLightBeamSD beam in _lightGroup.GetBeams())
@@ -65,6 +68,7 @@ namespace Elrenex.Features.Client.StageLight
                             beam.intensityGlobal = 0f;
                     }
 
+                    _isActive = false;
                     return;
                 }
             }
@@ -218,10 +222,14 @@ namespace Elrenex.Features.Client.StageLight
 
             for (int i = 0; i < length; i++)
             {
+                float prevStart = _startIntensities[i];
+                float prevTarget = _targetIntensities[i];
                 _startIntensities[i] = _currentIntensities[i];
-                // This is an exact float comparison. Only a beam sitting exactly at min heads to
-                // max; any other value, scaled ones included, heads to min.
-                _targetIntensities[i] = (_startIntensities[i] == min) ? max : min;
+                // After a finished cycle each beam heads back to its previous start; otherwise
+                // only a beam sitting exactly at min heads to max.
+                _targetIntensities[i] = (prevStart != prevTarget && Mathf.Approximately(_currentIntensities[i], prevTarget))
+                    ? prevStart
+                    : ((_startIntensities[i] == min) ? max : min);
             }
 
             _transitionTimer = 0f;
