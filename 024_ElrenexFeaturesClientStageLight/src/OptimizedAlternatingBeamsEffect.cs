@@ -90,7 +90,11 @@ namespace Elrenex.Features.Client.StageLight
                 return;
             }
 
-            InitializeBeams();
+            int beamCount = _lightGroup?.GetBeams()?.Count ?? 0;
+            if (_currentIntensities == null || _currentIntensities.Length != beamCount)
+            {
+                InitializeBeams();
+            }
 
             if (_currentIntensities == null || _currentIntensities.Length == 0)
             {
