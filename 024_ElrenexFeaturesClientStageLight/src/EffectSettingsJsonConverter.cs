@@ -14,6 +14,10 @@ namespace Elrenex.Features.Client.StageLight
         public override EffectSettings ReadJson(JsonReader reader, Type objectType, EffectSettings existingValue, bool hasExistingValue,
             JsonSerializer serializer)
         {
+            if (reader.TokenType == JsonToken.Null)
+            {
+                return null;
+            }
             var jsonObject = JObject.Load(reader);
             // An unknown or missing EffectType yields null settings instead of throwing.
             if (!Enum.TryParse(jsonObject["EffectType"]?.ToString(), out EffectType effectType))
