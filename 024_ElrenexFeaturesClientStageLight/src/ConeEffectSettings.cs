@@ -41,7 +41,7 @@ namespace Elrenex.Features.Client.StageLight
         public override EffectType EffectType => EffectType.MotionEffectType;
         public override MotionEffectType MotionEffectType => MotionEffectType.LaserCone;
         /// <summary>
-        /// Copies the rotation and cone-angle fields onto a clone of the same type.
+        /// Copies the rotation, radius and cone-angle fields onto a clone of the same type.
         /// </summary>
         protected override void CopySpecificProperties(EffectSettings target)
         {
@@ -49,6 +49,7 @@ namespace Elrenex.Features.Client.StageLight
             {
                 settings.angleOrigin = angleOrigin;
                 settings.angleTarget = angleTarget;
+                settings.radius = radius;
                 settings.randomAngleMode = randomAngleMode;
                 settings.minAngleX = minAngleX;
                 settings.maxAngleX = maxAngleX;
