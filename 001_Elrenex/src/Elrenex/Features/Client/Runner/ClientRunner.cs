@@ -77,7 +77,7 @@ namespace Elrenex.Features.Client.Runner
 
         [SerializeField] private string _worldThumbNail;
 
-        private bool _isFirstStartClient;
+        private bool _hasJoinedBefore;
 
         private string _activeSessionName;
 
@@ -263,15 +263,13 @@ namespace Elrenex.Features.Client.Runner
             // The session name is split on underscores, and a region is taken only when there are
             // at least three parts. For "home_eu_42", "eu" becomes the region. For "home_42", the
             // region stays empty and the default name server region selection applies.
-            var textInfos = sessionName.Split("_");
+            var sessionNameParts = sessionName.Split("_");
             string regionName = string.Empty;
 
-            if (textInfos.Length > 2)
+            if (sessionNameParts.Length > 2)
             {
-                regionName = textInfos[1];
+                regionName = sessionNameParts[1];
             }
-
-            FusionAppSettings _customConfig = BuildCustomAppSetting(regionName);
 
             var args = new StartGameArgs()
             {
@@ -281,17 +279,17 @@ namespace Elrenex.Features.Client.Runner
                 SessionName = sessionName,
                 CustomLobbyName = _elrenexNetworkConfig.FusionConfigInfo.LobbyName,
                 DisableNATPunchthrough = true,
-                CustomPhotonAppSettings = _customConfig,
+                CustomPhotonAppSettings = BuildCustomAppSetting(regionName),
             };
 
             // The current world id is recorded only after StartGame reports success. This callback
             // runs through onStartOk and is never called on failure.
-            void normalAction()
+            void RecordCurrentWorld()
             {
                 _userApi.CurrentWorldID = sessionName;
             }
 
-            return StartClientInternal(args, isServerSwitching, normalAction);
+            return StartClientInternal(args, isServerSwitching, RecordCurrentWorld);
         }
 
         FusionAppSettings BuildCustomAppSetting(string region)
@@ -464,26 +462,26 @@ namespace Elrenex.Features.Client.Runner
         {
             try
             {
-                var _sessionName = GetSession();
+                var sessionName = GetSession();
                 // An explicit world id from a custom config overrides the "-session" command-line
                 // argument.
                 if (!string.IsNullOrEmpty(_elrenexNetworkConfig.FusionConfigInfo.worldId) && _elrenexNetworkConfig.FusionConfigInfo.isCustomConfig)
                 {
-                    _sessionName = _elrenexNetworkConfig.FusionConfigInfo.worldId;
+                    sessionName = _elrenexNetworkConfig.FusionConfigInfo.worldId;
                 }
 
                 // The direct-from-my-server path starts the client straight away and skips both
                 // the region lookup and the master-server request.
-                if (_elrenexNetworkConfig.FusionConfigInfo.isDirectFromMyServer && !string.IsNullOrEmpty(_sessionName))
+                if (_elrenexNetworkConfig.FusionConfigInfo.isDirectFromMyServer && !string.IsNullOrEmpty(sessionName))
                 {
-                    LogHelper.LogWarning($"[JoinWorldSession] Join session DirectFromMyServer = " + _sessionName);
-                    OnJoinVrWorldSuccess(_sessionName);
+                    LogHelper.LogWarning($"[JoinWorldSession] Join session DirectFromMyServer = " + sessionName);
+                    OnJoinVrWorldSuccess(sessionName);
                     return;
                 }
 
                 // The region lookup is awaited even when isSelectServer then returns without
                 // joining.
-                string _regionName = await GetRegion();
+                string regionName = await GetRegion();
 
                 if (_elrenexNetworkConfig.FusionConfigInfo.isSelectServer)
                 {
@@ -494,26 +492,26 @@ namespace Elrenex.Features.Client.Runner
                 // When a session was given on the command line, the region comes from "-region"
                 // (default "Europe"), replacing the region found by the lookup. Only when no
                 // session was given is the user's home world used with the looked-up region.
-                if (!string.IsNullOrEmpty(_sessionName))
+                if (!string.IsNullOrEmpty(sessionName))
                 {
-                    LogHelper.LogWarning($"[JoinWorldSession] Join session with custom SESSION = " + _sessionName);
-                    _regionName = GetRegionByCmd();
+                    LogHelper.LogWarning($"[JoinWorldSession] Join session with custom SESSION = " + sessionName);
+                    regionName = GetRegionByCmd();
                 }
                 else
                 {
-                    var _worldData = await _elrenexApi.User.GetUserHomeWorld();
-                    _sessionName = _worldData.id;
-                    LogHelper.LogWarning($"[JoinWorldSession] Join session with SAAS SESSION = " + _sessionName);
+                    var homeWorld = await _elrenexApi.User.GetUserHomeWorld();
+                    sessionName = homeWorld.id;
+                    LogHelper.LogWarning($"[JoinWorldSession] Join session with SAAS SESSION = " + sessionName);
                 }
 
                 // "Unknown" and empty regions both become empty, so the master server receives no
                 // region.
-                if (_regionName.Equals("Unknown") || string.IsNullOrEmpty(_regionName))
+                if (regionName.Equals("Unknown") || string.IsNullOrEmpty(regionName))
                 {
-                    _regionName = string.Empty;
+                    regionName = string.Empty;
                 }
 
-                JoinCustomWorld(_regionName, _sessionName);
+                JoinCustomWorld(regionName, sessionName);
             }
             catch (Exception exception)
             {
@@ -780,22 +778,22 @@ namespace Elrenex.Features.Client.Runner
         [ContextMenu("GetCountry")]
         public async Task<string> GetRegion()
         {
-            string _region = string.Empty;
+            string region = string.Empty;
             try
             {
                 var myCountry = await _elrenexApi.MasterServerRegion.GetCountryAsync();
                 if (myCountry != null)
                 {
-                    _region = myCountry.region;
+                    region = myCountry.region;
                 }
             }
             catch (Exception e)
             {
                 LogHelper.LogError("[GetRegion] Exception failed : " + e);
-                return _region;
+                return region;
             }
 
-            return _region;
+            return region;
         }
 
 
@@ -819,7 +817,7 @@ namespace Elrenex.Features.Client.Runner
             {
                 // Static event data is cleared only from the second join onward, because the flag
                 // is set true at the end of the first successful request.
-                if (_isFirstStartClient == true)
+                if (_hasJoinedBefore == true)
                 {
                     LogHelper.Log($"InGameLifeTimeScope has value");
                     InGameLifeTimeScope.Instance.InGamePresenter.GetManager<GameEventManager>().ClearDataObjectStaticAsync();
@@ -838,7 +836,7 @@ namespace Elrenex.Features.Client.Runner
                 }
                 
                 LogHelper.LogWarning($"Requested result isOk [{isOk}]");
-                _isFirstStartClient = true;
+                _hasJoinedBefore = true;
                 InGameLifeTimeScope.Instance.InGamePresenter.IsServer = false;
             }
             catch (GraphQLException exception)
