@@ -470,7 +470,7 @@ namespace Elrenex.Core.GameState
             return true;
         }
 
-        private void OnDownloadCompleted(int jobId, bool isSuccess, string arg3)
+        private void OnDownloadCompleted(int jobId, bool isSuccess, string jobName)
         {
             if (isSuccess)
             {
@@ -492,31 +492,31 @@ namespace Elrenex.Core.GameState
             ScheduleFinalizeAggregateProgress();
         }
         
-        public async Task<int> DownloadAddressable<T>(string version, string addressableKey,
+        public async Task<int> DownloadAddressable<T>(string catalogAlias, string addressableKey,
             Action<T, string> onDownloadCompleted = null) where T : UnityEngine.Object
         {
-            var sizeBeforeEnqueue = await GetAddressableDownloadSizeBeforeEnqueueAsync(version, addressableKey);
-            int resourceId = _downloadManager.Enqueue(new AddressableDownloadRequest(version, addressableKey));
-            RegisterAddressableJob(resourceId.ToString(), version, addressableKey, sizeBeforeEnqueue.displaySize,
+            var sizeBeforeEnqueue = await GetAddressableDownloadSizeBeforeEnqueueAsync(catalogAlias, addressableKey);
+            int jobId = _downloadManager.Enqueue(new AddressableDownloadRequest(catalogAlias, addressableKey));
+            RegisterAddressableJob(jobId.ToString(), catalogAlias, addressableKey, sizeBeforeEnqueue.displaySize,
                 sizeBeforeEnqueue.remainingSize);
             if (onDownloadCompleted == null)
             {
                 // Spawn but not wait
-                EnqueueGameObjectSpawn(() => SpawnAction(resourceId, version, addressableKey));
+                EnqueueGameObjectSpawn(() => SpawnAction(jobId, catalogAlias, addressableKey));
             }
             else
             {
                 // Wait for download complete
-                await _downloadManager.WaitAsync(resourceId);
+                await _downloadManager.WaitAsync(jobId);
 
                 // Load the asset
-                T t = await LoadAddressableAsset<T>(version, addressableKey);
+                T t = await LoadAddressableAsset<T>(catalogAlias, addressableKey);
 
                 // Callback
-                onDownloadCompleted.Invoke(t, resourceId.ToString());
+                onDownloadCompleted.Invoke(t, jobId.ToString());
             }
 
-            return resourceId;
+            return jobId;
         }
 
         public async Task DownloadSceneAddressable(string catalogAlias, string addressableKey, LoadSceneMode mode,
@@ -851,8 +851,8 @@ namespace Elrenex.Core.GameState
                 long size = await _addressableLoader.GetDownloadSizeAsync(catalogAlias, addressableKey);
                 long remainingSize = Math.Max(0L, size);
 
-                long modSize = await _addressableLoader.GetDependencyBundleSizeAsync(catalogAlias, addressableKey, null, default, throwOnFailure: true);
-                long displaySize = Math.Max(0L, modSize);
+                long dependencyBundleSize = await _addressableLoader.GetDependencyBundleSizeAsync(catalogAlias, addressableKey, null, default, throwOnFailure: true);
+                long displaySize = Math.Max(0L, dependencyBundleSize);
                 // Falls back to the remaining size when the dependency bundle size is unknown. Any
                 // failure yields zero sizes and does not abort the download.
                 return (displaySize > 0 ? displaySize : remainingSize, remainingSize);
