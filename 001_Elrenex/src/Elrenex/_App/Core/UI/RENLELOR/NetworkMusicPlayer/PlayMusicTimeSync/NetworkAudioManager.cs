@@ -62,7 +62,7 @@ namespace Elrenex._App.Core.UI.RENLELOR.NetworkMusicPlayer.PlayMusicTimeSync
         private string _lastPrewarmSongId;
         private int _lastPrewarmPlaybackVersion;
         
-        Dictionary<string, TracksData> _dicAudioClipBySongId = new Dictionary<string, TracksData>();
+        Dictionary<string, TracksData> _tracksBySongId = new Dictionary<string, TracksData>();
         List<TracksData> _listSongs = new List<TracksData>();
         Dictionary<string, int> _dicSongIndexById = new Dictionary<string, int>();
 
@@ -84,7 +84,7 @@ namespace Elrenex._App.Core.UI.RENLELOR.NetworkMusicPlayer.PlayMusicTimeSync
 
             // Rebuild the dictionaries so stale entries from a previous instance
             // can't mask the authoritative playlist.
-            _dicAudioClipBySongId.Clear();
+            _tracksBySongId.Clear();
             _listSongs.Clear();
             _dicSongIndexById.Clear();
             _currentIndex = -1;
@@ -110,7 +110,7 @@ namespace Elrenex._App.Core.UI.RENLELOR.NetworkMusicPlayer.PlayMusicTimeSync
                             resource = null
                         };
 
-                        _dicAudioClipBySongId[song.id] = track;
+                        _tracksBySongId[song.id] = track;
                         _listSongs.Add(track);
                         _dicSongIndexById[song.id] = count;
                         count++;
@@ -180,7 +180,7 @@ namespace Elrenex._App.Core.UI.RENLELOR.NetworkMusicPlayer.PlayMusicTimeSync
             {
                 // Reset networked state on Host
                 IsPlaying = false;
-                RepeatModeVal = 2;
+                RepeatModeVal = (int)RepeatMode.RepeatAll;
                 LoopPlaylist = false;
                 IsShuffle = false;
                 OnRepeatModeChanged?.Invoke(RepeatModeVal);
@@ -308,7 +308,7 @@ namespace Elrenex._App.Core.UI.RENLELOR.NetworkMusicPlayer.PlayMusicTimeSync
             if (Object.HasStateAuthority)
             {
                 // Sync LoopPlaylist internal flag with the repeat mode setting
-                LoopPlaylist = RepeatModeVal == 1;
+                LoopPlaylist = RepeatModeVal == (int)RepeatMode.RepeatOne;
             }
             OnRepeatModeChanged?.Invoke(RepeatModeVal);
         }
@@ -362,7 +362,7 @@ namespace Elrenex._App.Core.UI.RENLELOR.NetworkMusicPlayer.PlayMusicTimeSync
                       $"playlistId={(string.IsNullOrEmpty(playlistId) ? "<null>" : playlistId)}, playNow={playNow}, " +
                       $"currentListSongs={_listSongs.Count}, currentSongId={CurrentSongId.ToString()}, isPlaying={IsPlaying}");
 
-            if (_dicAudioClipBySongId.ContainsKey(song.id))
+            if (_tracksBySongId.ContainsKey(song.id))
             {
                 Debug.Log($"[NetworkAudioManager:{role}] AddNewSong: song {song.id} already registered (dedup). " +
                           $"playNow={playNow}.");
@@ -427,7 +427,7 @@ namespace Elrenex._App.Core.UI.RENLELOR.NetworkMusicPlayer.PlayMusicTimeSync
             int newIndex = _listSongs.Count;
             _dicSongIndexById[song.id] = newIndex;
             _listSongs.Add(track);
-            _dicAudioClipBySongId[song.id] = track;
+            _tracksBySongId[song.id] = track;
 
             float addedDuration = GetSongDuration(song.id);
             Debug.Log($"[NetworkAudioManager:{role}] AddNewSong ✔ registered song {song.id} " +
@@ -458,14 +458,13 @@ namespace Elrenex._App.Core.UI.RENLELOR.NetworkMusicPlayer.PlayMusicTimeSync
         public string GetGenreNameCurrent()
         {
             string songIdPlaying = CurrentSongId.ToString();
-            if (!_dicAudioClipBySongId.TryGetValue(songIdPlaying, out var tracksData))
+            if (!_tracksBySongId.TryGetValue(songIdPlaying, out var tracksData))
             {
                 Debug.LogWarning($"[NetworkAudioManager] SongId {songIdPlaying} not found in dictionary.");
                 return null;
             }
 
-            bool resultEquals = string.Equals(_tracksIdPlaying, songIdPlaying); 
-            if (resultEquals)
+            if (string.Equals(_tracksIdPlaying, songIdPlaying))
             {
                 return tracksData.genreName;
             }
@@ -532,8 +531,7 @@ namespace Elrenex._App.Core.UI.RENLELOR.NetworkMusicPlayer.PlayMusicTimeSync
             }
             else
             {
-                float remaining = RemainingTimeOnPause;
-                elapsed = Mathf.Clamp(duration - remaining, 0f, duration);
+                elapsed = Mathf.Clamp(duration - RemainingTimeOnPause, 0f, duration);
             }
             
             return (true, elapsed, duration);
@@ -615,7 +613,7 @@ namespace Elrenex._App.Core.UI.RENLELOR.NetworkMusicPlayer.PlayMusicTimeSync
             // Execute UI event callbacks based on state
             if (!string.IsNullOrEmpty(songId))
             {
-                if (_dicAudioClipBySongId.TryGetValue(songId, out var tracksData))
+                if (_tracksBySongId.TryGetValue(songId, out var tracksData))
                 {
                     _tracksIdPlaying = songId;
 
@@ -800,7 +798,7 @@ namespace Elrenex._App.Core.UI.RENLELOR.NetworkMusicPlayer.PlayMusicTimeSync
             RepeatModeVal = mode;
             
             // Sync LoopPlaylist internal field with the repeat mode
-            LoopPlaylist = (mode == 1);
+            LoopPlaylist = (mode == (int)RepeatMode.RepeatOne);
         }
 
         // Set Shuffle RPC
@@ -1104,7 +1102,7 @@ namespace Elrenex._App.Core.UI.RENLELOR.NetworkMusicPlayer.PlayMusicTimeSync
 
             // 1) CHECK ELAPSED TIME FOR "PREVIOUS BUTTON BEHAVIOR (RESTART VS SKIP)"
             var (isInitialized, elapsedTime, _) = GetCurrentTimeAndLength();
-            float currentRealtime = (float)Runner.SimulationTime;
+            float currentRealtime = Runner.SimulationTime;
             float timeSinceLastClick = currentRealtime - _lastPrevClickTime;
             
             // Cập nh?t th?i gian b?m Prev cu?i cůng
@@ -1301,10 +1299,10 @@ namespace Elrenex._App.Core.UI.RENLELOR.NetworkMusicPlayer.PlayMusicTimeSync
                     }
                 }
 
-                int id = _shuffledIndices[_shufflePointer];
-                if (id >= 0 && id < _listSongs.Count && !IsSongFailed(_listSongs[id].songId))
+                int songIndex = _shuffledIndices[_shufflePointer];
+                if (songIndex >= 0 && songIndex < _listSongs.Count && !IsSongFailed(_listSongs[songIndex].songId))
                 {
-                    return id;
+                    return songIndex;
                 }
                 attempts++;
             }
@@ -1332,19 +1330,19 @@ namespace Elrenex._App.Core.UI.RENLELOR.NetworkMusicPlayer.PlayMusicTimeSync
                 if (_shufflePointer > 0)
                 {
                     _shufflePointer--;
-                    int id = _shuffledIndices[_shufflePointer];
-                    if (id >= 0 && id < _listSongs.Count && !IsSongFailed(_listSongs[id].songId))
+                    int songIndex = _shuffledIndices[_shufflePointer];
+                    if (songIndex >= 0 && songIndex < _listSongs.Count && !IsSongFailed(_listSongs[songIndex].songId))
                     {
-                        return id;
+                        return songIndex;
                     }
                 }
                 else if (Repeat == RepeatMode.RepeatAll)
                 {
                     _shufflePointer = _shuffledIndices.Count - 1;
-                    int id = _shuffledIndices[_shufflePointer];
-                    if (id >= 0 && id < _listSongs.Count && !IsSongFailed(_listSongs[id].songId))
+                    int songIndex = _shuffledIndices[_shufflePointer];
+                    if (songIndex >= 0 && songIndex < _listSongs.Count && !IsSongFailed(_listSongs[songIndex].songId))
                     {
-                        return id;
+                        return songIndex;
                     }
                 }
                 else
@@ -1401,7 +1399,7 @@ namespace Elrenex._App.Core.UI.RENLELOR.NetworkMusicPlayer.PlayMusicTimeSync
             base.Despawned(runner, hasState);
             
             // Reset local dictionaries
-            _dicAudioClipBySongId.Clear();
+            _tracksBySongId.Clear();
             _listSongs.Clear();
             _dicSongIndexById.Clear();
             _shuffledIndices.Clear();
