@@ -17,13 +17,13 @@ namespace _App.Core.Component
 
             // Reads the file from the process working directory, which in the Unity editor is the
             // project root; a missing file throws here.
-            var txt = File.ReadAllText("TestSerializeProject.json");
+            var json = File.ReadAllText("TestSerializeProject.json");
 
             // Uses the shared settings so that "$type" names on components are resolved through
             // the checked binder.
-            var out2 = JsonConvert.DeserializeObject<VrSceneLayoutModel>(txt, AppJsonSerializerSettings.Default);
+            var layoutModel = JsonConvert.DeserializeObject<VrSceneLayoutModel>(json, AppJsonSerializerSettings.Default);
 
-            Debug.Log(txt);
+            Debug.Log(json);
         }
     }
 }

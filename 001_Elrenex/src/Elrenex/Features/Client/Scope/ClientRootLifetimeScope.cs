@@ -57,15 +57,15 @@ namespace Elrenex.Features.Client
             var settings = _apiSettings ?? ElrenexApiSettings.Load();
             builder.RegisterInstance(settings);
             builder.Register(r => new ElrenexApi(settings), Lifetime.Singleton);
-            List<IRequestInterceptor> Token(IObjectResolver r)
+            List<IRequestInterceptor> TokenInterceptors(IObjectResolver r)
             {
                 var api = r.Resolve<ElrenexApi>();
                 return new List<IRequestInterceptor> { new TokenHeaderInterceptor(() => api.AccessToken) };
             }
-            builder.Register(r => new WorldServiceClient(new Uri(settings.WorldGraphQL), Token(r)), Lifetime.Singleton);
-            builder.Register(r => new InteractionServiceClient(new Uri(settings.InteractionGraphQL), Token(r)), Lifetime.Singleton);
-            builder.Register(r => new ProfileServiceClient(new Uri(settings.ProfileGraphQL), Token(r)), Lifetime.Singleton);
-            builder.Register(r => new FriendServiceClient(new Uri(settings.ProfileGraphQL), Token(r)), Lifetime.Singleton);
+            builder.Register(r => new WorldServiceClient(new Uri(settings.WorldGraphQL), TokenInterceptors(r)), Lifetime.Singleton);
+            builder.Register(r => new InteractionServiceClient(new Uri(settings.InteractionGraphQL), TokenInterceptors(r)), Lifetime.Singleton);
+            builder.Register(r => new ProfileServiceClient(new Uri(settings.ProfileGraphQL), TokenInterceptors(r)), Lifetime.Singleton);
+            builder.Register(r => new FriendServiceClient(new Uri(settings.ProfileGraphQL), TokenInterceptors(r)), Lifetime.Singleton);
             builder.Register(r => new WebSocketManager(settings.WebSocket, r.Resolve<ElrenexApi>()), Lifetime.Singleton);
             builder.Register<NotificationScheduler>(Lifetime.Singleton);
             builder.Register<ClientDataStorage>(Lifetime.Singleton);

@@ -259,12 +259,12 @@ namespace Elrenex._App.Core.ElrenexApiSdk.UserApiSdk
         /// <summary>
         /// The lookup text is sent as the query's "id" variable.
         /// </summary>
-        public async Task<WorldActiveOpeningDto> GetWorldDetail(string keyWord)
+        public async Task<WorldActiveOpeningDto> GetWorldDetail(string worldId)
         {
             var request = GetWorldDetailGQL.Request(
                 new
                 {
-                    id = keyWord
+                    id = worldId
                 });
             var response = await SendQueryAsync<Types.Query>(request);
             return response.Data.getWorldDetail;
