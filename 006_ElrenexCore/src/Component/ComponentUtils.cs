@@ -48,9 +48,7 @@ namespace Elrenex.Core.Component
         public static Type GetComponentRendererType<TComponent>() where TComponent : IComponent
         {
             // Looks up the exact type; a subclass does not match its base type's renderer.
-            var t = typeof(TComponent);
-            // Exact-type lookup.
-            return ComponentRenderers[t];
+            return ComponentRenderers[typeof(TComponent)];
         }
 
 

@@ -29,9 +29,7 @@ namespace Elrenex.Core.Component
         /// </summary>
         public static PropertyInfo GetPropertyInfo<TNodeType, TType>(Expression<Func<TNodeType, TType>> expression)
         {
-            var member = GetMemberInfo(expression);
-
-            return (PropertyInfo)member;
+            return (PropertyInfo)GetMemberInfo(expression);
         }
 
         /// <summary>
@@ -55,21 +53,21 @@ namespace Elrenex.Core.Component
         /// A null args array selects by name only, which throws AmbiguousMatchException if the
         /// method is overloaded.
         /// </summary>
-        public static MethodInfo GetMethodInfo(Type type, string propertyName, params Type[] args)
+        public static MethodInfo GetMethodInfo(Type type, string methodName, params Type[] args)
         {
             if (args == null)
             {
-                return type.GetMethod(propertyName);
+                return type.GetMethod(methodName);
             }
             else
             {
-                return type.GetMethod(propertyName, args);
+                return type.GetMethod(methodName, args);
             }
         }
 
-        public static MethodInfo GetMethodInfo<TType>(string propertyName, params Type[] args)
+        public static MethodInfo GetMethodInfo<TType>(string methodName, params Type[] args)
         {
-            return GetMethodInfo(typeof(TType), propertyName, args);
+            return GetMethodInfo(typeof(TType), methodName, args);
         }
 
         /// <summary>
@@ -148,12 +146,10 @@ namespace Elrenex.Core.Component
         /// </summary>
         public static IEnumerable<Type> GetDerivedTypes(Type type, Assembly assembly)
         {
-            var types =
+            return
                 from t in GetLoadableTypes(assembly)
                 where type.IsInterface ? type.IsAssignableFrom(t) : t.IsSubclassOf(type)
                 select t;
-
-            return types;
         }
 
         /// <summary>
@@ -169,8 +165,7 @@ namespace Elrenex.Core.Component
         /// </summary>
         public static FieldInfo[] GetElrenexComponentProperties(this System.Type type)
         {
-            var propertyInfor = GetPropertyInfo(type, "Properties");
-            return GetSerializableFields(propertyInfor.PropertyType, false);
+            return GetSerializableFields(GetPropertyInfo(type, "Properties").PropertyType, false);
         }
         /// <summary>
         /// Private members are searched too, but IsSerializable keeps only those with public get
@@ -219,12 +214,12 @@ namespace Elrenex.Core.Component
         public static MemberInfo[] GetEditorMembers(this Type type)
         {
             var flags = BindingFlags.Instance | BindingFlags.Public;
-            var fields =
+            var members =
                 from f in type.GetMembers(flags)
                 where f.GetCustomAttribute<EditorMemberAttribute>() != null
                 select f;
 
-            return fields.ToArray();
+            return members.ToArray();
         }
 
         private static bool IsSerializable(this MemberInfo member)

@@ -45,9 +45,8 @@ namespace Elrenex.Core.Component
         
         private float GetAngle(float inAngle)
         {
-            var currentAngle = inAngle;
             // Exactly 180 stays 180; only values above it are shifted.
-            return currentAngle > 180 ? currentAngle - 360 : currentAngle;
+            return inAngle > 180 ? inAngle - 360 : inAngle;
         }
         
         [InboundMessageHandlerAttribute]

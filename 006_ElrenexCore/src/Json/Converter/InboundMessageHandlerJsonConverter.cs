@@ -40,8 +40,7 @@ namespace Elrenex.Core.Json.Converter
         {
             // FromObject uses a default serializer, so the shared naming and converters do not
             // apply to the contents.
-            var vo = JObject.FromObject(value);
-            vo.WriteTo(writer);
+            JObject.FromObject(value).WriteTo(writer);
         }
     }
 }

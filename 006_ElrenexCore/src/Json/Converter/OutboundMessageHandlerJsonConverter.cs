@@ -30,8 +30,7 @@ namespace Elrenex.Core.Json.Converter
         public override void WriteJson(JsonWriter writer, OutboundMessageHandler value, JsonSerializer serializer)
         {
             // Uses a default serializer, so the shared settings do not apply inside.
-            var vo = JObject.FromObject(value);
-            vo.WriteTo(writer);
+            JObject.FromObject(value).WriteTo(writer);
         }
     }
 }

@@ -29,8 +29,7 @@ namespace Elrenex.Core.Json.Converter
         public override void WriteJson(JsonWriter writer, OutboundMessage value, JsonSerializer serializer)
         {
             // Default serialization, not the shared settings.
-            var vo = JObject.FromObject(value);
-            vo.WriteTo(writer);
+            JObject.FromObject(value).WriteTo(writer);
         }
     }
 }

@@ -72,10 +72,7 @@ namespace Elrenex.Core.Models.Project
         /// </summary>
         public T GetProperty<T>()
         {
-            var type = typeof(T);
-            var content =  GetProperty(type);
-
-            return (T) content;
+            return (T) GetProperty(typeof(T));
         }
 
         public object GetProperty(Type type)
