@@ -11,7 +11,7 @@ using InputActionProperty = UnityEngine.InputSystem.InputActionProperty;
 namespace Elrenex.Tests.XR
 {
     /// <summary>
-    /// The player prefab's XR rig (not in the first commit), built as a load: XRInput and XrPoseDeviceManager on
+    /// The player prefab's XR rig, built as a load: XRInput and XrPoseDeviceManager on
     /// the root, an XROrigin with the tracked camera under its offset, and two hands each under its hand root.
     /// Every input action lives in one asset, named "Side/Field" for the controllers and "Head/…" for the camera.
     /// </summary>

@@ -53,7 +53,7 @@ namespace UnityStandIn
             lock (PlayerPrefs.s_values) PlayerPrefs.s_values.Clear();
             lock (s_logLock) Logs.Clear();
             UnityEngine.Input.Reset();
-            ModulesAState.Reset();
+            ModulesState.Reset();
             Cursor.lockState = CursorLockMode.None;
             Cursor.visible = true;
             QuitRequested = false;

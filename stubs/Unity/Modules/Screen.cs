@@ -52,8 +52,8 @@ namespace UnityEngine
 
 namespace UnityStandIn
 {
-    /// <summary>The engine state of these modules (MODULES-A), back to its start; for UnityHost.Boot to call.</summary>
-    internal static class ModulesAState
+    /// <summary>The engine state of these modules, back to its start; for UnityHost.Boot to call.</summary>
+    internal static class ModulesState
     {
         internal static void Reset()
         {

@@ -1,4 +1,4 @@
-// Named by the XR viewers' usings; nothing of it is in the first commit.
+// Named by the XR viewers' usings; none of its types are in this code.
 namespace Elrenex.Shared.Web.MemberInfo
 {
 }
