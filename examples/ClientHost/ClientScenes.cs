@@ -42,7 +42,7 @@ namespace Elrenex.Examples.ClientHost
     public static class ClientScenes
     {
         public const string Boot = "0_BOOT";
-        public const string Client = "1_CLIENT";
+        public const string Client = ClientSceneLoader.ClientScene;
         public const string Loading = ClientSceneLoader.LoadingScene;
         public const string InGame = "6_IN_GAME";
 
