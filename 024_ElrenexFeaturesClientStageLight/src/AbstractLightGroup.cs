@@ -131,12 +131,12 @@ namespace Elrenex.Features.Client.StageLight
 				return;
 			}
 
-			var listeningService = LightGroupFactory.Instance.AdvancedBeatController;
+			var beatController = LightGroupFactory.Instance.AdvancedBeatController;
 
 			// A silent beat detector (zero intensity) blanks every effect type unless simulating.
 			// The effect objects are kept, but the None checks below stop them updating until new
 			// types are set.
-			if (listeningService?.BeatDetector is { } && listeningService.BeatDetector.IntensityLightBeam == 0f && !StartSimulation)
+			if (beatController?.BeatDetector is { } && beatController.BeatDetector.IntensityLightBeam == 0f && !StartSimulation)
 			{
 				CurrentIntensityEffect = IntensityEffectType.None;
 				CurrentVFXEffect = VfxEffectType.None;

@@ -33,7 +33,7 @@ namespace Elrenex.Features.Client.StageLight
         /// <summary>
         /// Starts far from any real value so the first LateUpdate always passes the change check.
         /// </summary>
-        private float _lastIntensity = -999f;
+        private float _portalScale = -999f;
         #endregion
 
         public void EnableBeatDetection(List<TimelineSetting> timelineSettings)
@@ -140,16 +140,16 @@ namespace Elrenex.Features.Client.StageLight
             if (BeatDetector == null) return;
 
             // Chỉ cập nhật khi có thay đổi đáng kể để tránh GC allocation mỗi frame
-            if (Mathf.Abs(BeatDetector.Intensity - _lastIntensity) > IntensityThreshold)
+            if (Mathf.Abs(BeatDetector.Intensity - _portalScale) > IntensityThreshold)
             {
                 // Portal scale is 3 plus twice the light-beam intensity, e.g. intensity 0.5 gives
                 // 4.
-                _lastIntensity = 3 + BeatDetector.IntensityLightBeam * 2;
+                _portalScale = 3 + BeatDetector.IntensityLightBeam * 2;
 
                 var portal = LightGroupFactory.Instance.Elrenex_BFX_Portal;
                 if (portal != null)
                 {
-                    portal.transform.localScale = new Vector3(_lastIntensity, _lastIntensity, 1f);
+                    portal.transform.localScale = new Vector3(_portalScale, _portalScale, 1f);
                 }
             }
         }

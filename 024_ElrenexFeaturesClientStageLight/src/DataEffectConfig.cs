@@ -254,7 +254,7 @@ namespace Elrenex.Features.Client.StageLight
         /// Saves the beats recorded during live detection. Nothing is written in replay mode,
         /// because that would overwrite the file being played with the replayed data.
         /// </summary>
-        private void OnBeatStopped(float intensity, GroupLightEffect[] ints = null)
+        private void OnBeatStopped(float intensity, GroupLightEffect[] groupLights = null)
         {
             if (_currentBeatTimeline == null
                 || _currentBeatTimeline.beats == null

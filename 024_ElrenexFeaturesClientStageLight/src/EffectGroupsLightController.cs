@@ -90,14 +90,14 @@ namespace Elrenex.Features.Client.StageLight
 
             foreach (KeyValuePair<string, GroupLightEffect> groupLight in groupLightEffects)
             {
-                string keySelectedKeyGroupLight = groupLight.Key;
-                GroupLightEffect listGroupsLightEffectRandom = groupLight.Value;
-                // GetEffects writes shared fields, so it must run right before ApplyMode for the
+                string groupKey = groupLight.Key;
+                GroupLightEffect groupEffect = groupLight.Value;
+                // SetCurrentEffects writes shared fields, so it must run right before ApplyMode for the
                 // same group; the next group overwrites them.
-                GetEffects(listGroupsLightEffectRandom.MotionEffect, listGroupsLightEffectRandom.ColorEffect, listGroupsLightEffectRandom.IntensityEffect, listGroupsLightEffectRandom.VfxEffect);
+                SetCurrentEffects(groupEffect.MotionEffect, groupEffect.ColorEffect, groupEffect.IntensityEffect, groupEffect.VfxEffect);
 
                 GroupsLightEffectType mode = GroupsLightEffectType.All;
-                ApplyMode(keySelectedKeyGroupLight, mode, duration);
+                ApplyMode(groupKey, mode, duration);
             }
         }
 
@@ -105,7 +105,7 @@ namespace Elrenex.Features.Client.StageLight
         /// Out-of-range ints fall back per enum; the beam shape is always drawn at random from the
         /// first four values.
         /// </summary>
-        private void GetEffects(int motionEffect, int colorEffect, int intensityEffect, int vfxEffect)
+        private void SetCurrentEffects(int motionEffect, int colorEffect, int intensityEffect, int vfxEffect)
         {
             _currentMotionEffect = ParseEffectEnum(motionEffect, MotionEffectType.None);
             _currentColorEffect = ParseEffectEnum(colorEffect, ColorEffectType.StaticColor);
@@ -169,22 +169,22 @@ namespace Elrenex.Features.Client.StageLight
                     TriggerGroupEffects(groups, duration, true);
                     break;
                 case GroupsLightEffectType.Alternating:
-                    var h = new List<AbstractLightGroup>();
-                    var k = new List<AbstractLightGroup>();
+                    var evenGroups = new List<AbstractLightGroup>();
+                    var oddGroups = new List<AbstractLightGroup>();
                     for (int i = 0; i < groups.Count; i++)
                     {
                         // Even indices go to one side, odd to the other; a single group leaves the
                         // second list empty.
                         if (i % 2 == 0)
                         {
-                            h.Add(groups[i]);
+                            evenGroups.Add(groups[i]);
                         }
                         else
                         {
-                            k.Add(groups[i]);
+                            oddGroups.Add(groups[i]);
                         }
                     }
-                    _beatController.StartAlternating(h, k, duration);
+                    _beatController.StartAlternating(evenGroups, oddGroups, duration);
                     break;
             }
         }

@@ -59,7 +59,7 @@ namespace Elrenex.Features.Client.StageLight
             SetupCoreComponents(groupsStageLight);
             // Waits up to 5 seconds for any beam under the root; on timeout it only logs and setup
             // carries on.
-            await WaitForBeamsReady(groupsStageLight.transform, 5f);
+            await WaitForBeamsReady(groupsStageLight.transform, Constants.TIME_OUT);
             await InitializeAllLightGroups(groupsStageLight, timelineSettings, fieldProperties);
             CleanupUnusedEffectSettings();
         }
@@ -136,22 +136,22 @@ namespace Elrenex.Features.Client.StageLight
 
                 // GetChild(0) throws if the group object has no children.
                 var target = group.gameObject.transform.GetChild(0).gameObject;
-                var group1 = CreateLightGroupComponent(target, category, mirrorAxis, groupName);
+                var lightGroup = CreateLightGroupComponent(target, category, mirrorAxis, groupName);
 
-                if (group1 == null) continue;
+                if (lightGroup == null) continue;
 
-                CollectLightsOrVFX(target.transform, category, group1);
+                CollectLightsOrVFX(target.transform, category, lightGroup);
                 // Null when no timeline setting matches the group name; Initialize receives that
                 // null.
-                var effectRandom = ConfigEffectSetting(groupName, group1, timelineSettings);
-                tasks.Add(group1.Initialize(effectRandom, fieldProperties));
+                var timelineSetting = FindTimelineSetting(groupName, lightGroup, timelineSettings);
+                tasks.Add(lightGroup.Initialize(timelineSetting, fieldProperties));
                 if (LightGroups.ContainsKey(groupName))
                     Debug.LogWarning($"Overwriting duplicate light group: {groupName}");
-                LightGroups[groupName] = group1;
+                LightGroups[groupName] = lightGroup;
                 // ⭐ Register config cho group mới init
                 if (DataEffectConfig.Instance != null)
                 {
-                    DataEffectConfig.Instance.RegisterAbstractLightGroupConfig(groupName, group1);
+                    DataEffectConfig.Instance.RegisterAbstractLightGroupConfig(groupName, lightGroup);
                 }
             }
 
@@ -432,7 +432,7 @@ namespace Elrenex.Features.Client.StageLight
         /// <summary>
         /// Returns the first setting whose groupName matches exactly, or null if none does.
         /// </summary>
-        private TimelineSetting ConfigEffectSetting(string groupName, AbstractLightGroup lightGroup, List<TimelineSetting> timelineSettings)
+        private TimelineSetting FindTimelineSetting(string groupName, AbstractLightGroup lightGroup, List<TimelineSetting> timelineSettings)
         {
             foreach (var setting in timelineSettings)
             {
