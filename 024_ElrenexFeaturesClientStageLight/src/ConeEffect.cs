@@ -125,7 +125,7 @@ namespace Elrenex.Features.Client.StageLight
 
                 // Beams are spaced evenly around the circle and offset by the current y angle.
                 // With 4 beams and y 15 they sit at 15°, 105°, 195° and 285°.
-                float angle = (360f / beamCount * i + _currentAngle.y) * Mathf.Deg2Rad;
+                float angle = (Constants.FULL_ROTATION_DEGREES / beamCount * i + _currentAngle.y) * Mathf.Deg2Rad;
                 float x = Mathf.Cos(angle) * radius;
                 float z = Mathf.Sin(angle) * radius;
                 beam.transform.localPosition = new Vector3(x, 0f, z);

@@ -214,7 +214,7 @@ namespace Elrenex.Features.Client.StageLight
             {
                 // Beams are spaced evenly by 360 / beamCount; with 8 beams, beam 3 sits at 135
                 // degrees plus azimuthalBase.
-                float azimuthalAngle = (360f / (float)beamCount * index + azimuthalBase) * Mathf.Deg2Rad;
+                float azimuthalAngle = (Constants.FULL_ROTATION_DEGREES / (float)beamCount * index + azimuthalBase) * Mathf.Deg2Rad;
 
                 float x = math.cos(azimuthalAngle) * radius;
                 float z = math.sin(azimuthalAngle) * radius;

@@ -45,7 +45,7 @@ namespace Elrenex.Features.Client.StageLight
             // This catches only negative durations, since zero already returned above.
             if (_settings.transitionTime <= 0f)
             {
-                _settings.transitionTime = 0.25f;
+                _settings.transitionTime = Constants.DEFAULT_TRANSITION_TIME;
             }
             _pingPongTime = 0f;
         }

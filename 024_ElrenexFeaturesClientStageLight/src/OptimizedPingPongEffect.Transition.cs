@@ -73,7 +73,7 @@ namespace Elrenex.Features.Client.StageLight
             float cycleProgress = (_pingPongTime % cycleTime) / cycleTime;
 
             // Tạo hiệu ứng sóng mượt mà giữa min và max
-            float waveProgress = (Mathf.Sin(Mathf.PI * cycleProgress * 2) + 1f) * 0.5f;
+            float waveProgress = (Mathf.Sin(Constants.FULL_CYCLE_RADIANS * cycleProgress) + Constants.SIN_OFFSET_TO_POSITIVE) * Constants.SIN_TO_UNIT_SCALE;
 
             // Nội suy giữa góc min và max
             Vector3 beamRotation = Vector3.Lerp(_settings.angleMin, _settings.angleMax, waveProgress);

@@ -73,7 +73,6 @@ namespace Elrenex.Features.Client.StageLight
 
                     if (t >= 1.0f)
                     {
-                        _effect._isTransitioning = false;
                         (_effect._startAngles, _effect._targetAngles)
                             = (_effect._targetAngles, _effect._startAngles);
                         _effect._transitionTime = 0f;
@@ -103,7 +102,7 @@ namespace Elrenex.Features.Client.StageLight
             float cycleProgress  = (_pingPongTime % transitionDuration) / transitionDuration;
             // Maps one period to 0.5, 1, 0.5, 0, 0.5; with a 2 s period, at 0.5 s the beams sit at
             // angleMax.
-            float mixedPingPong  = (Mathf.Sin(Mathf.PI * cycleProgress * 2f) + 1f) * 0.5f;
+            float mixedPingPong  = (Mathf.Sin(Constants.FULL_CYCLE_RADIANS * cycleProgress) + Constants.SIN_OFFSET_TO_POSITIVE) * Constants.SIN_TO_UNIT_SCALE;
 
             Vector3 beamAngle = Vector3.Lerp(_settings.angleMin, _settings.angleMax, mixedPingPong);
             

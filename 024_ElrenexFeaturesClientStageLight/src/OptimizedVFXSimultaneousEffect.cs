@@ -137,7 +137,6 @@ namespace Elrenex.Features.Client.StageLight
                 // to transitionTime itself.
                 if (remainingTime <= 0f)
                 {
-                    _playDuration = 0f;
                     _playDuration = transitionTime;
                 }
                 else

@@ -126,7 +126,6 @@ namespace Elrenex.Features.Client.StageLight
                 float remainingTime = transitionTime - _playDuration;
                 if (remainingTime <= 0f)
                 {
-                    _playDuration = 0f;
                     _playDuration = transitionTime;
                 }
                 else

@@ -211,23 +211,23 @@ namespace Elrenex.Features.Client.StageLight
                         // Even beams start at phase 0 and odd at π, so neighbours swing in
                         // opposite directions.
                         int parity = index % 2;
-                        float phaseOffsetEO = parity == 0 ? 0f : Mathf.PI;
-                        waveProgress = (Mathf.Sin(2 * Mathf.PI * cycleProgress + phaseOffsetEO) + 1f) * 0.5f;
+                        float phaseOffsetEO = parity == 0 ? Constants.PHASE_OFFSET_EVEN : Constants.PHASE_OFFSET_HALF_CYCLE;
+                        waveProgress = (Mathf.Sin(Constants.FULL_CYCLE_RADIANS * cycleProgress + phaseOffsetEO) + Constants.SIN_OFFSET_TO_POSITIVE) * Constants.SIN_TO_UNIT_SCALE;
                         break;
 
                     case WaveEffectSettings.WavePropagationMode.SmoothGradient:
                         // The phase spreads linearly over one full turn; with 5 beams the offsets
                         // are 0, π/2, π, 3π/2 and 2π, so the first and last beams move in step.
                         float indexBasedPhaseOffset = beamCount > 1
-                            ? (float)index / (beamCount - 1) * 2f * Mathf.PI
+                            ? (float)index / (beamCount - 1) * Constants.FULL_CYCLE_RADIANS
                             : 0f;
-                        waveProgress = (Mathf.Sin(2 * Mathf.PI * cycleProgress + indexBasedPhaseOffset) + 1f) * 0.5f;
+                        waveProgress = (Mathf.Sin(Constants.FULL_CYCLE_RADIANS * cycleProgress + indexBasedPhaseOffset) + Constants.SIN_OFFSET_TO_POSITIVE) * Constants.SIN_TO_UNIT_SCALE;
                         break;
 
                     case WaveEffectSettings.WavePropagationMode.CenterOutward:
                         if (beamCount == 1)
                         {
-                            waveProgress = (Mathf.Sin(2 * Mathf.PI * cycleProgress) + 1f) * 0.5f;
+                            waveProgress = (Mathf.Sin(Constants.FULL_CYCLE_RADIANS * cycleProgress) + Constants.SIN_OFFSET_TO_POSITIVE) * Constants.SIN_TO_UNIT_SCALE;
                         }
                         else
                         {
@@ -235,8 +235,8 @@ namespace Elrenex.Features.Client.StageLight
                             // 1; for an even count no beam sits at distance 0.
                             float centerIndex = (beamCount - 1) * 0.5f;
                             float distanceFromCenter = Mathf.Abs(index - centerIndex) / centerIndex;
-                            float centerOffset = distanceFromCenter * 2f * Mathf.PI * centerOutwardCycles * centerDir;
-                            waveProgress = (Mathf.Sin(2 * Mathf.PI * cycleProgress + centerOffset) + 1f) * 0.5f;
+                            float centerOffset = distanceFromCenter * Constants.FULL_CYCLE_RADIANS * centerOutwardCycles * centerDir;
+                            waveProgress = (Mathf.Sin(Constants.FULL_CYCLE_RADIANS * cycleProgress + centerOffset) + Constants.SIN_OFFSET_TO_POSITIVE) * Constants.SIN_TO_UNIT_SCALE;
 
                             if (centerOutwardPulseAtCenter)
                             {

@@ -57,8 +57,8 @@ namespace Elrenex.Features.Client.StageLight
             _settings.transitionTime = duration;
             if (_settings.transitionTime <= 0f)
             {
-                Debug.LogWarning($"[PingPongColorEffect] Transition time invalid ({_settings.transitionTime}), using default value {0.25f}!");
-                _settings.transitionTime = 0.25f;
+                Debug.LogWarning($"[PingPongColorEffect] Transition time invalid ({_settings.transitionTime}), using default value {Constants.DEFAULT_TRANSITION_TIME}!");
+                _settings.transitionTime = Constants.DEFAULT_TRANSITION_TIME;
             }
             _pingPongTime = 0f;
         }

@@ -68,7 +68,7 @@ namespace Elrenex.Features.Client.StageLight
                     UnityEngine.Random.Range(_settings.minAngleZ, _settings.maxAngleZ)
                 );
 
-                // Theo yêu cầu: maxAngle = -minAngle
+                // maxAngle = -minAngle
                 _settings.angleMax = -_settings.angleMin;
             }
 
@@ -160,23 +160,23 @@ namespace Elrenex.Features.Client.StageLight
                         int parity = i % 2;
                         // Odd beams are offset by π, so neighbouring beams swing in opposite
                         // directions.
-                        float phaseOffsetEO = parity == 0 ? 0f : Mathf.PI;
-                        waveProgress = (Mathf.Sin(2 * Mathf.PI * cycleProgress + phaseOffsetEO) + 1f) * 0.5f;
+                        float phaseOffsetEO = parity == 0 ? Constants.PHASE_OFFSET_EVEN : Constants.PHASE_OFFSET_HALF_CYCLE;
+                        waveProgress = (Mathf.Sin(Constants.FULL_CYCLE_RADIANS * cycleProgress + phaseOffsetEO) + Constants.SIN_OFFSET_TO_POSITIVE) * Constants.SIN_TO_UNIT_SCALE;
                         break;
 
                     case WaveEffectSettings.WavePropagationMode.SmoothGradient:
                         // Tính toán gradient mượt mà với offset
                         float indexBasedPhaseOffset = beamCount > 1
-                            ? (float)i / (beamCount - 1) * 2f * Mathf.PI
+                            ? (float)i / (beamCount - 1) * Constants.FULL_CYCLE_RADIANS
                             : 0f;
-                        waveProgress = (Mathf.Sin(2 * Mathf.PI * cycleProgress + indexBasedPhaseOffset) + 1f) * 0.5f;
+                        waveProgress = (Mathf.Sin(Constants.FULL_CYCLE_RADIANS * cycleProgress + indexBasedPhaseOffset) + Constants.SIN_OFFSET_TO_POSITIVE) * Constants.SIN_TO_UNIT_SCALE;
                         break;
 
                     case WaveEffectSettings.WavePropagationMode.CenterOutward:
                         // Tính toán dựa trên khoảng cách từ beam giữa
                         if (beamCount == 1)
                         {
-                            waveProgress = (Mathf.Sin(2 * Mathf.PI * cycleProgress) + 1f) * 0.5f;
+                            waveProgress = (Mathf.Sin(Constants.FULL_CYCLE_RADIANS * cycleProgress) + Constants.SIN_OFFSET_TO_POSITIVE) * Constants.SIN_TO_UNIT_SCALE;
                         }
                         else
                         {
@@ -186,10 +186,10 @@ namespace Elrenex.Features.Client.StageLight
                             float distanceFromCenter = Mathf.Abs(i - centerIndex) / centerIndex;
 
                             // Tính toán offset dựa trên khoảng cách từ center với số chu kỳ tùy chỉnh và hướng đối xứng
-                            float centerOffset = distanceFromCenter * 2f * Mathf.PI * _settings.centerOutwardCycles *
+                            float centerOffset = distanceFromCenter * Constants.FULL_CYCLE_RADIANS * _settings.centerOutwardCycles *
                                                  _centerDir;
                             waveProgress =
-                                (Mathf.Sin(2 * Mathf.PI * cycleProgress + centerOffset) + 1f) * 0.5f;
+                                (Mathf.Sin(Constants.FULL_CYCLE_RADIANS * cycleProgress + centerOffset) + Constants.SIN_OFFSET_TO_POSITIVE) * Constants.SIN_TO_UNIT_SCALE;
 
                             // Cho beam ở center luôn ở trạng thái max nếu được bật
                             if (_settings.centerOutwardPulseAtCenter)
