@@ -324,14 +324,14 @@ namespace Elrenex.Core.Settings
             _frogSettings.ApplySettings(fogSettings);
         }
 
-        public void SubscribeFogSettingsOnChanged(Action<FogSettings> onSkyBoxSettingChanged)
+        public void SubscribeFogSettingsOnChanged(Action<FogSettings> onFogSettingChanged)
         {
-            _frogSettings.Subscribe(onSkyBoxSettingChanged);
+            _frogSettings.Subscribe(onFogSettingChanged);
         }
 
-        public void UnsubscribeFogSettingsOnChanged(Action<FogSettings> onSkyBoxSettingChanged)
+        public void UnsubscribeFogSettingsOnChanged(Action<FogSettings> onFogSettingChanged)
         {
-            _frogSettings.Unsubscribe(onSkyBoxSettingChanged);
+            _frogSettings.Unsubscribe(onFogSettingChanged);
         }
 
         #endregion

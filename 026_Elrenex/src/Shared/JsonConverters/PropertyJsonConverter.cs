@@ -36,9 +36,9 @@ namespace Elrenex.Shared.JsonConverters
             var obj = JObject.Load(reader);
             var propertiesRawData = obj.ToObject<Dictionary<string,object>>();
             
-            foreach (var (jMemberContents, property) in propertiesRawData)
+            foreach (var (typeFullName, rawValue) in propertiesRawData)
             {
-                var type = SvTimelineUtil.ResolveExposableType(jMemberContents);
+                var type = SvTimelineUtil.ResolveExposableType(typeFullName);
 
                 switch (type)
                 {
@@ -49,8 +49,8 @@ namespace Elrenex.Shared.JsonConverters
                     default:
                         // The value is deserialized twice, once with the app settings and once
                         // without, and both results are thrown away.
-                        JsonConvert.DeserializeObject(property.ToString(), type, Core.Json.Converter.AppJsonSerializerSettings.Default);
-                        JsonConvert.DeserializeObject(property.ToString(), type);
+                        JsonConvert.DeserializeObject(rawValue.ToString(), type, Core.Json.Converter.AppJsonSerializerSettings.Default);
+                        JsonConvert.DeserializeObject(rawValue.ToString(), type);
                         break;
                 }
             }

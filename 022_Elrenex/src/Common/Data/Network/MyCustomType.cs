@@ -31,7 +31,7 @@ namespace Elrenex.Common.Data.Network
         /// The string's capacity is fixed at 512 characters.
         /// </summary>
         public NetworkString<_512> netString;
-        public PlayerRef playerRef; // 4 [Addition]
+        public PlayerRef playerRef; // 4
     }
 
 }

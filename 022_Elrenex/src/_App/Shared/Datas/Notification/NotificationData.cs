@@ -144,17 +144,17 @@ namespace Elrenex._App.Shared.Datas.Notification
         /// </summary>
         public void UpdateNotificationData(NotificationData notificationData)
         {
-            bool isNotify = false;
+            bool replaced = false;
             for (int i = 0; i < Items.Count; i++)
             {
                 if (Items[i].notificationId == notificationData.notificationId)
                 {
                     Items[i] = notificationData;
-                    isNotify = true;
+                    replaced = true;
                 }
             }
 
-            if (!isNotify)
+            if (!replaced)
             {
                 Items.Insert(0, notificationData);   
             }

@@ -33,14 +33,14 @@ namespace Elrenex.Features.Server.Sync.Data
                     // When the element has no defaultCommand object, this is null, and all four
                     // message lists come out empty.
                     var defautlCommandRawData = jitem["defaultCommand"] as JObject;
-                    var getResourceName = (string)jitem[resourceKey];
+                    var resourceName = (string)jitem[resourceKey];
 
 
                     // ResourceName comes from the field named by resourceKey and is null when that
                     // field is missing.
                     var defaultCommandMessages = new DefaultCommandMessages(defautlCommandRawData)
                     {
-                        ResourceName = getResourceName,
+                        ResourceName = resourceName,
                     };
 
                     ListDefaultCommandData.Add(defaultCommandMessages);
