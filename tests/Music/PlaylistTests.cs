@@ -45,6 +45,13 @@ namespace Elrenex.Tests.Music
                 MusicWorld.Raise(typeof(UserHomeLoader), "OnJoinUserHome");
                 Assert.Empty(world.Storage.WorldPlayList);
                 Assert.Null(world.Storage.MusicPlayer);
+
+                // settings and world setup may both come before the playlist reply
+                MusicWorld.Raise(typeof(Elrenex.Features.Client.Runner.JoinWorldRequester), "OnSendJoinWorldSuccess", "w1");
+                world.Storage.SetPlaybackSetting(new PlaybackSettingData { world_id = "w1", autoplay = true });
+                MusicWorld.Raise(typeof(ProcessingManagerForComponent), "OnAllComponentSetupDone");
+                MusicWorld.Wait(() => world.Storage.MusicPlayer != null && world.Source.isPlaying);
+                Assert.Equal("s1", world.Player.CurrentSongId);
             }
             finally
             {

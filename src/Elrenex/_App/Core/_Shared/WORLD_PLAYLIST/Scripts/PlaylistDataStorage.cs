@@ -81,8 +81,8 @@ namespace Elrenex._App.Core._Shared.WORLD_PLAYLIST.Scripts
         {
             _playbackSetting = setting;
             OnPlaybackSettingLoaded?.Invoke(setting);
-            // Settings may arrive before or after world setup; checking from both places lets
-            // autoplay fire whichever comes last.
+            // Settings may arrive before or after world setup and the playlist; checking from each
+            // place lets autoplay fire whichever comes last.
             CheckAndTriggerAutoplay();
         }
 
@@ -152,6 +152,7 @@ namespace Elrenex._App.Core._Shared.WORLD_PLAYLIST.Scripts
             // replaces.
             InitMusicPlayerAndDownloader();
             StartDownloadingPlaylist();
+            CheckAndTriggerAutoplay();
         }
 
         private void InitMusicPlayerAndDownloader()
