@@ -92,6 +92,13 @@ namespace Elrenex.Tests.Music
                 Assert.Equal(1, repeat.Last());
                 Assert.True(shuffle.Last());
 
+                // repeating a song whose length the list does not give waits a fallback length
+                world.Storage.WorldPlayList[0].songs[1].artifacts = null;
+                int version = UnityHost.GetField<int>(nam, "PlaybackVersion");
+                UnityHost.RunFor(5);
+                Assert.Equal(version + 1, UnityHost.GetField<int>(nam, "PlaybackVersion"));
+                Assert.Equal("s2", nam.CurrentSongId.ToString());
+
                 nam.StopCurrentSong();
                 MusicWorld.Wait(() => !world.Source.isPlaying && world.Source.clip == null);
             }

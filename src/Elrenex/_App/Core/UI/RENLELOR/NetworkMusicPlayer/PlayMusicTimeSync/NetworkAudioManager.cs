@@ -245,6 +245,10 @@ namespace Elrenex._App.Core.UI.RENLELOR.NetworkMusicPlayer.PlayMusicTimeSync
                 if (repeatMode == Elrenex._App.Core._Shared.WORLD_PLAYLIST.Scripts.RepeatMode.RepeatOne)
                 {
                     float songDur = GetSongDuration(CurrentSongId.ToString());
+                    if (songDur <= 0f)
+                    {
+                        songDur = 180f; // fallback duration
+                    }
                     PlaybackTimer = TickTimer.CreateFromSeconds(Runner, songDur);
                     PlaybackVersion++;
                 }
