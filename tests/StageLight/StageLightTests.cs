@@ -200,6 +200,11 @@ namespace Elrenex.Tests.StageLight
                 Assert.Equal(level * scale, b.intensityGlobal, 2);
             });
             Assert.Equal(4f, scene.Portal.transform.localScale.x, 4);
+
+            // a zero-length trigger blanks the beams, and they stay dark while the music plays on
+            lasers.TriggerRandomEffects(0f, MotionEffectType.LaserCone, ColorEffectType.StaticColor, IntensityEffectType.SpectrumBased);
+            UnityHost.Frame();
+            Assert.All(lasers.GetBeams(), b => Assert.Equal(0f, b.intensityGlobal));
         }
 
         [Fact]

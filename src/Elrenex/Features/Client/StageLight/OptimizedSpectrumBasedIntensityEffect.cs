@@ -29,7 +29,8 @@ namespace Elrenex.Features.Client.StageLight
         {
             _currentShapeBeamType = shapeBeamType;
             
-            // Zero duration turns all beams off; any other duration only stores the shape type.
+            // Zero duration turns all beams off and stops the per-frame update; any other duration
+            // stores the shape type and lets the update run.
             if (duration == 0)
             {
                 var beams = _lightGroup.GetBeams();
@@ -40,8 +41,10 @@ namespace Elrenex.Features.Client.StageLight
                         beam.intensityGlobal = 0;
                     }
                 }
+                SetStrategy(null);
                 return;
             }
+            SetStrategy(new OptimizedSpectrumBasedIntensityStrategy(this));
         }
 
         public override void ApplyEffectToLights(float rotationTime = 0)

@@ -28,7 +28,8 @@ namespace Elrenex.Features.Client.StageLight
             ShapeBeamType shapeBeamType = ShapeBeamType.None, bool startSimulation = false)
         {
             _currentShapeBeamType = shapeBeamType;
-            // A zero duration blanks every beam. Any other duration only records the shape type.
+            // A zero duration blanks every beam and stops the per-frame update. Any other duration
+            // records the shape type and lets the update run.
             if (duration == 0)
             {
                 var beams = _lightGroup.GetBeams();
@@ -37,8 +38,10 @@ namespace Elrenex.Features.Client.StageLight
                     if (beam != null)
                         beam.intensityGlobal = 0;
                 }
+                SetStrategy(null);
                 return;
             }
+            SetStrategy(new SpectrumBasedIntensityStrategy(this));
         }
 
         /// <inheritdoc />
